@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace ErpImport
+{
+    class StokBarkodGrup : Alanlar
+    {
+    }
+}
