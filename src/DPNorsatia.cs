@@ -12,7 +12,6 @@ using System.Data.OleDb;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Data.Sql;
-using ExcelDataReader.Logging;
 
 namespace ErpImport
 {
@@ -680,7 +679,7 @@ namespace ErpImport
                                 FinansIslemTuru = 22;
                             }
                             if (SenetNerde == "Takasta") {
-                                long __bankaId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM BANKA WHERE KOD='" + AlinanYerKod + "'", -1, ErpProgram.dbInfo);
+                                __bankaId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM BANKA WHERE KOD='" + AlinanYerKod + "'", -1, ErpProgram.dbInfo);
                                 if (__bankaId == -1) { Banka BK = new Banka(); __bankaId = BK.BankaEkle(AlinanYerKod, AlinanYerKod, "Şube Giriniz", 0); }
                                 if (__bankaId > 0) {
                                     __kasaId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM BANKA_HESAP WHERE BANKA_HESAP_TURU=2 AND BANKA=" + __bankaId.ToString() + " AND (ISNULL(AD,'')='" + AlinanYerKod + "' OR ISNULL(AD,'')='')", -1, ErpProgram.dbInfo);
@@ -692,7 +691,7 @@ namespace ErpImport
                                 FinansIslemTuru = 23;
                             }
                             if (SenetNerde == "Teminatta") {
-                                long __bankaId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM BANKA WHERE KOD='" + AlinanYerKod + "'", -1, ErpProgram.dbInfo);
+                                __bankaId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM BANKA WHERE KOD='" + AlinanYerKod + "'", -1, ErpProgram.dbInfo);
                                 if (__bankaId == -1) {
                                     Banka BK = new Banka();
                                     __bankaId = BK.BankaEkle(AlinanYerKod, AlinanYerKod, "Şube Giriniz", 0);

@@ -1733,7 +1733,7 @@ LEFT JOIN STOK_VERGI V ON V.ID=S.STOK_VERGI";
                     else
                     {
                         StokVergi SV = new StokVergi();
-                        VergiId = SV.StokVergiEkle(Acklma, (int)kdv, (int)kdv, Departman);
+                        VergiId = SV.StokVergiEkle(Acklma, (int)kdv, (int)kdv, Departman, 1);
                     }
                 }
             }
@@ -1894,7 +1894,7 @@ LEFT JOIN STOK_VERGI V ON V.ID=S.STOK_VERGI";
                         if (DtmId == -1)
                         {
                             StokVergi VV = new StokVergi();
-                            DtmId = VV.StokVergiEkle("Vergi Oran T %" + StAlisKdvOrani.ToString() + ", P % " + StSatisKdvOrani.ToString(), (int)StSatisKdvOrani, (int)StAlisKdvOrani);
+                            DtmId = VV.StokVergiEkle("Vergi Oran T %" + StAlisKdvOrani.ToString() + ", P % " + StSatisKdvOrani.ToString(), (int)StSatisKdvOrani, (int)StAlisKdvOrani, DbaDepId, 1);
                         }
 
                         long StokMarkaId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM STOK_MARKA WHERE UPPER(AD)='" + StokMarkaAd.Trim().Replace("'", "''").ToUpper() + "'", -1, ErpProgram.dbInfo);

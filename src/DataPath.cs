@@ -14,15 +14,14 @@ namespace ErpImport
 
         public void DBBul()
         {
-            // Order matters: the file must be copied next to the executable before the
-            // configuration is rebound to it, and the reset must come before the first read.
+            // The file must be copied next to the executable before it is read. It is opened as
+            // a mapped configuration, which .NET Framework and Mono both read afresh each time.
             ErpConfigBul();
-            ResetConfiguration();
-            BindConfiguration("Erp12.exe.config");
+            ExeConfigurationFileMap Harita = new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.BaseDirectory + "\\Erp12.exe.config" };
 
             // Clearing first means repeated calls give a fresh list with no duplicates.
             DBListe.Clear();
-            foreach (ConnectionStringSettings DATA in ConfigurationManager.ConnectionStrings)
+            foreach (ConnectionStringSettings DATA in ConfigurationManager.OpenMappedExeConfiguration(Harita, ConfigurationUserLevel.None).ConnectionStrings.ConnectionStrings)
             {
                 DatabaseInfo DB = new DatabaseInfo();
                 DB.text = DATA.Name;

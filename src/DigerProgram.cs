@@ -72,7 +72,7 @@ namespace ErpImport
         /// Gives the default only when the column does not exist. A DBNull value becomes an empty
         /// string, not the default.
         /// </summary>
-        internal string SatirDeger(DataRow R, string AlanAdi, string Varsayilan)
+        internal string SatirDeger(DataRow R, string AlanAdi, string Varsayilan = "")
         {
             string s = Varsayilan;
             if (R.Table.Columns.Contains(AlanAdi))
