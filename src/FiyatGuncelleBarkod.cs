@@ -70,7 +70,7 @@ namespace ErpImport
                 if (item.Zorunlu)
                 {
                     DataGridViewRow sbtSatir = item.SabitSatir;
-                    if (item.Kolon == null & (sbtSatir == null || sbtSatir.Cells[2].Value == null) & item.Etiket != "V.BirimÇarpan")
+                    if (item.Kolon.Count == 0 & (sbtSatir == null || sbtSatir.Cells[2].Value == null) & item.Etiket != "V.BirimÇarpan")
                     {
                         HataSay++;
                         HataYaz("Mecburi Alan Boş Olamaz : " + item.Etiket, ref TXT);
@@ -125,7 +125,7 @@ namespace ErpImport
                         HataYaz("Kdv Dahil Değeri Geçersiz " + txkdvDahil, ref TXT);
                         continue;
                     }
-                    if (txkdvDahil == "[V]") { txkdvDahil = DataLayer.SQLString($"SELECT TOP 1 KDV_DAHILMI FROM STOK_FIYAT_AD WHERE ID={txFiyatAd}", "1", ErpProgram.dbInfo); }
+                    if (txkdvDahil == "[V]") { txkdvDahil = DataLayer.SQLString($"SELECT TOP 1 IIF(KDV_DAHILMI=1,'1','0') FROM STOK_FIYAT_AD WHERE ID={txFiyatAd}", "1", ErpProgram.dbInfo); }
                     if (decFiyat == 0 & fiyat.Kolon.Count > 0)
                     {
                         HataYaz("Fiyat Değeri Geçerli Değil barkod : " + txBarkod +" , Fiyat : "+ txFiyat, ref TXT);

@@ -163,7 +163,7 @@ namespace ErpImport
                     DataGridViewRow sabit = alan.SabitSatir;
                     // A required field passes if it has a mapped column or a fixed value in cell 2
                     // of its fixed row. "V.BirimÇarpan" is exempt even when marked required.
-                    if (alan.Kolon == null & (sabit == null || sabit.Cells[2].Value == null) & alan.Etiket != "V.BirimÇarpan")
+                    if (alan.Kolon.Count == 0 & (sabit == null || sabit.Cells[2].Value == null) & alan.Etiket != "V.BirimÇarpan")
                     { HataSay++; HataYaz("Mecburi Alan Boş Olamaz : " + alan.Etiket, ref TXT); }
                 }
             }
@@ -182,16 +182,16 @@ namespace ErpImport
                 CLSOZEL.TumunuOku();
                 foreach (DataRow satir in DTB.Rows)
                 {
-                    string brk = DegerGetir(barkod, satir);
+                    string brk = DegerGetir(barkod, satir, true);
                     long STOKID = 0;
                     // Only the first stock found for the barcode is updated. A barcode that
-                    // matches nothing yields -1, and that row is skipped without any message.
+                    // matches nothing yields -1, and that row is logged and skipped.
                     STOKID = DataLayer.SQLInt64("SELECT TOP 1 SSB.STOK FROM STOK_STOK_BIRIM SSB INNER JOIN STOK_BARKOD BAR ON BAR.STOK_STOK_BIRIM=SSB.ID WHERE BAR.BARKOD='" + brk.Replace("'", "''") + "'", -1, ErpProgram.dbInfo);
                     if (STOKID > -1)
                     {
                         long STOKGRUP = StokGrupKaydet(satir, ref TXT);
                         long STOKMARKA = -1;
-                        string xmarka = DegerGetir(stokMarka, satir);
+                        string xmarka = DegerGetir(stokMarka, satir, true);
                         // A brand cell holding the literal text "null" is treated as empty and
                         // leaves the brand unchanged. Any other text goes to StokMarkaEkle.
                         if (xmarka.Trim() != "" & xmarka.Trim() != "null") { STOKMARKA = CLSMARKA.StokMarkaEkle(xmarka); }
@@ -200,14 +200,14 @@ namespace ErpImport
                         // The tax rate must parse as a whole number. For example, "18" becomes a
                         // tax named "Kdv 18" with rate 18. A value like "18.5" or an empty cell
                         // gives -1, and the tax is not changed.
-                        if (!long.TryParse(DegerGetir(stokVergi, satir), out VergiOrani)) VergiOrani = -1;
+                        if (!long.TryParse(DegerGetir(stokVergi, satir, true), out VergiOrani)) VergiOrani = -1;
                         if (VergiOrani > -1) STOKVERGI = CLSVERGI.StokVergiEkle("Kdv " + VergiOrani.ToString(), VergiOrani, VergiOrani, 0, 0);
                         long STOKCINS = -1;
-                        string cins = DegerGetir(stokCinsi, satir);
+                        string cins = DegerGetir(stokCinsi, satir, true);
                         // A type is only looked up by its exact name and is never created. An
                         // unknown name gives -1 and leaves the type as it is.
                         STOKCINS = DataLayer.SQLInt64("SELECT TOP 1 ID FROM STOK_CINSI WHERE AD='" + cins.Replace("'", "''") + "'", -1, ErpProgram.dbInfo);
-                        string adi = DegerGetir(ad, satir);
+                        string adi = DegerGetir(ad, satir, true);
                         // -1 marks "no value", so a negative price, bonus or points value in the
                         // sheet is never written.
                         decimal AlisF = DegerGetirDec(sonAlisFiyat, satir, -1);
@@ -253,6 +253,8 @@ namespace ErpImport
                         sql = sql + " WHERE ID=" + STOKID;
                         DataLayer.SQLCalistir(sql, ErpProgram.dbInfo);
                     }
+                    else
+                        HataYaz(brk + " barkod bulunamadı", ref TXT);
                 }
                 PBAR.Value = 0;
             }

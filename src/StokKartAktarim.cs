@@ -306,7 +306,7 @@ namespace ErpImport
                 {
                     DataGridViewRow SabitSatir = ALAN.SabitSatir;
 
-                    if (ALAN.Kolon == null && (SabitSatir == null || SabitSatir.Cells[2].Value == null) && ALAN.Etiket != "V.BirimÇarpan")
+                    if (ALAN.Kolon.Count == 0 && (SabitSatir == null || SabitSatir.Cells[2].Value == null) && ALAN.Etiket != "V.BirimÇarpan")
                     {
                         HataSay++;
                         HataYaz("Mecburi Alan Boş Olamaz : " + ALAN.Etiket, ref TXT);
@@ -314,7 +314,7 @@ namespace ErpImport
                 }
             }
 
-            OSatirNo = DataLayer.SQLInt32("SELECT TOP 1 CAST(REPLACE(KOD,'" + kod.AlanTablo + "-','') AS BIGINT)+1 FROM CARI WHERE KOD LIKE '" + kod.AlanTablo + "-%' AND ISNUMERIC(REPLACE(KOD,'" + kod.AlanTablo + "-',''))=1 ORDER BY REPLACE(KOD,'" + kod.AlanTablo + "-','') DESC", 0, ErpProgram.dbInfo);
+            OSatirNo = DataLayer.SQLInt32("SELECT TOP 1 CAST(REPLACE(KOD,'" + kod.AlanTablo + "-','') AS BIGINT)+1 FROM STOK WHERE KOD LIKE '" + kod.AlanTablo + "-%' AND ISNUMERIC(REPLACE(KOD,'" + kod.AlanTablo + "-',''))=1 ORDER BY REPLACE(KOD,'" + kod.AlanTablo + "-','') DESC", 0, ErpProgram.dbInfo);
 
             if (HataSay == 0)
             {
@@ -1056,8 +1056,8 @@ namespace ErpImport
             Alanlar VBirimFiyatKdvDahil = new Alanlar(TagKey + ".BirimFiyatKdvDahil", "KDV_DAHILMI", false, "STOK_STOK_BIRIM_FIYAT", "bit", 0, 0, "Dahil", "Dahil|Hariç", TagKey + ".Birim");
             Alanlar VBirimFiyatDoviz = new Alanlar(TagKey + ".BirimFiyatDöviz", "DOVIZ_AD", false, "DOVIZ_AD", "bigint", 0, 0, "1", "DOVIZ_AD", TagKey + ".Birim");
 
-            Alanlar VBirimEtiket = new Alanlar(TagKey + ".EtiketBirim", "FK_ETIKET_BIRIM_ADI", false, "STOK_STOK_BIRIM", "bigint", 0, 0, "", "STOK_BIRIM", "Genel");
-            Alanlar VBirimEtiketBolen = new Alanlar(TagKey + ".EtiketBölen", "FK_ETIKET_BOLENI", true, "STOK_STOK_BIRIM", "decimal", 18, 3, "1", "", "Genel");
+            Alanlar VBirimEtiket = new Alanlar(TagKey + ".EtiketBirim", "FK_ETIKET_BIRIM_ADI", false, "STOK_STOK_BIRIM", "bigint", 0, 0, "", "STOK_BIRIM", TagKey + ".Birim");
+            Alanlar VBirimEtiketBolen = new Alanlar(TagKey + ".EtiketBölen", "FK_ETIKET_BOLENI", true, "STOK_STOK_BIRIM", "decimal", 18, 3, "1", "", TagKey + ".Birim");
 
             VBirimAd.SabitOlamaz = true;
             VBirimCarpan.SabitOlamaz = true;

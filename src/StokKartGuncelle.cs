@@ -156,7 +156,7 @@ namespace ErpImport
                     var SatirDegeri = al.SabitSatir;
                     // A mandatory field passes if it is mapped to a column or has a fixed value in
                     // the third cell of its row; "V.BirimÇarpan" is exempt by label.
-                    if (al.Kolon == null && (SatirDegeri == null || SatirDegeri.Cells[2].Value == null) && al.Etiket != "V.BirimÇarpan")
+                    if (al.Kolon.Count == 0 && (SatirDegeri == null || SatirDegeri.Cells[2].Value == null) && al.Etiket != "V.BirimÇarpan")
                     {
                         HataSay++;
                         HataYaz("Mecburi Alan Boş Olamaz : " + al.Etiket, ref TXT);
@@ -186,9 +186,9 @@ namespace ErpImport
 
                 foreach (DataRow satir in datatbl.Rows)
                 {
-                    string kodd = DegerGetir(kod, satir);
+                    string kodd = DegerGetir(kod, satir, true);
 
-                    // Rows whose stock code has no match get -1 and are skipped, so this template
+                    // Rows whose stock code has no match get -1 and are logged and skipped, so this template
                     // only updates existing cards and never creates them. Single quotes are
                     // doubled to keep the code inside the N'' literal.
                     long StokId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM STOK WHERE KOD=N'" + (kodd ?? "").Replace("'", "''") + "'", -1, ErpProgram.dbInfo);
@@ -201,7 +201,7 @@ namespace ErpImport
                         long StokGrp = StokGrupKaydet(satir, ref TXT);
 
                         long StokMrk = -1;
-                        string StokMrkAdi = DegerGetir(stokMarka, satir);
+                        string StokMrkAdi = DegerGetir(stokMarka, satir, true);
                         // The literal text "null" is treated like an empty cell, so the brand
                         // column is left unchanged instead of creating a brand with that name.
                         if (StokMrkAdi.Trim() != "" && StokMrkAdi != "null")
@@ -214,7 +214,7 @@ namespace ErpImport
                         // The tax column must hold a whole number; it is used as both rates and in
                         // the name, so 18 becomes a tax entry named "Kdv 18". Anything unparsable
                         // leaves STOK_VERGI unchanged.
-                        if (!long.TryParse(DegerGetir(stokVergi, satir), out vergiID))
+                        if (!long.TryParse(DegerGetir(stokVergi, satir, true), out vergiID))
                         {
                             vergiID = -1;
                         }
@@ -224,13 +224,13 @@ namespace ErpImport
                         }
 
                         long sCins = -1;
-                        string CinsAdi = DegerGetir(stokCinsi, satir);
+                        string CinsAdi = DegerGetir(stokCinsi, satir, true);
                         // Unlike the stock code lookup, this literal has no N prefix, and a name
                         // with no match returns -1 so STOK_CINSI is left unchanged.
                         sCins = DataLayer.SQLInt64("SELECT TOP 1 ID FROM STOK_CINSI WHERE AD='" + (CinsAdi ?? "").Replace("'", "''") + "'",-1, ErpProgram.dbInfo); 
 
 
-                        string sADi = DegerGetir(ad, satir);
+                        string sADi = DegerGetir(ad, satir, true);
                         // -1 is the "not supplied" marker for the decimal columns; the updates
                         // below only fire for values above -1, so an explicit 0 is still written.
                         decimal sonAlis = DegerGetirDec(sonAlisFiyat, satir, -1);
@@ -298,6 +298,8 @@ namespace ErpImport
 
                         DataLayer.SQLCalistir(query, ErpProgram.dbInfo);
                     }
+                    else
+                        HataYaz(kodd + " kodlu stok bulunamadı", ref TXT);
 
                 }
                 PBAR.Value = 0;

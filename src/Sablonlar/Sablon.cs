@@ -238,11 +238,13 @@ namespace ErpImport.Sablonlar
                     System.DateTime TARIH;
                     if (System.DateTime.TryParse(SATIR[KOLON.Name].ToString(), out TARIH))
                         return TARIH.ToString("yyyy-MM-dd HH:mm:ss");
-                    else if (Alan.Varsayilan != "Bugün")
+                    else if (Alan.Varsayilan == "Bugün")
                         return System.DateTime.Now.ToString();
                     else
                         return "";
                 }
+                else if (Alan.AlanTipi == "int")
+                    DONEN = int.TryParse(SATIR[KOLON.Name].ToString(), out int INT) ? INT.ToString() : Alan.Varsayilan;
                 else
                     DONEN = Alan.Etiket + "[" + Alan.AlanAdi + "]";
 
@@ -316,7 +318,7 @@ namespace ErpImport.Sablonlar
                     DONEN = Alan.Varsayilan;
                 if (Alan.Zorunlu)
                     DONEN = Alan.Varsayilan;
-                else
+                else if (Alan.AlanTipi != "decimal")
                     DONEN = "null";
             }
             return DONEN;

@@ -77,7 +77,9 @@ namespace ErpImport.Tests
         readonly Timer zamanlayici = new Timer { Interval = 200 };
         public readonly System.Collections.Generic.List<string> Metinler = new System.Collections.Generic.List<string>();
 
-        public Diyaloglar(params Form[] birak)
+        public Diyaloglar(params Form[] birak) : this(DialogResult.None, birak) { }
+
+        public Diyaloglar(DialogResult cevap, params Form[] birak)
         {
             zamanlayici.Tick += (s, e) =>
             {
@@ -87,7 +89,7 @@ namespace ErpImport.Tests
                     string metin = f.Text;
                     foreach (Control c in f.Controls) metin += " " + c.Text;
                     Metinler.Add(metin.Trim());
-                    f.Close();
+                    if (cevap != DialogResult.None) f.DialogResult = cevap; else f.Close();
                     break;
                 }
             };

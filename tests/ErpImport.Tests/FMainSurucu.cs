@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using ErpImport.Sablonlar;
+
+namespace ErpImport.Tests
+{
+    /// <summary>
+    /// Drives FMain the way a user does: a sheet bound to the grid, a template chosen in the combo,
+    /// columns mapped from the context menu, fixed values typed in the grid, the import started.
+    /// </summary>
+    sealed class FMainSurucu : IDisposable
+    {
+        public readonly FMain Pencere;
+
+        public FMainSurucu()
+        {
+            Pencere = new FMain();
+            Pencere.Show();
+        }
+
+        public T Alan<T>(string ad) => (T)typeof(FMain).GetField(ad, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Pencere);
+        public object Cagir(string metod, params object[] parametreler) =>
+            typeof(FMain).GetMethod(metod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Pencere, parametreler);
+
+        public DataGridView Grid => Alan<DataGridView>("GRDExcel");
+        public DataGridView Sabitler => Alan<DataGridView>("GRDSabit");
+        public TextBox Log => Alan<TextBox>("TXTKayit");
+        public Sablon Aktif => Alan<Sablon>("AktifSablon");
+
+        /// <summary>A sheet as IExcelFile gives it: columns typed object, the first row as names.</summary>
+        public static DataTable Sayfa(string[] kolonlar, params object[][] satirlar)
+        {
+            DataTable Tablo = new DataTable("Sayfa1");
+            foreach (string K in kolonlar) Tablo.Columns.Add(K, typeof(object));
+            foreach (object[] S in satirlar) Tablo.Rows.Add(S);
+            return Tablo;
+        }
+
+        public void SayfaSec(DataTable Tablo)
+        {
+            DataSet DS = new DataSet();
+            DS.Tables.Add(Tablo);
+            typeof(FMain).GetField("DS", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Pencere, DS);
+            Alan<ComboBox>("comboExcelSayfa").DataSource = new List<string> { Tablo.TableName };
+        }
+
+        public void SablonSec(string Ad)
+        {
+            ComboBox Combo = Alan<ComboBox>("comboSablon");
+            Combo.SelectedItem = Combo.Items.Cast<Sablon>().First(S => S.SablonAdi == Ad);
+        }
+
+        public void Esle(string Etiket, string Kolon)
+        {
+            Alanlar A = Aktif.GetAlan(Etiket) ?? throw new ArgumentException(Etiket);
+            Grid.CurrentCell = Grid.Rows[0].Cells[Kolon];
+            Cagir("MenuyeTikla", A.Menu, EventArgs.Empty);
+        }
+
+        public void Sabit(string Etiket, object Deger) => Aktif.GetAlan(Etiket).SabitSatir.Cells[2].Value = Deger;
+
+        public void Parametre(string Etiket, bool Deger) => Aktif.Parametreler.First(P => P.Etiket == Etiket).ParamObje.Checked = Deger;
+
+        /// <summary>Aktarım Başlat, answering "Evet" to its question.</summary>
+        public string Aktar()
+        {
+            Log.Text = "";
+            using (new Diyaloglar(DialogResult.Yes, Pencere))
+                Cagir("btnExcelAktar_Click", null, EventArgs.Empty);
+            return Log.Text;
+        }
+
+        public void Dispose() => Pencere.Dispose();
+    }
+}
