@@ -827,6 +827,7 @@ namespace ErpImport
                     NDC.ColumnName = "Kopya-" + DC.ColumnName.ToString();
                     NDC.DataType = DC.DataType;
                     DT.Columns.Add(NDC);
+                    if (!GRDExcel.Columns.Contains(NDC.ColumnName)) GRDExcel.Columns.Add(new DataGridViewTextBoxColumn { Name = NDC.ColumnName, DataPropertyName = NDC.ColumnName });
 
                     foreach (DataRow DRow in DT.Rows)
                     {
@@ -868,7 +869,7 @@ namespace ErpImport
         }
 
         /// <summary>
-        /// Removing the grid row only marks the bound DataRow as Deleted. The loop then removes
+        /// Deleting the bound row only marks a loaded DataRow as Deleted. The loop then removes
         /// that row from the table. It returns at once because only one row is affected, and
         /// because the collection has just changed under the foreach.
         /// </summary>
@@ -878,7 +879,8 @@ namespace ErpImport
             {
                 if (GRDExcel.CurrentRow != null && MessageBox.Show("Seçili satır silinsin mi?", "Silme Onayı", MessageBoxButtons.YesNo) == DialogResult.Yes)
                 {
-                    GRDExcel.Rows.Remove(GRDExcel.CurrentRow);
+                    // Deleted through the bound row: Mono's grid would remove only its own row.
+                    ((DataRowView)GRDExcel.CurrentRow.DataBoundItem).Delete();
                     DataTable DT = (DataTable)GRDExcel.DataSource;
                     foreach (DataRow DR in DT.Rows)
                     {
@@ -929,6 +931,8 @@ namespace ErpImport
                 DataColumn DC = new DataColumn(YeniAdi, System.Type.GetType("System.String"));
                 DC.DefaultValue = "";
                 DT.Columns.Add(DC);
+                // Mono's grid does not add a column for a table column added after binding.
+                if (!GRDExcel.Columns.Contains(YeniAdi)) GRDExcel.Columns.Add(new DataGridViewTextBoxColumn { Name = YeniAdi, DataPropertyName = YeniAdi });
 
                 GRDExcel.Columns[YeniAdi].DisplayIndex = kolIndex;
             }

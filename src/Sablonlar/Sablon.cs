@@ -581,7 +581,7 @@ namespace ErpImport.Sablonlar
                     str += ALAN.SabitSatir.Cells[2].Value;
                 else
                     str += "--";
-                AYARLAR.AppendLine(str);
+                AYARLAR.Append(str).Append("\r\n"); // CRLF as on Windows: KullaniciAyarUygula splits on it
             }
       
             var id = DataLayer.SQLInt64("SELECT TOP 1 ID FROM VERI_IMPORT_AYARLARI WHERE AD='" + TirnakKacir(ayaradi) + "' AND SABLON='" + TirnakKacir(this.sablonAdi) + "'", -1, ErpProgram.dbInfo);

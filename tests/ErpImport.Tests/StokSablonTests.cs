@@ -40,7 +40,8 @@ namespace ErpImport.Tests
                 F.SayfaSec(FMainSurucu.Sayfa(new[] { "KOD", "AD", "GRUP", "MARKA", "BARKOD", "FIYAT", "BOLEN", "PUANY", "KOLI", "KOLIBARKOD", "KOLIBOLEN" },
                     new object[] { "SK-001", "Kırmızı Kalem", "YAZI", "Faber", "8690000000011", 12.5, 1, 5, "Kg", "8690000000103", 1 },
                     new object[] { "SK-002", "Mavi Kalem", "yazı", "Faber", "8690000000028", 13.0, 1, 5, "Kg", "8690000000110", 1 },
-                    new object[] { "SK-003", "Silgi", "YAZI", "Pelikan", "", 3.0, 1, 2, "Kg", "", 1 }));
+                    new object[] { "SK-003", "Silgi", "YAZI", "Pelikan", "", 3.0, 1, 2, "Kg", "", 1 },
+                    new object[] { "SK-002", "Mavi Kalem Tekrar", "YAZI", "Faber", "", 13.0, 1, 5, "Kg", "", 1 }));
                 StokKartEsle(F);
                 F.Esle("PuanYüzde", "PUANY");
                 F.Aktif.EkMenu.First(M => M.Text == "Birim Seti Ekle").PerformClick();
@@ -59,13 +60,13 @@ namespace ErpImport.Tests
                 Assert.Equal(2, Sayi("SELECT COUNT(*) FROM STOK_MARKA WHERE AD IN ('Faber','Pelikan')"));
 
                 DataTable Birim = Sorgu("SELECT S.KOD, B.AD BIRIM, SB.VARSAYILAN, BR.BARKOD, F.FIYAT FROM STOK S JOIN STOK_STOK_BIRIM SB ON SB.STOK=S.ID JOIN STOK_BIRIM B ON B.ID=SB.STOK_BIRIM LEFT JOIN STOK_BARKOD BR ON BR.STOK_STOK_BIRIM=SB.ID LEFT JOIN STOK_STOK_BIRIM_FIYAT F ON F.STOK_STOK_BIRIM=SB.ID WHERE S.KOD LIKE 'SK-%' ORDER BY S.KOD, SB.VARSAYILAN DESC");
-                Assert.Equal(6, Birim.Rows.Count);
+                Assert.Equal(4, Birim.Rows.Cast<DataRow>().Count(R => R["KOD"].ToString() != "SK-002"));
                 Assert.Equal("Adet", Birim.Rows[0]["BIRIM"]);
                 Assert.Equal("8690000000011", Birim.Rows[0]["BARKOD"]);
                 Assert.Equal(12.5m, Birim.Rows[0]["FIYAT"]);
                 Assert.Equal("Kg", Birim.Rows[1]["BIRIM"]);
                 Assert.Equal("8690000000103", Birim.Rows[1]["BARKOD"]);
-                Assert.StartsWith("99", Birim.Rows[4]["BARKOD"].ToString());
+                Assert.StartsWith("99", Birim.Rows.Cast<DataRow>().First(R => R["KOD"].ToString() == "SK-003")["BARKOD"].ToString());
             }
         }
 

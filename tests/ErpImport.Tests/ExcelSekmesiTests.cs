@@ -1,0 +1,131 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using ErpImport.Sablonlar;
+using Xunit;
+
+namespace ErpImport.Tests
+{
+    [Collection("StandIn")]
+    public class ExcelSekmesiTests
+    {
+        public ExcelSekmesiTests(StandIn sunucu) { sunucu.Baglan(); }
+
+        [Fact]
+        public void KolonAraclari_EkleCogaltSilBarkodUret()
+        {
+            using (FMainSurucu F = new FMainSurucu())
+            {
+                DataTable Sayfa = FMainSurucu.Sayfa(new[] { "A", "B" },
+                    new object[] { "x", "1" }, new object[] { "", "2" }, new object[] { "y", "3" }, new object[] { "z", "4" });
+                F.SayfaSec(Sayfa);
+                F.SablonSec("Stok Kart Aktarımı");
+                F.Grid.CurrentCell = F.Grid.Rows[0].Cells["A"];
+
+                F.Cagir("KolonEkle", null, EventArgs.Empty);
+                Assert.True(Sayfa.Columns.Contains("YENIKOLON2"));
+                F.Cagir("KolonCogalt", null, EventArgs.Empty);
+                Assert.Equal("y", Sayfa.Rows[2]["Kopya-A"]);
+
+                using (new Diyaloglar(DialogResult.Yes, F.Pencere))
+                    F.Cagir("BosSatirSil", null, EventArgs.Empty);
+                Assert.Equal(3, Sayfa.Rows.Count);
+
+                F.Grid.CurrentCell = F.Grid.Rows[0].Cells["B"];
+                using (new Diyaloglar(DialogResult.Yes, F.Pencere))
+                    F.Cagir("SatirSil", null, EventArgs.Empty);
+                Assert.Equal(new[] { "3", "4" }, Sayfa.Rows.Cast<DataRow>().Select(R => R["B"].ToString()));
+
+                DataLayer.SQLCalistir("INSERT INTO STOK_BARKOD (ID, BARKOD) VALUES (900001, '9990000004562')", ErpProgram.dbInfo);
+                F.Grid.CurrentCell = F.Grid.Rows[0].Cells["YENIKOLON2"];
+                using (new Diyaloglar(DialogResult.Yes, F.Pencere))
+                    F.Cagir("BarkodUret", null, EventArgs.Empty);
+                long Son = DataLayer.SQLInt64("SELECT MAX(CAST(SUBSTRING(BARKOD,1,12) AS BIGINT)) FROM STOK_BARKOD WHERE BARKOD LIKE '99%'", 0, ErpProgram.dbInfo);
+                Assert.Equal((Son + 1).ToString() + F.Pencere.CheckDigit((Son + 1).ToString()), Sayfa.Rows[0]["YENIKOLON2"]);
+                Assert.Equal((Son + 2).ToString() + F.Pencere.CheckDigit((Son + 2).ToString()), Sayfa.Rows[1]["YENIKOLON2"]);
+            }
+        }
+
+        [Fact]
+        public void KullaniciAyari_KaydetUygulaSil_AktarimSonAktarimiSaklar()
+        {
+            using (FMainSurucu F = new FMainSurucu())
+            {
+                F.SayfaSec(FMainSurucu.Sayfa(new[] { "KOD", "AD", "GRUP", "BOLEN" }, new object[] { "KA-001", "Ayar Ürünü", "AYAR", 1 }));
+                F.SablonSec("Stok Kart Aktarımı");
+                F.Esle("StokKodu", "KOD");
+                F.Esle("StokAdı", "AD");
+                F.Sabit("StokVergi", 1022L);
+                using (new Diyaloglar(DialogResult.OK, F.Pencere))
+                    F.Cagir("cmYeniKullaniciAyar_Click", null, EventArgs.Empty);
+                Assert.Equal(1, StokSablonTests.Sayi("SELECT COUNT(*) FROM VERI_IMPORT_AYARLARI WHERE AD='Yeni' AND SABLON='Stok Kart Aktarımı'"));
+
+                using (new Diyaloglar(DialogResult.Yes, F.Pencere))
+                    F.Cagir("cmTumAlanTemizle_Click", null, EventArgs.Empty);
+                Assert.Empty(F.Aktif.GetAlan("StokKodu").Kolon);
+                F.Sabit("StokVergi", 1021L);
+
+                Assert.Contains("StokKodu|[KOD]|", DataLayer.SQLString("SELECT AYARLAR FROM VERI_IMPORT_AYARLARI WHERE AD='Yeni'", "", ErpProgram.dbInfo));
+                ToolStripMenuItem Ayar = F.Alan<ToolStripMenuItem>("kaAna").DropDownItems.OfType<ToolStripMenuItem>().First(M => M.Name == "Ka1" && M.Text == "Yeni");
+                F.Cagir("kullaniciAyarSec", Ayar, EventArgs.Empty);
+                Assert.Equal("KOD", F.Aktif.GetAlan("StokKodu").Kolon.Single().Name);
+                Assert.Equal("AD", F.Aktif.GetAlan("StokAdı").Kolon.Single().Name);
+                Assert.Equal(1022L, Convert.ToInt64(F.Aktif.GetAlan("StokVergi").SabitSatir.Cells[2].Value));
+
+                F.Esle("StokGrubu", "GRUP");
+                F.Esle("V.EtiketBölen", "BOLEN");
+                using (new Diyaloglar(DialogResult.OK, F.Pencere))
+                    F.Cagir("cmKullaniciAyarKaydet_Click", null, EventArgs.Empty);
+                Assert.Contains("[GRUP]", DataLayer.SQLString("SELECT AYARLAR FROM VERI_IMPORT_AYARLARI WHERE AD='Yeni'", "", ErpProgram.dbInfo));
+
+                F.Aktar();
+                Assert.Equal(1, StokSablonTests.Sayi("SELECT COUNT(*) FROM STOK WHERE KOD='KA-001' AND STOK_VERGI=1022"));
+                Assert.Contains("[KOD]", DataLayer.SQLString("SELECT AYARLAR FROM VERI_IMPORT_AYARLARI WHERE AD='Son Aktarım' AND SABLON='Stok Kart Aktarımı'", "", ErpProgram.dbInfo));
+
+                using (new Diyaloglar(DialogResult.Yes, F.Pencere))
+                    F.Cagir("cmKullaniciAyarSil_Click", null, EventArgs.Empty);
+                Assert.Equal(0, StokSablonTests.Sayi("SELECT COUNT(*) FROM VERI_IMPORT_AYARLARI WHERE AD='Yeni'"));
+            }
+        }
+
+        [Fact]
+        public void DegerGetir_AlanTipineGore()
+        {
+            StokKartAktarim S = new StokKartAktarim();
+            DataGridView Grid = new DataGridView();
+            DataTable Sayfa = FMainSurucu.Sayfa(new[] { "AD", "PUAN", "FIYAT", "AKTIF", "TARIH", "MARKA" },
+                new object[] { "O'Neil", "7", "12.5", "Evet", "2026-05-04", "DegerMarka" });
+            using (Form Pencere = new Form())
+            {
+                Pencere.Controls.Add(Grid);
+                Pencere.Show();
+                Grid.DataSource = Sayfa;
+                foreach (var (Etiket, Kolon) in new[] { ("StokAdı", "AD"), ("PuanYüzde", "PUAN"), ("Prim", "FIYAT"), ("SerinoZorunlu", "AKTIF"), ("SonAlışTarih", "TARIH"), ("StokMarka", "MARKA") })
+                    S.GetAlan(Etiket).KolonEkle(Grid.Columns[Kolon]);
+                DataRow R = Sayfa.Rows[0];
+
+                Assert.Equal("'O''Neil'", S.DegerGetir(S.GetAlan("StokAdı"), R));
+                Assert.Equal("7", S.DegerGetir(S.GetAlan("PuanYüzde"), R));
+                Assert.Equal("12.5000000", S.DegerGetir(S.GetAlan("Prim"), R));
+                Assert.Equal("1", S.DegerGetir(S.GetAlan("SerinoZorunlu"), R));
+                Assert.Equal("2026-05-04 00:00:00", S.DegerGetir(S.GetAlan("SonAlışTarih"), R));
+                long Marka = long.Parse(S.DegerGetir(S.GetAlan("StokMarka"), R));
+                Assert.Equal("DegerMarka", DataLayer.SQLString("SELECT AD FROM STOK_MARKA WHERE ID=" + Marka, "", ErpProgram.dbInfo));
+
+                Assert.Equal("0", S.DegerGetir(S.GetAlan("SonAlışFiyat"), R));
+                Assert.Equal("null", S.DegerGetir(S.GetAlan("RafÖmrü"), R));
+                Assert.Equal("null", S.DegerGetir(S.GetAlan("SonAlışKur"), R));
+                Assert.Equal("7", S.DegerGetir(S.GetAlan("PuanYüzde"), R, true));
+            }
+        }
+
+        [Fact]
+        public void CheckDigit_Ean13()
+        {
+            Sablon S = new Sablon();
+            Assert.Equal("2", S.CheckDigit("999000000001"));
+            Assert.Equal("1", S.CheckDigit("400638133393"));
+        }
+    }
+}
