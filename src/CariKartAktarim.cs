@@ -237,7 +237,7 @@ namespace ErpImport
                 if (A.Zorunlu)
                 {
                     System.Windows.Forms.DataGridViewRow R = A.SabitSatir;
-                    if ((A.Kolon == null & (R == null || R.Cells[2].Value == null)) & A.Etiket != "V.BirimÇarpan")
+                    if ((A.Kolon.Count == 0 & (R == null || R.Cells[2].Value == null)) & A.Etiket != "V.BirimÇarpan" & A.Gorunur)
                     {
                         HataSay += 1;
                         HataYaz("Mecburi Alan Boş Olamaz : " + A.Etiket, ref TXT);
@@ -492,7 +492,7 @@ namespace ErpImport
             string Ist = DegerGetir(istihbarat, SATIR);
             if (Ist != null && (Ist.Trim() != "" & Ist.Trim().ToUpper() != "NULL") & Ist.Trim().ToUpper() != "'NULL'")
             {
-                if (!DataLayer.SQLCalistir("INSERT INTO ISTIHBARAT (ID,AD)" + " VALUES (" + RCariId + ",'" + "<!DOCTYPE html PUBLIC \"-//W3C//DTD XHTML 1.0 Transitional//EN\" \"http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd\">  <html xmlns=\"http://www.w3.org/1999/xhtml\">   <head>    <meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\" /><title>    </title>    <style type=\"text/css\">     .cs95E872D0{text-align:left;text-indent:0pt;margin:0pt 0pt 0pt 0pt}     .cs1B16EEB5{color:#000000;background-color:transparent;font-family:Calibri;font-size:11pt;font-weight:normal;font-style:normal;}    </style>   </head>   <body>    <p class=\"cs95E872D0\"><span class=\"cs1B16EEB5\">" + DataLayer.TirnakTemizle(Ist).Trim().Replace("'", "''").Replace("\r\n", "<br/>") + "</span></p></body>" + "  </html>')", ErpProgram.dbInfo))
+                if (!DataLayer.SQLCalistir("INSERT INTO ISTIHBARAT (ID,AD)" + " VALUES (" + RCariId + ",'" + "<!DOCTYPE html PUBLIC \"-//W3C//DTD XHTML 1.0 Transitional//EN\" \"http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd\">  <html xmlns=\"http://www.w3.org/1999/xhtml\">   <head>    <meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\" /><title>    </title>    <style type=\"text/css\">     .cs95E872D0{text-align:left;text-indent:0pt;margin:0pt 0pt 0pt 0pt}     .cs1B16EEB5{color:#000000;background-color:transparent;font-family:Calibri;font-size:11pt;font-weight:normal;font-style:normal;}    </style>   </head>   <body>    <p class=\"cs95E872D0\"><span class=\"cs1B16EEB5\">" + DataLayer.TirnakTemizle(Ist).Trim().Replace("\r\n", "<br/>") + "</span></p></body>" + "  </html>')", ErpProgram.dbInfo))
                 {
                     return false;
                 }
@@ -510,7 +510,7 @@ namespace ErpImport
             string Acik = DegerGetir(aciklama, SATIR);
             if (Acik != null && (Acik.Trim() != "" & Acik.Trim().ToUpper() != "NULL") & Acik.Trim().ToUpper() != "'NULL'")
             {
-                if (!DataLayer.SQLCalistir("INSERT INTO KART_ACIKLAMA (ID,AD,TARIH) VALUES (" + RCariId + ",'" + "<!DOCTYPE html PUBLIC \"-//W3C//DTD XHTML 1.0 Transitional//EN\" \"http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd\">  <html xmlns=\"http://www.w3.org/1999/xhtml\">   <head>    <meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\" /><title>    </title>    <style type=\"text/css\">     .cs95E872D0{text-align:left;text-indent:0pt;margin:0pt 0pt 0pt 0pt}     .cs1B16EEB5{color:#000000;background-color:transparent;font-family:Calibri;font-size:11pt;font-weight:normal;font-style:normal;}    </style>   </head>   <body>    <p class=\"cs95E872D0\"><span class=\"cs1B16EEB5\">" + DataLayer.TirnakTemizle(Acik).Trim().Replace("'", "''").Replace("\r\n", "<br/>") + "</span></p></body>" + "  </html>',GETDATE())", ErpProgram.dbInfo))
+                if (!DataLayer.SQLCalistir("INSERT INTO KART_ACIKLAMA (ID,AD,TARIH) VALUES (" + RCariId + ",'" + "<!DOCTYPE html PUBLIC \"-//W3C//DTD XHTML 1.0 Transitional//EN\" \"http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd\">  <html xmlns=\"http://www.w3.org/1999/xhtml\">   <head>    <meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\" /><title>    </title>    <style type=\"text/css\">     .cs95E872D0{text-align:left;text-indent:0pt;margin:0pt 0pt 0pt 0pt}     .cs1B16EEB5{color:#000000;background-color:transparent;font-family:Calibri;font-size:11pt;font-weight:normal;font-style:normal;}    </style>   </head>   <body>    <p class=\"cs95E872D0\"><span class=\"cs1B16EEB5\">" + DataLayer.TirnakTemizle(Acik).Trim().Replace("\r\n", "<br/>") + "</span></p></body>" + "  </html>',GETDATE())", ErpProgram.dbInfo))
                 {
                     return false;
                 }
@@ -532,7 +532,7 @@ namespace ErpImport
             DateTime.TryParse(Dogum, out dD);
             var dE = default(DateTime);
             DateTime.TryParse(Evlilik, out dE);
-            if (KartNo.Equals("") & dE.Equals(DateTime.MinValue) & dD.Equals(DateTime.MinValue))
+            if ((KartNo.Equals("null") | KartNo.Equals("''")) & dE.Equals(DateTime.MinValue) & dD.Equals(DateTime.MinValue))
             {
                 return false;
             }
@@ -577,7 +577,7 @@ namespace ErpImport
             }
             else
             {
-                if (!DataLayer.SQLCalistir("UPDATE CARI_PERAKENDE SET KARTNO=" + KartNo + ", DOGUM_GUNU=" + Dogum + ",EVLILIKGUNU=" + Evlilik + " WHERE ID=" + ReID, ErpProgram.dbInfo))
+                if (!DataLayer.SQLCalistir("UPDATE CARI_PERAKENDE SET KARTNO=" + KartNo + ", DOGUMGUNU=" + Dogum + ",EVLILIKGUNU=" + Evlilik + " WHERE ID=" + ReID, ErpProgram.dbInfo))
                 {
                     return false;
                 }
@@ -647,7 +647,7 @@ namespace ErpImport
             Alanlar TelefonCepk = new Alanlar(ID + ".TelefonCep", "TELEFON_CEP", true, "CARI_ADRES", "nvarchar", 15, 0, "", "", ID + ".Adres");
             Alanlar Faksk = new Alanlar(ID + ".Faks", "FAX", true, "CARI_ADRES", "nvarchar", 15, 0, "", "", ID + ".Adres");
             Alanlar EMailk = new Alanlar(ID + ".EMail", "EMail", true, "CARI_ADRES", "nvarchar", 150, 0, "", "", ID + ".Adres");
-            Alanlar Gunk = new Alanlar(ID + ".Gün", "GUN", true, "CARI_ADRES", "Bigint", 0, 0, "", "GUN", ID + ".Adres");
+            Alanlar Gunk = new Alanlar(ID + ".Gün", "GUN", true, "CARI_ADRES", "bigint", 0, 0, "", "GUN", ID + ".Adres");
             Adresv.SabitOlamaz = true;
             Yetkilik.SabitOlamaz = true;
             Enlemk.SabitOlamaz = true;

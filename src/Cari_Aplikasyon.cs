@@ -36,7 +36,7 @@ namespace ErpImport
                 if (item.Zorunlu)
                 {
                     DataGridViewRow sbtSatir = item.SabitSatir;
-                    if (item.Kolon == null & (sbtSatir == null || sbtSatir.Cells[2].Value == null ) & item.Etiket != "V.BirimÇarpan")
+                    if (item.Kolon.Count == 0 & (sbtSatir == null || sbtSatir.Cells[2].Value == null ) & item.Etiket != "V.BirimÇarpan")
                     {
                         HataSay++;
                         HataYaz("Mecburi Alan Boş Olamaz : " + item.Etiket, ref TXT);
@@ -152,7 +152,7 @@ namespace ErpImport
                 if (item.Zorunlu)
                 {
                     DataGridViewRow sbtSatir = item.SabitSatir;
-                    if (item.Kolon == null & (sbtSatir == null || sbtSatir.Cells[2].Value == null) & item.Etiket != "V.BirimÇarpan")
+                    if (item.Kolon.Count == 0 & (sbtSatir == null || sbtSatir.Cells[2].Value == null) & item.Etiket != "V.BirimÇarpan")
                     {
                         HataSay++;
                         HataYaz("Mecburi Alan Boş Olamaz : " + item.Etiket, ref TXT);
@@ -173,7 +173,7 @@ namespace ErpImport
                     DateTime dtVade;
                     if (!DateTime.TryParse(DegerGetir(vade, row), out dtVade)) { dtVade = DateTime.Now.Date;}
                     string txdovizAd = DegerGetir(dovizAd, row);
-                    long dovId = DataLayer.IdBulDataTable(TbDoviz, "AD='" + txdovizAd.Replace("TL", "TRY").Replace("$", "USD").Replace("€", "EUR")+"'");
+                    long.TryParse(txdovizAd, out long dovId);
                     if (dovId < 1)
                     {
                         dovId = 1;
@@ -227,7 +227,7 @@ namespace ErpImport
                         }
                         if (finans_detayId > 0)
                         {
-                            long TaksitId = DataLayer.SQLInt64($"SELECT TOP 1 ID FROM TAKSIT WHERE FINANS_DETAY={finans_detayId.ToString()} AND VADE_TARIHI='{dtVade.ToString("yyyy-MM-dd")}' AND TUTAR={DataLayer.RakamSQL(tutarDegeri)} AND ACIKLAMA='ERP Import Taksit Aktarım'", -1L, ErpProgram.dbInfo);
+                            long TaksitId = DataLayer.SQLInt64($"SELECT TOP 1 ID FROM TAKSIT WHERE FINANS_DETAY={finans_detayId.ToString()} AND VADE_TARIHI='{dtVade.ToString("yyyy-MM-dd")}' AND TUTAR={DataLayer.RakamSQL(tutarDegeri)} AND AD='ERP Import Taksit Aktarım'", -1L, ErpProgram.dbInfo);
                             if (TaksitId == -1L)
                             {
                                 TaksitId = DataLayer.SQLSequences("TAKSIT", ErpProgram.dbInfo);
@@ -241,6 +241,7 @@ namespace ErpImport
                             }
                         }
                     }
+                    else if (cariId <= 0) HataYaz("Cari Bulunamadı...! Kod = " + txKod, ref TXT);
                 }
                 DataLayer.SQLCalistir("UPDATE F SET F.TUTAR=COALESCE(ABS((SELECT SUM(TUTAR*YON) FROM TAKSIT WHERE FINANS_DETAY=F.ID)),0) FROM FINANS_DETAY F WHERE F.ACIKLAMA='ERP Import Taksit Aktarım'", ErpProgram.dbInfo);
             }

@@ -98,6 +98,7 @@ sealed class Translator
                 BinaryExpression b => b.BinaryExpressionType == BinaryExpressionType.Add,
                 BooleanComparisonExpression or InPredicate or NamedTableReference or SchemaObjectName or OdbcFunctionCall => true,
                 NextValueForExpression => true,
+                UpdateSpecification u => u.FromClause != null,
                 _ => false,
             };
             if (!rewrite || node.FirstTokenIndex < 0) return;
@@ -204,11 +205,51 @@ sealed class Translator
                 }
             case SchemaObjectName s:
                 return ObjectName(s);
+            case UpdateSpecification u:
+                return UpdateFrom(u);
             case NextValueForExpression n:
                 return "tsql_nextval('" + n.SequenceName.BaseIdentifier.Value + "')";
             default:
                 return Emit(node.FirstTokenIndex, node.LastTokenIndex);
         }
+    }
+
+    /// <summary>
+    /// UPDATE alias SET alias.col=... FROM table alias [JOIN ...] WHERE ...: SQLite names the target
+    /// table in UPDATE, takes the other tables in FROM and the first join's condition in WHERE.
+    /// </summary>
+    string UpdateFrom(UpdateSpecification u)
+    {
+        string target = ((NamedTableReference)u.Target).SchemaObject.BaseIdentifier.Value;
+        var items = new List<(TableReference Table, BooleanExpression On, QualifiedJoinType Type)>();
+        void Flatten(TableReference t)
+        {
+            if (t is QualifiedJoin q)
+            {
+                Flatten(q.FirstTableReference);
+                items.Add((q.SecondTableReference, q.SearchCondition, q.QualifiedJoinType));
+            }
+            else items.Add((t, null, QualifiedJoinType.Inner));
+        }
+        Flatten(u.FromClause.TableReferences[0]);
+        var first = items[0].Table as NamedTableReference;
+        if (first == null || !((first.Alias?.Value ?? first.SchemaObject.BaseIdentifier.Value).Equals(target, StringComparison.OrdinalIgnoreCase)))
+            throw new SqlError(4104, "UPDATE ... FROM: the updated table must come first in FROM.");
+        var sb = new StringBuilder("UPDATE " + ObjectName(first.SchemaObject) + " AS " + Quote(target) + " SET ");
+        sb.Append(string.Join(", ", u.SetClauses.OfType<AssignmentSetClause>().Select(a =>
+            Quote(a.Column.MultiPartIdentifier.Identifiers.Last().Value) + " = " + Emit(a.NewValue))));
+        var conditions = new List<string>();
+        var from = new List<string>();
+        for (int i = 1; i < items.Count; i++)
+        {
+            if (i == 1) { from.Add(Emit(items[i].Table)); conditions.Add("(" + Emit(items[i].On) + ")"); }
+            else from.Add((items[i].Type == QualifiedJoinType.LeftOuter ? " LEFT JOIN " : " JOIN ") + Emit(items[i].Table) + " ON " + Emit(items[i].On));
+        }
+        foreach (var other in u.FromClause.TableReferences.Skip(1)) from.Add(", " + Emit(other));
+        if (from.Count > 0) sb.Append(" FROM ").Append(string.Concat(from));
+        if (u.WhereClause != null) conditions.Add("(" + Emit(u.WhereClause.SearchCondition) + ")");
+        if (conditions.Count > 0) sb.Append(" WHERE ").Append(string.Join(" AND ", conditions));
+        return sb.ToString();
     }
 
     string ObjectName(SchemaObjectName name)

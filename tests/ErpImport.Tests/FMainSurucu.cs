@@ -61,6 +61,22 @@ namespace ErpImport.Tests
             Cagir("MenuyeTikla", A.Menu, EventArgs.Empty);
         }
 
+        /// <summary>Clicks an extra menu item of the template, then hovers the fixed grid, which adds the new fields' rows.</summary>
+        public void EkMenu(string Metin)
+        {
+            ToolStripMenuItem Oge = Aktif.EkMenu.First(M => M.Text == Metin);
+            Cagir("CmenuSablon_ItemClicked", Alan<ContextMenuStrip>("cmenuSablon"), new ToolStripItemClickedEventArgs(Oge));
+            Oge.PerformClick();
+            Cagir("GRDSabit_MouseHover", Sabitler, EventArgs.Empty);
+        }
+
+        /// <summary>Maps every sheet column that bears a field's label to that field.</summary>
+        public void HepsiniEsle()
+        {
+            foreach (DataGridViewColumn K in Grid.Columns.Cast<DataGridViewColumn>().ToList())
+                if (Aktif.GetAlan(K.Name) != null) Esle(K.Name, K.Name);
+        }
+
         public void Sabit(string Etiket, object Deger) => Aktif.GetAlan(Etiket).SabitSatir.Cells[2].Value = Deger;
 
         public void Parametre(string Etiket, bool Deger) => Aktif.Parametreler.First(P => P.Etiket == Etiket).ParamObje.Checked = Deger;

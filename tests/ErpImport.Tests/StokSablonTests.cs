@@ -44,7 +44,7 @@ namespace ErpImport.Tests
                     new object[] { "SK-002", "Mavi Kalem Tekrar", "YAZI", "Faber", "", 13.0, 1, 5, "Kg", "", 1 }));
                 StokKartEsle(F);
                 F.Esle("PuanYüzde", "PUANY");
-                F.Aktif.EkMenu.First(M => M.Text == "Birim Seti Ekle").PerformClick();
+                F.EkMenu("Birim Seti Ekle");
                 F.Esle("1.BirimAdı", "KOLI");
                 F.Esle("1.Barkod", "KOLIBARKOD");
                 F.Esle("1.EtiketBölen", "KOLIBOLEN");

@@ -1,0 +1,204 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace ErpImport.Tests
+{
+    [Collection("StandIn")]
+    public class CariSablonTests
+    {
+        public CariSablonTests(StandIn sunucu) { sunucu.Baglan(); }
+
+        static DataTable Sorgu(string Sql) => StokSablonTests.Sorgu(Sql);
+        static long Sayi(string Sql) => StokSablonTests.Sayi(Sql);
+
+        static readonly string[] AdresKolonlari = { "V.Adres", "V.Sehir", "V.Ilce", "V.Yetkili", "V.Enlem", "V.Boylam", "V.Telefon", "V.TelefonCep", "V.Faks", "V.EMail" };
+
+        /// <summary>The mandatory card terms a user types into the fixed-value grid.</summary>
+        static void CariSabitleri(FMainSurucu F)
+        {
+            foreach (string Etiket in new[] { "Vade", "VadeFarkı", "RiskLimiti", "TaksitGünü", "TaksitKesimGünü", "TaksitSayısı" })
+                F.Sabit(Etiket, "0");
+            F.Sabit("V.AdresAdı", "İŞ");
+        }
+
+        static string CariKartAktar(string[] Kolonlar, params object[][] Satirlar)
+        {
+            using (FMainSurucu F = new FMainSurucu())
+            {
+                F.SayfaSec(FMainSurucu.Sayfa(Kolonlar, Satirlar));
+                F.SablonSec("Cari Kart Aktarımı");
+                F.HepsiniEsle();
+                CariSabitleri(F);
+                return F.Aktar();
+            }
+        }
+
+        [Fact]
+        public void CariKartAktarimi_GrupAdresBakiyePerakendeYazar()
+        {
+            string[] Kolonlar = new[] { "CariKartKodu", "Cari Adı", "CariGrubu", "Devir Bakiye", "İstihbarat", "Perakende KartNo" }.Concat(AdresKolonlari).ToArray();
+            string Log = CariKartAktar(Kolonlar,
+                new object[] { "CK-001", "Ayşe'nin Dükkanı", "BAYİLER", 150.5, "Ayşe'nin notu", "", "Moda Cad. 1", "İstanbul", "Kadıköy", "Ayşe", "40.9", "29.0", "5321234567", "5321234568", "", "a@ornek.com" },
+                new object[] { "CK-002", "Mehmet Ticaret", "BAYİLER", -20.0, "", "K-778", "Kızılay", "ANKARA", "Yok İlçe", "Mehmet", "", "", "", "", "", "" },
+                new object[] { "CK-003", "Üç Ltd", "BAYİLER", 0.0, "", "", "", "", "", "", "", "", "", "", "", "" });
+
+            DataTable Cari = Sorgu("SELECT C.KOD, C.AD, G.AD GRUP FROM CARI C JOIN CARI_GRUP G ON G.ID=C.CARI_GRUP WHERE C.KOD LIKE 'CK-%' ORDER BY C.KOD");
+            Assert.True(Cari.Rows.Count == 3, Log);
+            Assert.Equal("Ayşe'nin Dükkanı", Cari.Rows[0]["AD"]);
+            Assert.Equal(1, Sayi("SELECT COUNT(*) FROM CARI_GRUP WHERE AD='BAYİLER'"));
+
+            DataTable Adres = Sorgu("SELECT C.KOD, A.ADRES, A.ILILCE, A.TELEFON, A.VARSAYILAN FROM CARI_ADRES A JOIN CARI C ON C.ID=A.CARI WHERE C.KOD LIKE 'CK-%' ORDER BY C.KOD");
+            Assert.Equal(3, Adres.Rows.Count);
+            Assert.Equal(807L, Adres.Rows[0]["ILILCE"]);
+            Assert.Equal("(532) 123-4567", Adres.Rows[0]["TELEFON"]);
+            Assert.Equal(811L, Adres.Rows[1]["ILILCE"]);
+            Assert.Equal("Adres Giriniz", Adres.Rows[2]["ADRES"]);
+            Assert.Equal(807L, Adres.Rows[2]["ILILCE"]);
+
+            Assert.Equal(150.5m, DataLayer.SQLDecimal("SELECT D.TUTAR FROM FINANS_DETAY D JOIN CARI C ON C.ID=D.KART_ALACAKLI WHERE C.KOD='CK-001' AND D.FINANS_ISLEM_TURU=63", 0, ErpProgram.dbInfo));
+            Assert.Equal(20m, DataLayer.SQLDecimal("SELECT D.TUTAR FROM FINANS_DETAY D JOIN CARI C ON C.ID=D.KART_BORCLU WHERE C.KOD='CK-002'", 0, ErpProgram.dbInfo));
+            Assert.Contains(">Ayşe'nin notu<", DataLayer.SQLString("SELECT I.AD FROM ISTIHBARAT I JOIN CARI C ON C.ID=I.ID WHERE C.KOD='CK-001'", "", ErpProgram.dbInfo));
+            DataTable Perakende = Sorgu("SELECT C.KOD, P.KARTNO FROM CARI_PERAKENDE P JOIN CARI C ON C.ID=P.CARI WHERE C.KOD LIKE 'CK-%'");
+            Assert.Single(Perakende.Rows);
+            Assert.Equal("K-778", Perakende.Rows[0]["KARTNO"]);
+        }
+
+        [Fact]
+        public void CariKartAktarimi_YeniAdresEkleVeMecburiAlan()
+        {
+            using (FMainSurucu F = new FMainSurucu())
+            {
+                string[] Kolonlar = new[] { "CariKartKodu", "Cari Adı", "CariGrubu", "1.AdresAdı", "1.Adres", "1.Ilce", "1.Sehir", "1.Yetkili", "1.Enlem", "1.Boylam", "1.Telefon", "1.TelefonCep", "1.Faks", "1.EMail", "1.Gün" }.Concat(AdresKolonlari).ToArray();
+                F.SayfaSec(FMainSurucu.Sayfa(Kolonlar,
+                    new object[] { "CA-001", "İki Adresli", "ADRESLİ", "DEPO", "Depo Sok. 5", "Konak", "İzmir", "Ali", "", "", "", "", "", "", "Salı", "Merkez Cad.", "İzmir", "Konak", "Veli", "", "", "", "", "", "" }));
+                F.SablonSec("Cari Kart Aktarımı");
+                F.EkMenu("Yeni Adres Ekle");
+                F.HepsiniEsle();
+                CariSabitleri(F);
+                F.Grid.CurrentCell = F.Grid.Rows[0].Cells["1.AdresAdı"];
+                F.Cagir("cmAlanTemizle_Click", null, EventArgs.Empty);
+                string Log = F.Aktar();
+                Assert.Contains("Mecburi Alan Boş Olamaz : 1.AdresAdı", Log);
+                Assert.Equal(0, Sayi("SELECT COUNT(*) FROM CARI WHERE KOD='CA-001'"));
+
+                F.Sabit("1.AdresAdı", "DEPO");
+                Log = F.Aktar();
+                DataTable Adres = Sorgu("SELECT A.AD, A.ADRES, A.VARSAYILAN, A.GUN FROM CARI_ADRES A JOIN CARI C ON C.ID=A.CARI WHERE C.KOD='CA-001' ORDER BY A.VARSAYILAN");
+                Assert.True(Adres.Rows.Count == 2, Log);
+                Assert.Equal("Depo Sok. 5", Adres.Rows[0]["ADRES"]);
+                Assert.Equal(2L, Adres.Rows[0]["GUN"]);
+            }
+        }
+
+        [Fact]
+        public void CariAdresAktarimi_VarOlanCarilereAdresEkler()
+        {
+            CariKartAktar(new[] { "CariKartKodu", "Cari Adı", "CariGrubu" }.Concat(AdresKolonlari).ToArray(),
+                new object[] { "AD-001", "Adres Carisi", "ADRES", "Eski Adres", "İstanbul", "Üsküdar", "", "", "", "", "", "", "" });
+            using (FMainSurucu F = new FMainSurucu())
+            {
+                F.SayfaSec(FMainSurucu.Sayfa(new[] { "CariKodu", "V.AdresAdı", "V.Adres", "V.Sehir", "V.Ilce", "V.Telefon", "V.EMail" },
+                    new object[] { "AD-001", "ŞUBE", "Şube Cad. 3", "İstanbul", "Beşiktaş", "2121234567", "s@ornek.com" },
+                    new object[] { "AD-001", "DEPO", "Depo Cad. 4", "Ankara", "Çankaya", "", "" },
+                    new object[] { "AD-YOK", "EV", "Ev Sok. 1", "İzmir", "Konak", "", "" }));
+                F.SablonSec("Cari Adres Aktarımı");
+                F.HepsiniEsle();
+                string Log = F.Aktar();
+                Assert.Contains("AD-YOK", Log);
+            }
+            DataTable Adres = Sorgu("SELECT A.AD, A.ADRES, A.ILILCE, A.TELEFON, A.VARSAYILAN FROM CARI_ADRES A JOIN CARI C ON C.ID=A.CARI WHERE C.KOD='AD-001' ORDER BY A.ID");
+            Assert.Equal(3, Adres.Rows.Count);
+            Assert.Equal("ŞUBE", Adres.Rows[1]["AD"]);
+            Assert.Equal(809L, Adres.Rows[1]["ILILCE"]);
+            Assert.Equal("(212) 123-4567", Adres.Rows[1]["TELEFON"]);
+            Assert.Equal(false, Adres.Rows[1]["VARSAYILAN"]);
+            Assert.Equal(810L, Adres.Rows[2]["ILILCE"]);
+
+            long CariId = Sayi("SELECT ID FROM CARI WHERE KOD='AD-001'");
+            Assert.Equal(-1, new CariAdres().CariAdresId(CariId, "'İKİNCİ'", "'Varsayılan Olamaz'", 807, true));
+            Assert.True(new CariAdres().CariAdresId(CariId, "'EK'", "'Ek Adres'", -1, false, Gun: "9") > 0);
+            Assert.Equal(1L, Sorgu("SELECT GUN, ILILCE FROM CARI_ADRES WHERE AD='EK'").Rows[0]["GUN"]);
+        }
+
+        static void CariVar(string Kod) =>
+            CariKartAktar(new[] { "CariKartKodu", "Cari Adı", "CariGrubu" }.Concat(AdresKolonlari).ToArray(),
+                new object[] { Kod, Kod + " Adı", "FİNANS", "", "", "", "", "", "", "", "", "", "" });
+
+        [Fact]
+        public void CariTaksitAktarimi_IkinciAktarimdaEklemez()
+        {
+            CariVar("TK-001");
+            DataTable Sayfa = FMainSurucu.Sayfa(new[] { "CariKodu", "TaksitTutarı", "TaksitVadesi", "DövizAd" },
+                new object[] { "TK-001", 100.0, "2027-01-15", "USD" }, new object[] { "TK-001", 50.0, "2027-02-15", "USD" }, new object[] { "TK-YOK", 10.0, "2027-01-15", "TL" });
+            string Log = "";
+            for (int Tur = 0; Tur < 2; Tur++)
+                using (FMainSurucu F = new FMainSurucu())
+                {
+                    F.SayfaSec(Sayfa.Copy());
+                    F.SablonSec("Cari Taksit Aktarımı");
+                    F.HepsiniEsle();
+                    Log = F.Aktar();
+                }
+            Assert.Contains("TK-YOK", Log);
+            DataTable Taksit = Sorgu("SELECT T.TUTAR, T.VADE_TARIHI, D.TUTAR TOPLAM, D.DOVIZ_AD FROM TAKSIT T JOIN FINANS_DETAY D ON D.ID=T.FINANS_DETAY JOIN CARI C ON C.ID=T.KART WHERE C.KOD='TK-001' ORDER BY T.VADE_TARIHI");
+            Assert.Equal(2, Taksit.Rows.Count);
+            Assert.Equal(150m, Taksit.Rows[0]["TOPLAM"]);
+            Assert.Equal(2L, Taksit.Rows[0]["DOVIZ_AD"]);
+        }
+
+        [Fact]
+        public void CariPuanVeMutabakatAktarimi()
+        {
+            CariVar("PM-001");
+            using (FMainSurucu F = new FMainSurucu())
+            {
+                F.SayfaSec(FMainSurucu.Sayfa(new[] { "CariKodu", "Puan" },
+                    new object[] { "PM-001", 25.0 }, new object[] { "PM-001", -5.0 }, new object[] { "PM-YOK", 3.0 }));
+                F.SablonSec("Cari Puan Aktarımı");
+                F.HepsiniEsle();
+                Assert.Contains("PM-YOK", F.Aktar());
+            }
+            DataTable Puan = Sorgu("SELECT KAZANILAN, HARCANAN FROM PUAN P JOIN CARI C ON C.ID=P.CARI WHERE C.KOD='PM-001' ORDER BY P.ID");
+            Assert.Equal(25m, Puan.Rows[0]["KAZANILAN"]);
+            Assert.Equal(5m, Puan.Rows[1]["HARCANAN"]);
+
+            using (FMainSurucu F = new FMainSurucu())
+            {
+                F.SayfaSec(FMainSurucu.Sayfa(new[] { "CariKodu", "Bakiye", "MutabakatTarihi" },
+                    new object[] { "PM-001", 80.0, "2026-12-31" }, new object[] { "PM-YOK", 1.0, "2026-12-31" }));
+                F.SablonSec("Cari Mutabakat Aktarımı");
+                F.HepsiniEsle();
+                Assert.Contains("PM-YOK", F.Aktar());
+            }
+            Assert.Equal(80m, DataLayer.SQLDecimal("SELECT SUM((D.TUTAR*D.KUR)*IIF(D.KART_ALACAKLI=C.ID,-1,1)) FROM FINANS_DETAY D JOIN CARI C ON C.ID IN (D.KART_BORCLU, D.KART_ALACAKLI) WHERE C.KOD='PM-001'", 0, ErpProgram.dbInfo));
+        }
+
+        [Fact]
+        public void KimlikBilgileri_VarOlanCariyeYazar()
+        {
+            CariVar("KB-001");
+            using (FMainSurucu F = new FMainSurucu())
+            {
+                string[] Kolonlar = { "Cari Kod", "Adı", "Soyadı", "TCKimlikNo", "Baba Adı", "Ana Adı", "Doğum Yeri", "Doğum Tarihi", "Uyruk", "KimlikSeriNo",
+                    "Şehir (İl)", "İlçe", "Mahalle", "CiltNo", "Aile Sıra No", "SıraNo", "Verildiği Yer", "Verildiği Tarih", "Veriliş Nedeni",
+                    "Telefon Ev", "Telefon Cep", "Telefon İş", "Plaka", "Aylık Gelir", "Adres Ev", "Adres İş" };
+                object[] Satir(string Kod) => new object[] { Kod, "Ayşe", "Yılmaz", "12345678901", "Ali", "Fatma", "Kadıköy", "1990-05-04", "TC", "A12",
+                    "İstanbul", "Kadıköy", "Moda", "1", "2", "3", "Kadıköy", "2010-01-02", "Yenileme", "2161234567", "5321234567", "", "34AB12", 15000.0, "Ev", "İş" };
+                F.SayfaSec(FMainSurucu.Sayfa(Kolonlar, Satir("KB-001"), Satir("KB-YOK")));
+                F.SablonSec("Kimlik Bilgileri");
+                F.HepsiniEsle();
+                string Log = F.Aktar();
+                Assert.Contains("KB-YOK", Log);
+            }
+            DataTable Kimlik = Sorgu("SELECT K.AD, K.SOYAD, K.KIMLIK_NO, K.ILILCE, K.DOGUM_TARIHI, K.AYLIK_GELIR FROM KIMLIK_BILGILERI K JOIN CARI C ON C.ID=K.CARI WHERE C.KOD='KB-001'");
+            Assert.Single(Kimlik.Rows);
+            Assert.Equal("Yılmaz", Kimlik.Rows[0]["SOYAD"]);
+            Assert.Equal(807L, Kimlik.Rows[0]["ILILCE"]);
+            Assert.Equal(new DateTime(1990, 5, 4), Kimlik.Rows[0]["DOGUM_TARIHI"]);
+            Assert.Equal(15000m, Kimlik.Rows[0]["AYLIK_GELIR"]);
+        }
+    }
+}
