@@ -719,7 +719,10 @@ namespace ErpImport
             "Fatura Aktarımı (Univera Generic Format)",
             "Cari Kart Aktarımı (Univera Generic Format)",
             "Cari Bakiye (Univera Generic Format)",
-            "Son Stok Durum (Univera Generic Format)"});
+            "Son Stok Durum (Univera Generic Format)",
+            "Alış Fatura Aktarımı (Logo Format)",
+            "Satış Fatura Aktarımı (Logo Format)",
+            "Stok Envanter Aktarımı (Logo Format)"});
             this.cmbExportSablon.Location = new System.Drawing.Point(83, 3);
             this.cmbExportSablon.Name = "cmbExportSablon";
             this.cmbExportSablon.Size = new System.Drawing.Size(566, 21);

@@ -1467,8 +1467,8 @@ namespace ErpImport
         }
 
         /// <summary>
-        /// Templates with a fixed file name ask only for a folder. The name is built from the
-        /// current time, and the startup folder is used when no folder is chosen.
+        /// Templates with a fixed file name ask only for a folder. One without its own name gets
+        /// one built from the current time, and the startup folder is used when no folder is chosen.
         /// </summary>
         private void btExportBaslat_Click(object sender, EventArgs e)
         {
@@ -1481,7 +1481,7 @@ namespace ErpImport
                 if (!EXP.SabitDosyaAdi) DosyaAdi = kaydedilecekDosya(EXP);
                 else
                 {
-                    EXP.exporFileNameSafe = "FATURASONDURUM_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".XML";
+                    if (EXP.exporFileNameSafe == "") EXP.exporFileNameSafe = "FATURASONDURUM_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".XML";
                     String DosyaYolu = kaydedilecekKlasor();
                     if (DosyaYolu == "") DosyaYolu = System.Windows.Forms.Application.StartupPath;
                     DosyaAdi = DosyaYolu + "\\" + EXP.exporFileNameSafe;

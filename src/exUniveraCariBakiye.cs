@@ -12,7 +12,7 @@ namespace ErpImport
     class exUniveraCariBakiye : export 
     {
    
-        internal exportFilterObje CariKart = new exportFilterObje("CARI", "Cari Kart", filterObjeType.Liste, "C", "CARI", "SELECT ID,AD,KOD FROM CARI WHERE ID>0", Operator.Icerir, true);
+        internal exportFilterObje CariKart = new exportFilterObje("CARI", "Cari Kart", filterObjeType.Liste, "C", "ID", "SELECT ID,AD,KOD FROM CARI WHERE ID>0", Operator.Icerir, true);
         internal exportFilterObje CariGrup = new exportFilterObje("CARI_GRUP", "Cari Grup", filterObjeType.Liste, "C", "CARI_GRUP", "SELECT ID,AD FROM CARI_GRUP WHERE ID>0", Operator.Icerir, true);
         internal exportFilterObje CariTur = new exportFilterObje("CARI_TUR", "Cari Tür", filterObjeType.Liste, "C", "CARI_TUR", "SELECT ID,AD FROM CARI_TUR WHERE ID>0", Operator.Icerir, true);
         internal exportFilterObje CariOzelKod1 = new exportFilterObje("CARI_OZEL_KOD_1", "Cari Özel Kod 1", filterObjeType.Liste, "C", "CARI_OZEL_KOD_1", "SELECT ID,AD FROM CARI_OZEL_KOD_1 WHERE ID>0", Operator.Icerir, true);
@@ -43,6 +43,7 @@ namespace ErpImport
             this.Sorgu = @"SELECT * FROM (SELECT C.ID,C.KOD,C.AD,SUM((D.TUTAR * D.KUR) * CASE WHEN D.KART_ALACAKLI = C.ID THEN - 1 ELSE 1 END) BAKIYE
        FROM FINANS_DETAY D
 INNER JOIN CARI C ON C.ID = D.KART_BORCLU OR C.ID = D.KART_ALACAKLI
+WHERE C.ID>0 /*SART*/
 GROUP BY C.ID,C.KOD,C.AD) AS C WHERE C.ID>0 ";
         }
 

@@ -12,7 +12,7 @@ namespace ErpImport
     class exUniveraCariKart : export 
     {
    
-        internal exportFilterObje CariKart = new exportFilterObje("CARI", "Cari Kart", filterObjeType.Liste, "C", "CARI", "SELECT ID,AD,KOD FROM CARI WHERE ID>0", Operator.Icerir, true);
+        internal exportFilterObje CariKart = new exportFilterObje("CARI", "Cari Kart", filterObjeType.Liste, "C", "ID", "SELECT ID,AD,KOD FROM CARI WHERE ID>0", Operator.Icerir, true);
         internal exportFilterObje CariGrup = new exportFilterObje("CARI_GRUP", "Cari Grup", filterObjeType.Liste, "C", "CARI_GRUP", "SELECT ID,AD FROM CARI_GRUP WHERE ID>0", Operator.Icerir, true);
         internal exportFilterObje CariTur = new exportFilterObje("CARI_TUR", "Cari Tür", filterObjeType.Liste, "C", "CARI_TUR", "SELECT ID,AD FROM CARI_TUR WHERE ID>0", Operator.Icerir, true);
         internal exportFilterObje CariOzelKod1 = new exportFilterObje("CARI_OZEL_KOD_1", "Cari Özel Kod 1", filterObjeType.Liste, "C", "CARI_OZEL_KOD_1", "SELECT ID,AD FROM CARI_OZEL_KOD_1 WHERE ID>0", Operator.Icerir, true);
@@ -66,7 +66,7 @@ LEFT JOIN CARI_OZEL_KOD_2 KOD2 ON KOD2.ID=C.CARI_OZEL_KOD_2
 LEFT JOIN CARI_OZEL_KOD_3 KOD3 ON KOD3.ID=C.CARI_OZEL_KOD_3
 LEFT JOIN CARI_OZEL_KOD_4 KOD4 ON KOD4.ID=C.CARI_OZEL_KOD_4
 LEFT JOIN CARI_OZEL_KOD_5 KOD5 ON KOD5.ID=C.CARI_OZEL_KOD_5
-WHERE C.ID>0
+WHERE C.ID>0 /*SART*/
 ";
         }
 

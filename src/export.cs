@@ -93,7 +93,10 @@ namespace ErpImport
                 SQL = SQL.Replace("/*having*/", " HAVING ") + havingMetin;
             }
             //burada "having" cümlesini karşılaştırmak için kullanılır ve aslında diğeriyle eşit işleve sahiptirler 
+            DataLayer.HataMesaj = null;
             DataLayer.TabloDoldur(ref tbListe, SQL, ErpProgram.dbInfo);
+            // An empty result is reported through HataMesaj too, which the exporters show.
+            if (tbListe != null && tbListe.Rows.Count == 0) DataLayer.HataMesaj = new Exception("Aktarılacak Kayıt Bulunamadı ..!");
         }
         
         public DataSet dataSet

@@ -35,8 +35,22 @@ static class Functions
         c.CreateFunction("tsql_day", (object v) => (object)Engine.ToDate(N(v))?.Day, true);
         c.CreateFunction("tsql_add", (object a, object b) => Add(N(a), N(b)), true);
         c.CreateFunction("tsql_cast", (object v, string type) => Cast(N(v), type), true);
+        c.CreateFunction("fn_ISKONTO_HESAP", (object v) => IskontoHesap(S(v)), true);
         c.CreateFunction("tsql_sequence", (string table) => Sequence(c, table), false);
         c.CreateFunction("tsql_nextval", (string name) => NextValue(c, name), false);
+    }
+
+    /// <summary>
+    /// The ERP's dbo.fn_ISKONTO_HESAP: the total percent of a discount text such as '10+5', each
+    /// step taken off what the one before it left (10+5 gives 14.5).
+    /// </summary>
+    static double IskontoHesap(string text)
+    {
+        double kalan = 1;
+        foreach (string part in (text ?? "").Split('+'))
+            if (double.TryParse(part.Trim().Replace(',', '.'), NumberStyles.Float, Invariant, out double oran))
+                kalan *= 1 - oran / 100;
+        return Math.Round((1 - kalan) * 100, 8);
     }
 
     /// <summary>SEQUENS_VER: a per-table counter that starts above the table's largest ID.</summary>

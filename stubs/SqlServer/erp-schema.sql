@@ -1006,3 +1006,10 @@ INSERT INTO KIMLIK_BILGILERI_KIMIN (ID, AD) VALUES (1, N'Kendisi'), (2, N'Kefil'
 INSERT INTO KIMLIK_TURU (ID, AD) VALUES (1, N'Nüfus Cüzdanı'), (2, N'Pasaport')
 INSERT INTO FIS_TURU (ID, AD, GIRIS) VALUES (1, N'Alış Faturası', 1), (2, N'Satış Faturası', 0), (3, N'Alış İade Faturası', 0), (4, N'Satış İade Faturası', 1), (19, N'Stok Giriş Fişi', 1), (20, N'Stok Çıkış Fişi', 0), (35, N'Perakende Satış Faturası', 0)
 INSERT INTO CARI (ID, CARI_TUR, KOD, AD, CARI_GRUP, USTID, DOVIZ_AD, STOK_FIYAT_AD, AKTIF) VALUES (75995, 4, N'DEVİR', N'DEVİR MASRAF KARTI', 75895, 0, 1, 1016, 1), (437809, 1, N'PERAKENDE', N'PERAKENDE MÜŞTERİ', 75895, 0, 1, 1016, 1)
+
+-- The inventory state choices of the stock exports: code (int) and text.
+CREATE TABLE [dbo].[RPF_ENVANTER_DURUM] (
+    [ID] int NOT NULL PRIMARY KEY,
+    [AD] nvarchar(100)
+)
+INSERT INTO RPF_ENVANTER_DURUM (ID, AD) VALUES (1, N'Stoğu Olanlar (> 0)'), (2, N'Eksiye Düşenler (< 0)'), (3, N'Stoğu Olmayanlar (= 0)'), (4, N'Hareketi Olanlar (<> 0)')

@@ -35,8 +35,7 @@ namespace ErpImport.Tests
                 using (Diyaloglar D = new Diyaloglar(Giris))
                 {
                     Giris.btSec.PerformClick();
-                    Assert.Contains(D.Metinler, M => M.StartsWith("Bağlantı Kurulamadı"));
-                    Assert.Contains("YOKKATALOG", DataLayer.HataMesaj.Message);
+                    Assert.Contains(D.Metinler, M => M.StartsWith("Bağlantı Kurulamadı") && M.Contains("YOKKATALOG"));
                 }
                 Assert.NotEqual("Secim", Giris.Text);
                 Assert.True(Giris.Visible);

@@ -88,6 +88,8 @@ namespace ErpImport.Tests
                     if (Array.IndexOf(birak, f) >= 0 || !f.Modal) continue;
                     string metin = f.Text;
                     foreach (Control c in f.Controls) metin += " " + c.Text;
+                    // Mono's message box draws its text instead of holding it in a control.
+                    metin += " " + f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(f);
                     Metinler.Add(metin.Trim());
                     if (cevap != DialogResult.None) f.DialogResult = cevap; else f.Close();
                     break;
