@@ -27,6 +27,19 @@ namespace ErpImport.Tests
         }
 
         [Fact]
+        public void Xls_Excel97SayfasiniOkur()
+        {
+            IExcelFile Dosya = new IExcelFile(Veri("ornek.xls"));
+
+            Assert.True(Dosya.Durum, Dosya.Aciklama);
+            Assert.Equal(new[] { "Stoklar" }, Dosya.Sayfalar);
+            DataTable Stok = Dosya.ExcelDataSet.Tables["Stoklar"];
+            Assert.Equal(2, Stok.Rows.Count);
+            Assert.Equal("Kalem", Stok.Rows[0]["AD"].ToString());
+            Assert.Equal(3.0, Convert.ToDouble(Stok.Rows[1]["FIYAT"]));
+        }
+
+        [Fact]
         public void Csv_BaslikSatiriVeSatirlar()
         {
             IExcelFile Dosya = new IExcelFile(Veri("ornek.csv"));
