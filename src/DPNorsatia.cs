@@ -303,7 +303,7 @@ namespace ErpImport
                     if (Senet == -1) {
                         string MusteriAdi = item["KeşideYeri"].ToString();
                         string CekSahibi = item["CekSahibiAdı"].ToString();
-                        if (CekSahibi.Trim() == "") CekSahibi = DataLayer.SQLString("SELECT AD FROM CARI WERE ID=" + __cariId.ToString(), "Cari Ad Yok", ErpProgram.dbInfo);
+                        if (CekSahibi.Trim() == "") CekSahibi = DataLayer.SQLString("SELECT AD FROM CARI WHERE ID=" + __cariId.ToString(), "Cari Ad Yok", ErpProgram.dbInfo);
                         Senet = DataLayer.SQLSequences("FINANS_SENET", ErpProgram.dbInfo);
                         string __s = "INSERT INTO FINANS_SENET (ID,MUSTERI_EVRAGI,SAHIBI,ADRES,CIRO,TC,TARIH,DOVIZ_AD,TUTAR,FINANS_SENET_TURU,KASA_AD,CARI_ID,SENET_TANITIM_NO,MOBIL_MI,ACIKLAMA,GUN) VALUES ";
                         __s = __s + "(" + Senet.ToString() + ",0,LEFT('" + CekSahibi + "',50),null,null,null,'" + Vade.ToString("yyyy-MM-dd") + "'," + RDoviz.ToString() + "," + DataLayer.RakamSQL(Alacak) + ",31," + RKasa.ToString() + "," + __cariId.ToString() + "," + CekID.Replace(".", "000").ToString() + ",0,'" + SeriNo + "'," + (GunAraligi.Days + 1).ToString() + ")";
@@ -391,7 +391,7 @@ namespace ErpImport
                     long CekId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM FINANS_SENET WHERE CARI_ID=" + __cariId.ToString() + " AND SENET_TANITIM_NO='" + SeriNo + "' AND TARIH='" + Vade.ToString("yyyy-MM-dd") + "' AND ACIKLAMA='" + CekID.Replace(".", "000") + "'", -1, ErpProgram.dbInfo);
                     if (CekId == -1) {
                         string CekSahibi = item["CekSahibiAdı"].ToString();
-                        if (CekSahibi.Trim() == "") CekSahibi = DataLayer.SQLString("SELECT AD FROM CARI WERE ID=" + __cariId.ToString(), "Cari Ad Yok", ErpProgram.dbInfo);
+                        if (CekSahibi.Trim() == "") CekSahibi = DataLayer.SQLString("SELECT AD FROM CARI WHERE ID=" + __cariId.ToString(), "Cari Ad Yok", ErpProgram.dbInfo);
                         string __cariVn = DataLayer.SQLString("SELECT TOP 1 VERGI_NUMARASI FROM CARI WHERE ID=" + __cariId.ToString(), "", ErpProgram.dbInfo);
 
                         CekId = DataLayer.SQLSequences("FINANS_SENET", ErpProgram.dbInfo);
@@ -527,7 +527,7 @@ namespace ErpImport
                         string HesapNo = item["HesapNo"].ToString();
                         if (HesapNo.Trim() == "") HesapNo = "Cari:" + __cariId.ToString();
                         string __musteriAdi = item["CekSahibiAdı"].ToString();
-                        if (__musteriAdi.Trim() == "") __musteriAdi = DataLayer.SQLString("SELECT AD FROM CARI WERE ID=" + __cariId.ToString(), "Cari Ad Yok", ErpProgram.dbInfo);
+                        if (__musteriAdi.Trim() == "") __musteriAdi = DataLayer.SQLString("SELECT AD FROM CARI WHERE ID=" + __cariId.ToString(), "Cari Ad Yok", ErpProgram.dbInfo);
                         string __cariVn = DataLayer.SQLString("SELECT TOP 1 VERGI_NUMARASI FROM CARI WHERE ID=" + __cariId.ToString(), "", ErpProgram.dbInfo);
 
                         long __bankaId = DataLayer.IdBulDataTable(tbBanka, "KOD='" + __banka.Trim().ToUpper() + "'");
@@ -638,7 +638,7 @@ namespace ErpImport
                         string HesapNo = item["HesapNo"].ToString();
                         if (HesapNo.Trim() == "") HesapNo = "Cari:" + __cariId.ToString();
                         string __musteriAdi = item["CekSahibiAdı"].ToString();
-                        if (__musteriAdi.Trim() == "") __musteriAdi = DataLayer.SQLString("SELECT AD FROM CARI WERE ID=" + __cariId.ToString(), "Cari Ad Yok", ErpProgram.dbInfo);
+                        if (__musteriAdi.Trim() == "") __musteriAdi = DataLayer.SQLString("SELECT AD FROM CARI WHERE ID=" + __cariId.ToString(), "Cari Ad Yok", ErpProgram.dbInfo);
                         if (__musteriAdi.Length > 50) __musteriAdi = __musteriAdi.Substring(0, 50);
                         string __cariVn = DataLayer.SQLString("SELECT TOP 1 VERGI_NUMARASI FROM CARI WHERE ID=" + __cariId.ToString(), "", ErpProgram.dbInfo);
 
@@ -848,7 +848,7 @@ namespace ErpImport
                     string __subeAdi = item["SubeAdi"].ToString();
                     Banka BK = new Banka();
                     long __bankaId = BK.BankaEkle(__bankaKodu, __bankaAdi, __subeAdi, 0);
-                    if (__bankaId != 0) {
+                    if (__bankaId > 0) {
                         string __hesapNo = item["HesapNo"].ToString();
                         string __doviz = item["DovizCinsi"].ToString().Replace("TL","TRY").Replace("$","USD").Replace("€","EUR");
                         long RDoviz = DataLayer.SQLInt64("SELECT TOP 1 ID FROM DOVIZ_AD WHERE AD='" + __doviz + "'", 1, ErpProgram.dbInfo);
@@ -1035,7 +1035,7 @@ namespace ErpImport
                                         "FROM STOK S INNER JOIN STOK_STOK_BIRIM SSB ON SSB.STOK=S.ID " +
                                         "LEFT JOIN STOK_VERGI V ON V.ID=S.STOK_VERGI WHERE UPPER(KOD)='" + __stokKodu.Trim().ToUpper() + "'";
                             if (DataLayer.SQLCalistir(__sql, ErpProgram.dbInfo)) {
-                                if (!cSeriNoAktarma.Checked) Aktar_SeriNo(RFis, __bakiyeDetayId, Lokasyon, __stokKodu, Miktar);
+                                if (cSeriNoAktarma.Checked) Aktar_SeriNo(RFis, __bakiyeDetayId, Lokasyon, __stokKodu, Miktar);
                                 BTX.Text = "Giriş Eklendi ..! [" + PBar.Maximum.ToString() + " > " + PBar.Value.ToString() + "] \r\n [" + __stokKodu + "] +" + Miktar.ToString();
                                 KayitEklenen++;
                             }
@@ -1335,7 +1335,7 @@ namespace ErpImport
                             _seriTakibi = true;
                         else
                             _seriTakibi = false;
-                        if (cSeriNoAktarma.Checked) { _seriTakibi = false; }
+                        if (!cSeriNoAktarma.Checked) { _seriTakibi = false; }
                         long __c1 = SOK.StokOzelKodId(OzelKod1, "STOK_OZEL_KOD_1");
                         long __c2 = SOK.StokOzelKodId(OzelKod2, "STOK_OZEL_KOD_2");
                         long __c3 = SOK.StokOzelKodId(OzelKod3, "STOK_OZEL_KOD_3");
@@ -1353,7 +1353,7 @@ namespace ErpImport
                                 else
                                     __ulkeKod = OzelKod2;
                                 if (DataLayer.SQLCalistir("INSERT INTO ULKE (ID,KOD,AD) SELECT NEXT VALUE FOR ID,'" + __ulkeKod + "','" + OzelKod2 + "' FROM FIRMASABITLERI", ErpProgram.dbInfo))
-                                    __ulkeId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM ULKE WHERE UPPER(AD)='" + OzelKod2.ToUpper().Trim() + "'", 0, ErpProgram.dbInfo);
+                                    __ulkeKey = DataLayer.SQLInt64("SELECT TOP 1 ID FROM ULKE WHERE UPPER(AD)='" + OzelKod2.ToUpper().Trim() + "'", 0, ErpProgram.dbInfo).ToString("#");
                             }
                         }
                         string __sql = "INSERT INTO STOK ([ID],[KOD],[STOK_GRUP],[AD],[STOK_CINSI],[STOK_VERGI],[KARMARJI],[OTV_ORAN],[OTV_TUTAR],[TEVKIF],[ISKONTO],[ISKONTO_TUTAR],[PRIM],[PUAN],[PUAN_YUZDE],[RAF_OMRU],[GARANTI_SURESI],[SERINO_ZORUNLU],[SON_ALIS_FIYAT],[SON_ALIS_TARIHI],[YAZICI],[YAZICI_2],[YAZICI_3],[AKTIF],[KISAYOL],[WEBDEYAYINLANIRMI],[STOK_MARKA],[STOK_OTV_LISTE],[STOK_TEVKIF_LESTE],[unboundWECART_ID],[SIRA],[PROMASYON_DISI],[STOK_BEDEN_GRUBU],[PISIRME_SURESI],[KALORI],[SON_DOVIZ_FIYAT],[SON_DOVIZ],[SON_KUR],[POSTA_TUTAR_SUREDEN_HESAPLANIR],[PARTINO_ZORUNLU],[MARS],[RESIM_POSTA_GOZUKURMU],[RENK],[FRANCHISEE_KULLANIR],[ISKONTO_ALIS],[CARI],[STOK_OZEL_KOD_1],[STOK_OZEL_KOD_2],[STOK_OZEL_KOD_3],[STOK_OZEL_KOD_4],[STOK_OZEL_KOD_5],[STOK_OZEL_KOD_6],[STOK_OZEL_KOD_7],[STOK_OZEL_KOD_8],[STOK_OZEL_KOD_9],[IKRAM_EDILEMEZ],[SICAK_ALIS_URUNU],[GARSONIYE],ULKE) VALUES ";
@@ -1493,9 +1493,9 @@ namespace ErpImport
                         var __sbAd = __sb[0];
                         decimal __sbCarpan = 1;
                         if (__sb.Length > 1 && !decimal.TryParse(__sb[1].ToString().Replace(".", DataLayer.Ondalik), out __sbCarpan)) __sbCarpan = 1;
-                        RStokStokBirim = DataLayer.SQLInt64("SELECT TOP 1 SSB.ID FROM STOK_STOK_BIRIM SSB INNER JOIN STOK_BIRIM SB ON SB.ID=SSB.STOK_BIRIM WHERE UPPER(SB.AD)='" + __barkod.ToString().ToUpper() + "' AND SSB.STOK='" + RStokId.ToString() + "'", -1, ErpProgram.dbInfo);
+                        RStokStokBirim = DataLayer.SQLInt64("SELECT TOP 1 SSB.ID FROM STOK_STOK_BIRIM SSB INNER JOIN STOK_BIRIM SB ON SB.ID=SSB.STOK_BIRIM WHERE UPPER(SB.AD)='" + __sbAd.ToUpper() + "' AND SSB.STOK='" + RStokId.ToString() + "'", -1, ErpProgram.dbInfo);
                         if (RStokStokBirim == -1) {
-                            var __sb2Id = DataLayer.SQLInt64("SELECT TOP 1 ID FROM STOK_BIRIM WHERE UPPER(AD)='" + __barkod + "'", -1, ErpProgram.dbInfo);
+                            var __sb2Id = DataLayer.SQLInt64("SELECT TOP 1 ID FROM STOK_BIRIM WHERE UPPER(AD)='" + __sbAd.ToUpper() + "'", -1, ErpProgram.dbInfo);
                             RStokStokBirim = SSBR.StokStokBirimKaydet(RStokId, __sb2Id, __sbCarpan, false, 0, 0, 0, 0, 0, false, 0, 0);
                         }
                     }
@@ -1661,6 +1661,7 @@ namespace ErpImport
 
                     long _cariId = DataLayer.IdBulDataTable(TBCari, "KOD", "'" + _cariKodu.Trim() + "'");
                     if (_cariId > -1) {
+                        KayitTekrar++;
                         BTX.Text = "Cari Kart Bulundu [" + PBar.Maximum.ToString() + " > " + PBar.Value.ToString() + "] \r\n Bulunan : " + _cariAdi;
                         Application.DoEvents();
                     }
@@ -1714,7 +1715,7 @@ namespace ErpImport
                             Application.DoEvents();
                         }
                         else {
-                            KayitTekrar++;
+                            KayitHatali++;
                         }
                     }
                 }
@@ -1738,7 +1739,7 @@ namespace ErpImport
 
             DataLayer.TabloDoldur(ref TBCari, "SELECT * FROM CARI", ErpProgram.dbInfo);
             System.Data.DataTable TBAdresler = new System.Data.DataTable();
-            DataLayer.TabloDoldur(ref TBAdresler, "SELECT * FROM E_Adresler", Veritabani);
+            TBAdresler = TBAdres;
 
             long VarsayilanIlIlce = DataLayer.SQLInt64("SELECT TOP 1 ILILCE FROM FIRMASABITLERI", -1, ErpProgram.dbInfo);
             long __onceki = 0;
@@ -1776,8 +1777,8 @@ namespace ErpImport
                             string _telefonFormat = DataLayer.TelFormat(__telefonlar);
                             string _faxformat = DataLayer.TelFormat(__fax);
                             if (__cariId2 != __onceki) __varsayilan = "1";
-                            if (DataLayer.SQLInt64("SELECT TOP 1 1 FROM E_Carikart WHERE KOD='" + __cariKodu + "' AND FaturaAdresNo='" + __adresNo + "'", -1, Veritabani) > 0) __alias = "Fatura Adresi";
-                            if (DataLayer.SQLInt64("SELECT TOP 1 1 FROM E_Carikart WHERE KOD='" + __cariKodu + "' AND SevkAdresNo='" + __adresNo + "'", -1, Veritabani) > 0) __alias = "Sevk Adresi";
+                            if (DataLayer.SQLInt64("SELECT TOP 1 1 FROM E_Carikart WHERE CariKodu='" + __cariKodu + "' AND FaturaAdresNo='" + __adresNo + "'", -1, Veritabani) > 0) __alias = "Fatura Adresi";
+                            if (DataLayer.SQLInt64("SELECT TOP 1 1 FROM E_Carikart WHERE CariKodu='" + __cariKodu + "' AND SevkAdresNo='" + __adresNo + "'", -1, Veritabani) > 0) __alias = "Sevk Adresi";
 
                             string __sql = " INSERT INTO CARI_ADRES ([ID],[CARI],[AD],[ADRES],[ILILCE],[POSTA_KODU],[YETKILI],[ENLEM],[BOYLAM],[GUN],[TELEFON],[TELEFON_CEP],[VARSAYILAN],[ALIAS],[FAX],[EMAIL],[ULKE],[ACIKLAMA]) VALUES ";
                             __sql = __sql + "(" + __cariAdresId.ToString() + "," + __cariId2.ToString() + ",'" + __alias + "','" + __adres.Replace("'","''") + "'," + _RIlIlce.ToString() + ",'" + __postaKodu + "','','',''," + __gun.ToString() + ",'" + _telefonFormat + "',''," + __varsayilan + ",'','" + _faxformat + "',NULL," + _ReklenenUlke.ToString() + ",'" + __adresNo + "')";

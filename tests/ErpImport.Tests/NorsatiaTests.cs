@@ -1,0 +1,161 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace ErpImport.Tests
+{
+    [Collection("StandIn")]
+    public class NorsatiaTests
+    {
+        static DatabaseInfo Kaynak;
+
+        public NorsatiaTests(StandIn sunucu)
+        {
+            sunucu.Baglan();
+            if (Kaynak != null) return;
+            Assert.True(DataLayer.SQLCalistir("CREATE DATABASE NORSATIA_T", sunucu.Veritabani("master")), DataLayer.HataMesaj?.Message);
+            Kaynak = sunucu.Veritabani("NORSATIA_T");
+            Assert.True(DataLayer.SQLCalistir(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "norsatia.sql")), Kaynak), DataLayer.HataMesaj?.Message);
+        }
+
+        /// <summary>The Norsatia panel: the database FDBInfo chose, the given boxes checked, Aktarım Başlat.</summary>
+        internal static string Aktar(params string[] Kutular)
+        {
+            TextBox Log = new TextBox();
+            ToolStripProgressBar Bar = new ToolStripProgressBar();
+            DPNorsatia Aktarici = new DPNorsatia(ref Log, ref Bar);
+            Aktarici.Veritabani = Kaynak;
+            typeof(DPNorsatia).GetField("VtSecildi", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Aktarici, true);
+            FlowLayoutPanel Kutu = (FlowLayoutPanel)typeof(DPNorsatia).GetField("FLP", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Aktarici);
+            foreach (string Ad in Kutular) ((CheckBox)Kutu.Controls[Ad]).Checked = true;
+            using (new Diyaloglar(DialogResult.Yes))
+                typeof(DPNorsatia).GetMethod("EmextenAktar", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Aktarici, new object[] { null, EventArgs.Empty });
+            return Log.Text;
+        }
+
+        static DataTable Sorgu(string Sql) => StokSablonTests.Sorgu(Sql);
+        static long Sayi(string Sql) => StokSablonTests.Sayi(Sql);
+
+        static long Kodlu(string Tablo, string Kosul) => Sayi("SELECT COUNT(*) FROM " + Tablo + " WHERE " + Kosul);
+
+        [Fact]
+        public void CariKartlar_AdresleriyleIkinciAktarimdaTekrar()
+        {
+            Aktar("CK_CariKart", "CP_CariAdresV");
+            string Log = Aktar("CK_CariKart", "CP_CariAdresV");
+
+            DataTable Cari = Sorgu("SELECT KOD, AD, DOVIZ_AD, KIMLIK_NO, ISKONTO FROM CARI WHERE KOD LIKE 'N00%' ORDER BY KOD");
+            Assert.Equal(3, Cari.Rows.Count);
+            Assert.Equal("10+5", Cari.Rows[0]["ISKONTO"]);
+            Assert.Equal(2L, Cari.Rows[1]["DOVIZ_AD"]);
+            Assert.Equal("12345678901", Cari.Rows[1]["KIMLIK_NO"]);
+            Assert.Contains("Tekrar Kayıt Sayısı    : 3", Log);
+
+            DataTable Adres = Sorgu("SELECT C.KOD, A.AD, A.ADRES, A.ILILCE, A.GUN FROM CARI_ADRES A JOIN CARI C ON C.ID=A.CARI WHERE C.KOD LIKE 'N00%' ORDER BY C.KOD, A.ID");
+            Assert.Equal(4, Adres.Rows.Count);
+            Assert.Equal("Fatura Adresi", Adres.Rows[0]["AD"]);
+            Assert.Equal(807L, Adres.Rows[0]["ILILCE"]);
+            Assert.Equal(2L, Adres.Rows[0]["GUN"]);
+            Assert.Equal("Sevk Adresi", Adres.Rows[1]["AD"]);
+            Assert.Equal(808L, Adres.Rows[1]["ILILCE"]);
+            Assert.Equal("Adres Giriniz", Adres.Rows[2]["ADRES"]);
+        }
+
+        [Fact]
+        public void CariBakiyeler_TaksitleriyleBirKez()
+        {
+            Aktar("CK_CariKart", "CK_CariBakiye", "CP_CariBakiyeTaksitsiz");
+            Aktar("CK_CariBakiye", "CP_CariBakiyeTaksitsiz");
+
+            DataTable Bakiye = Sorgu("SELECT FINANS_ISLEM_TURU, DOVIZ_AD, TUTAR FROM FINANS_DETAY WHERE ACIKLAMA LIKE 'Norsatia > N00%' ORDER BY ACIKLAMA");
+            Assert.Equal(2, Bakiye.Rows.Count);
+            Assert.Equal(62, Convert.ToInt32(Bakiye.Rows[0]["FINANS_ISLEM_TURU"]));
+            Assert.Equal(250m, Bakiye.Rows[0]["TUTAR"]);
+            Assert.Equal(63, Convert.ToInt32(Bakiye.Rows[1]["FINANS_ISLEM_TURU"]));
+            Assert.Equal(2L, Bakiye.Rows[1]["DOVIZ_AD"]);
+            DataTable Taksit = Sorgu("SELECT TUTAR FROM TAKSIT WHERE AD LIKE 'Norsatia%' ORDER BY VADE_TARIHI");
+            Assert.Equal(new[] { 100m, 150m }, new[] { (decimal)Taksit.Rows[0][0], (decimal)Taksit.Rows[1][0] });
+            Assert.Equal(1, Kodlu("CARI", "KOD='N001' AND TAKSITLI_SATIS_CARISI=1"));
+        }
+
+        [Fact]
+        public void CariPuanlari()
+        {
+            Aktar("CK_CariKart", "CK_Puan");
+            DataTable Puan = Sorgu("SELECT C.KOD, P.KAZANILAN FROM PUAN P JOIN CARI C ON C.ID=P.CARI WHERE C.KOD LIKE 'N00%' ORDER BY C.KOD");
+            Assert.Equal(2, Puan.Rows.Count);
+            Assert.Equal(80m, Puan.Rows[0]["KAZANILAN"]);
+            Assert.Equal(50m, Puan.Rows[1]["KAZANILAN"]);
+        }
+
+        [Fact]
+        public void StokKartlari_UlkeBirimBarkodSeriTakibi()
+        {
+            Aktar("CK_StokKart", "CK_SeriNumara");
+            string Log = Aktar("CK_StokKart", "CK_SeriNumara");
+
+            DataTable Stok = Sorgu("SELECT S.KOD, G.AD GRUP, M.AD MARKA, U.AD ULKE, S.SERINO_ZORUNLU FROM STOK S JOIN STOK_GRUP G ON G.ID=S.STOK_GRUP LEFT JOIN STOK_MARKA M ON M.ID=S.STOK_MARKA LEFT JOIN ULKE U ON U.ID=S.ULKE WHERE S.KOD LIKE 'NS%' ORDER BY S.KOD");
+            Assert.Equal(3, Stok.Rows.Count);
+            Assert.Equal("KALEM", Stok.Rows[0]["GRUP"]);
+            Assert.Equal("Faber", Stok.Rows[0]["MARKA"]);
+            Assert.Equal("ALMANYA", Stok.Rows[0]["ULKE"]);
+            Assert.Equal(true, Stok.Rows[0]["SERINO_ZORUNLU"]);
+            Assert.Equal("KOLI", DataLayer.SQLString("SELECT B.AD FROM STOK_BARKOD BR JOIN STOK_STOK_BIRIM SB ON SB.ID=BR.STOK_STOK_BIRIM JOIN STOK_BIRIM B ON B.ID=SB.STOK_BIRIM WHERE BR.BARKOD='8680000000028'", "", ErpProgram.dbInfo));
+            Assert.Equal(0, Kodlu("STOK_STOK_BIRIM", "STOK_BIRIM=-1"));
+            Assert.Contains("Tekrar Kayıt Sayısı    : 3", Log);
+        }
+
+        [Fact]
+        public void StokMiktarlari_ArtiEksiVeSeriNumaralari()
+        {
+            Aktar("CK_StokKart", "CK_StokAdetleriArti", "CK_StokAdetleriEksi", "CK_SeriNumara");
+            Aktar("CK_StokAdetleriArti", "CK_StokAdetleriEksi", "CK_SeriNumara");
+
+            DataTable Hareket = Sorgu("SELECT S.KOD, L.AD, F.FIS_TURU, D.MIKTAR_GIRIS, D.MIKTAR_CIKIS FROM FIS_DETAY D JOIN FIS F ON F.ID=D.FIS JOIN STOK S ON S.ID=D.STOK JOIN LOKASYON L ON L.ID=D.LOKASYON WHERE S.KOD LIKE 'NS%' ORDER BY S.KOD");
+            Assert.Equal(3, Hareket.Rows.Count);
+            Assert.Equal(50m, Hareket.Rows[0]["MIKTAR_GIRIS"]);
+            Assert.Equal("NORS MERKEZ DEPO", Hareket.Rows[0]["AD"]);
+            Assert.Equal(3m, Hareket.Rows[1]["MIKTAR_CIKIS"]);
+            Assert.Equal(20m, Hareket.Rows[2]["MIKTAR_GIRIS"]);
+            Assert.Equal(2, Kodlu("SERI_NO", "SERI_NO LIKE 'SN-%'"));
+        }
+
+        [Fact]
+        public void BankaKartlariVeBakiyeleri()
+        {
+            Aktar("CK_BankaKart", "CK_BankaBakiye");
+            Aktar("CK_BankaKart", "CK_BankaBakiye");
+
+            Assert.Equal(3, Kodlu("BANKA_KART", "KART_NO LIKE '540000000000000%'"));
+            Assert.Equal(3, Kodlu("BANKA_POS", "AD LIKE '%[NP0%'"));
+            Assert.Equal(2, Kodlu("BANKA_HESAP", "HESAP_NO='111111'"));
+            DataTable Bakiye = Sorgu("SELECT FINANS_ISLEM_TURU, TUTAR FROM FINANS_DETAY WHERE ACIKLAMA LIKE 'Norsatia > N_0%' ORDER BY ACIKLAMA");
+            Assert.Equal(3, Bakiye.Rows.Count);
+            Assert.Equal(64, Convert.ToInt32(Bakiye.Rows[0]["FINANS_ISLEM_TURU"]));
+            Assert.Equal(800m, Bakiye.Rows[0]["TUTAR"]);
+            Assert.Equal(106, Convert.ToInt32(Bakiye.Rows[1]["FINANS_ISLEM_TURU"]));
+        }
+
+        [Fact]
+        public void CeklerVeSenetler_SahibiCaridenGelir()
+        {
+            Aktar("CK_CariKart", "CK_CeklerAlinan", "CK_CeklerVerilen", "CK_SenetlerAlinan", "CK_SenetlerVerilen");
+            string Log = Aktar("CK_CeklerAlinan", "CK_CeklerVerilen", "CK_SenetlerAlinan", "CK_SenetlerVerilen");
+
+            DataTable Cek = Sorgu("SELECT CEK_NO, SAHIBI, FINANS_CEK_TURU FROM FINANS_CEK WHERE CEK_NO LIKE '_C-%' ORDER BY CEK_NO");
+            Assert.Equal(6, Cek.Rows.Count);
+            Assert.Equal("Norsatia Müşteri İki", Cek.Rows[0]["SAHIBI"]);
+            Assert.Equal("PERAKENDE MÜŞTERİ", Cek.Rows[2]["SAHIBI"]);
+            Assert.Equal("Norsatia Müşteri Bir", Cek.Rows[3]["SAHIBI"]);
+            Assert.Equal(22, Convert.ToInt32(Cek.Rows[4]["FINANS_CEK_TURU"]));
+            DataTable Senet = Sorgu("SELECT SAHIBI, FINANS_SENET_TURU, TUTAR FROM FINANS_SENET ORDER BY TUTAR DESC");
+            Assert.Equal(6, Senet.Rows.Count);
+            Assert.Equal("Norsatia Müşteri Bir", Senet.Rows[0]["SAHIBI"]);
+            Assert.Equal("Norsatia Müşteri İki", Senet.Rows[1]["SAHIBI"]);
+            Assert.Contains("Tekrar Kayıt Sayısı    : 3", Log);
+        }
+    }
+}
