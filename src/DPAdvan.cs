@@ -215,10 +215,10 @@ namespace ErpImport
                         
                         if (StokERPID > 0)
                         {
-                            // A detail line of type 18 or 20 for this stock that carries the
+                            // A detail line of type 19 or 20 for this stock that carries the
                             // import text means its quantity was already moved, so the row is
                             // counted as a repeat and no second line is written.
-                            long FisDetayID = DataLayer.SQLInt64("SELECT TOP 1 ID FROM FIS_DETAY WHERE FIS_TURU IN (18,20) AND STOK="+ StokERPID.ToString() + " AND ACIKLAMA='Advan > ERP12'",-1 , ErpProgram.dbInfo);
+                            long FisDetayID = DataLayer.SQLInt64("SELECT TOP 1 ID FROM FIS_DETAY WHERE FIS_TURU IN (19,20) AND STOK="+ StokERPID.ToString() + " AND ACIKLAMA='Advan > ERP12'",-1 , ErpProgram.dbInfo);
                           
                             string FISTURU = "";
                             if (FisDetayID == -1)
@@ -265,7 +265,7 @@ namespace ErpImport
                                     // VAT-included price is price*(rate+100)/100, e.g. 10 at rate
                                     // 18 gives 11.8.
                                     string SFIS =  "INSERT INTO FIS_DETAY ([ID],[FIS],[LOKASYON],[STOK],[STOK_CINSI],[STOK_BIRIM],[BARKOD],[KOLI_BARKODU],[DOVIZ_AD],[CARPAN],[KAB],[MIKTAR_FIS],[MIKTAR_BEDELSIZ],[MIKTAR_GIRIS],[MIKTAR_CIKIS],[ANLASMA_FIYAT],[FIYAT],[DAHIL_FIYAT],[TUTAR],[DAHIL_TUTAR],[ISKONTO],[ISKONTO_HESAP],[OTV_ORAN],[OTV_TUTAR],[KDV_TOPTAN],[TEVKIF],[KUR],[PUAN],[FIYAT_FARKI],[SERINO_ZORUNLU],[FK_PERSONEL],[SATIR],[YEREL_KARSI_FIYAT],[BELGE_TARIHINDEKI_SON_ALIS_FIYATI],[HK_MIKTAR_FIS],[FATRALANDIRILMIS_IRSALIYEMI],[URETILENMI],[FK_VERGI_MUAFIYET_KODU],[TOPLAM_SATIR_ISKONTOSU],[TOPLAM_FIS_ISKONTOSU],[TOPLAM_OTV],[TOPLAM_KDV_MATRAHI],[TOPLAM_KDV],[TOPLAM_TEVKIF],[HESAPLANAN_FIYAT],[PRIM],[FIS_DETAY_SATIR_TURU],[LISTE_FIYATI],[RECETE_MALIYET_ORANI],[JOKER],[RECETE],[PARTINO],[PARTINO_ZORUNLU],[YEREL_FIYAT],[FIS_TARIHI],[ISLENDI],[ACIKLAMA],[KOD],[BAGLI_SATIR],[FIS_TURU],[MASA],[AMBALAJ_BIRIM],[AMBALAJ_MIKTAR],[AMBALAJ_CARPAN],[GTIPNO],[POS_PROMASYON],[POS_PROMASYON_TOPLAM],[FK_STOK_TEVKIF_LESTE]) " +
-                                     "SELECT TOP 1 " + FisDetayID.ToString() + "," + FisID.ToString() + "," + LokasyonID.ToString() + ",S.ID,S.STOK_CINSI,SSB.STOK_BIRIM,'','',1,SSB.CARPAN,1," + DataLayer.RakamSQL(Miktar) + ",0,0," + DataLayer.RakamSQL(Miktar) + ",0,S.SON_ALIS_FIYAT,S.SON_ALIS_FIYAT*((V.KDV_TOPTAN+100)/100),S.SON_ALIS_FIYAT*" + DataLayer.RakamSQL(Miktar) + ",(" + DataLayer.RakamSQL(Miktar) + "*S.SON_ALIS_FIYAT)*((V.KDV_TOPTAN+100)/100),'',0,0,0,V.KDV_TOPTAN,0,1,0,0,/*SERİ*/ 0,0,0,0,S.SON_ALIS_FIYAT," + DataLayer.RakamSQL(Miktar) + ",0,0,0,0,0,0,S.SON_ALIS_FIYAT*" + DataLayer.RakamSQL(Miktar) + ",(S.SON_ALIS_FIYAT*" + DataLayer.RakamSQL(Miktar) + ")/100*V.KDV_TOPTAN,0,S.SON_ALIS_FIYAT,0,0,0,0,'',0,'',0,0,GETDATE(),0,'Advan > ERP12',S.KOD,0," + FISTURU + ",0,SSB.VARSAYILAN_AMBALAJ,1,1,'',0,0,S.STOK_TEVKIF_LESTE FROM STOK S INNER JOIN STOK_STOK_BIRIM SSB ON SSB.STOK=S.ID LEFT JOIN STOK_VERGI V ON V.ID=S.STOK_VERGI WHERE UPPER(KOD)='"+Tirnak(StokKodu.Trim().ToUpper())+"'";
+                                     "SELECT TOP 1 " + FisDetayID.ToString() + "," + FisID.ToString() + "," + LokasyonID.ToString() + ",S.ID,S.STOK_CINSI,SSB.STOK_BIRIM,'','',1,SSB.CARPAN,1," + DataLayer.RakamSQL(Miktar) + ",0," + (FISTURU == "19" ? DataLayer.RakamSQL(Miktar) + ",0" : "0," + DataLayer.RakamSQL(Miktar)) + ",0,S.SON_ALIS_FIYAT,S.SON_ALIS_FIYAT*((V.KDV_TOPTAN+100)/100),S.SON_ALIS_FIYAT*" + DataLayer.RakamSQL(Miktar) + ",(" + DataLayer.RakamSQL(Miktar) + "*S.SON_ALIS_FIYAT)*((V.KDV_TOPTAN+100)/100),'',0,0,0,V.KDV_TOPTAN,0,1,0,0,/*SERİ*/ 0,0,0,0,S.SON_ALIS_FIYAT," + DataLayer.RakamSQL(Miktar) + ",0,0,0,0,0,0,S.SON_ALIS_FIYAT*" + DataLayer.RakamSQL(Miktar) + ",(S.SON_ALIS_FIYAT*" + DataLayer.RakamSQL(Miktar) + ")/100*V.KDV_TOPTAN,0,S.SON_ALIS_FIYAT,0,0,0,0,'',0,'',0,0,GETDATE(),0,'Advan > ERP12',S.KOD,0," + FISTURU + ",0,SSB.VARSAYILAN_AMBALAJ,1,1,'',0,0,S.STOK_TEVKIF_LESTE FROM STOK S INNER JOIN STOK_STOK_BIRIM SSB ON SSB.STOK=S.ID LEFT JOIN STOK_VERGI V ON V.ID=S.STOK_VERGI WHERE UPPER(KOD)='"+Tirnak(StokKodu.Trim().ToUpper())+"'";
                                     if (!DataLayer.SQLCalistir(SFIS, ErpProgram.dbInfo))
                                     {
                                         KayitHatali++;
@@ -381,7 +381,7 @@ namespace ErpImport
                         if (FinansDetayID > 0)
                         {
                             KayitTekrar++;
-                            BTX.Text += "Cari Bakiye Kaydedilmiş. \r\n";
+                            BTX.Text = "Cari Bakiye Kaydedilmiş. \r\n";
                         }
                         else {
                             decimal Kur = 1;
@@ -403,7 +403,7 @@ namespace ErpImport
                             if (DataLayer.SQLCalistir(FDsql, ErpProgram.dbInfo))
                             {
                                 KayitEklenen++;
-                                BTX.Text += "Bakiye Aktarıldı..! Cari Kod : " + CariKod + " , Bakiye : " + Bakiye.ToString() + "\r\n";
+                                BTX.Text = "Bakiye Aktarıldı..! Cari Kod : " + CariKod + " , Bakiye : " + Bakiye.ToString() + "\r\n";
                             }
                             else KayitHatali++;
                         }

@@ -275,7 +275,7 @@ namespace ErpImport
                             // When no receipt can be created, OncekiFis stays at the old
                             // warehouse. The next row from this warehouse then tries to find or
                             // create it again.
-                            if (RFisId == 0)
+                            if (RFisId <= 0)
                             {
                                 TX.Text += "Fiş Id Alınamadı.";
                                 Application.DoEvents();
@@ -1259,7 +1259,7 @@ namespace ErpImport
                         string TELEFON2 = DataLayer.TelFormat(DRow["ADRTEL2"].ToString());
                         string TELEFON3 = DataLayer.TelFormat(DRow["ADRTEL3"].ToString());
                         string FAX_NO = DataLayer.TelFormat(DRow["ADRFAX1"].ToString());
-                        string EPOSTA = DataLayer.TelFormat(DRow["ADREMAIL1"].ToString());
+                        string EPOSTA = DRow["ADREMAIL1"].ToString();
 
                         AdresId = DataLayer.SQLSequences("CARI_ADRES", ErpProgram.dbInfo);
 

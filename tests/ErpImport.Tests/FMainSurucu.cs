@@ -92,4 +92,48 @@ namespace ErpImport.Tests
 
         public void Dispose() => Pencere.Dispose();
     }
+
+    /// <summary>
+    /// Drives an importer's panel: the source database set as FDBInfo sets it, the given boxes checked
+    /// (and combos set), then the start button's handler, with its message boxes answered "Evet".
+    /// </summary>
+    static class DigerProgramSurucu
+    {
+        public static T Alan<T>(object Nesne, string Ad) => (T)Nesne.GetType().GetField(Ad, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Nesne);
+
+        public static void Cagir(object Nesne, string Metod, params object[] Parametreler) =>
+            Nesne.GetType().GetMethod(Metod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Nesne, Parametreler);
+
+        static Control Bul(DigerProgram Aktarici, string Ad)
+        {
+            foreach (object O in Aktarici.Parametreler)
+                if (O is Control C)
+                {
+                    if (C.Name == Ad) return C;
+                    Control[] Alt = C.Controls.Find(Ad, true);
+                    if (Alt.Length > 0) return Alt[0];
+                }
+            throw new ArgumentException(Ad);
+        }
+
+        public static void Veritabani(DigerProgram Aktarici, DatabaseInfo Kaynak)
+        {
+            Aktarici.Veritabani = Kaynak;
+            Aktarici.GetType().GetField("VtSecildi", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Aktarici, true);
+        }
+
+        public static void Sec(DigerProgram Aktarici, string Ad, int Sira) => ((ComboBox)Bul(Aktarici, Ad)).SelectedIndex = Sira;
+
+        public static string Aktar(DigerProgram Aktarici, TextBox Log, string Baslat, params string[] Kutular)
+        {
+            foreach (object O in Aktarici.Parametreler)
+                if (O is Control C)
+                    foreach (CheckBox K in C.Controls.OfType<CheckBox>().Concat(C is CheckBox ? new[] { (CheckBox)C } : new CheckBox[0]))
+                        K.Checked = Kutular.Contains(K.Name);
+            Log.Text = "";
+            using (new Diyaloglar(DialogResult.Yes))
+                Cagir(Aktarici, Baslat, null, EventArgs.Empty);
+            return Log.Text;
+        }
+    }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -27,13 +26,8 @@ namespace ErpImport.Tests
             TextBox Log = new TextBox();
             ToolStripProgressBar Bar = new ToolStripProgressBar();
             DPNorsatia Aktarici = new DPNorsatia(ref Log, ref Bar);
-            Aktarici.Veritabani = Kaynak;
-            typeof(DPNorsatia).GetField("VtSecildi", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Aktarici, true);
-            FlowLayoutPanel Kutu = (FlowLayoutPanel)typeof(DPNorsatia).GetField("FLP", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Aktarici);
-            foreach (string Ad in Kutular) ((CheckBox)Kutu.Controls[Ad]).Checked = true;
-            using (new Diyaloglar(DialogResult.Yes))
-                typeof(DPNorsatia).GetMethod("EmextenAktar", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Aktarici, new object[] { null, EventArgs.Empty });
-            return Log.Text;
+            DigerProgramSurucu.Veritabani(Aktarici, Kaynak);
+            return DigerProgramSurucu.Aktar(Aktarici, Log, "EmextenAktar", Kutular);
         }
 
         static DataTable Sorgu(string Sql) => StokSablonTests.Sorgu(Sql);
