@@ -645,7 +645,7 @@ WHERE S.KOD='" + SqlMetin(ReceteStokKodu) + "' AND UPPER(SB.AD)='" + SqlMetin(Re
                         else
                         {
                             KayitEklenen++;
-                            TX.Text = "Stok Resimleri Aktarılıyor. \r\n [" + PBar.Value + " > " + PBar.Maximum + "] \r\n " + Drm["STOKKODU"].ToString();
+                            BTX.Text = "Stok Resimleri Aktarılıyor. \r\n [" + PBar.Value + " > " + PBar.Maximum + "] \r\n " + Drm["STOKKODU"].ToString();
                         }
                     }
                     else
@@ -1336,9 +1336,8 @@ WHERE S.KOD='" + SqlMetin(ReceteStokKodu) + "' AND UPPER(SB.AD)='" + SqlMetin(Re
                 PBar.Value = 0;
                 return;
             }
-            // Reached only when the source query returned nothing. It prints the data layer's last
-            // error.
-            TX.Text += DataLayer.HataMesaj.Message.ToString() + "\r\n";
+            // Reached only when the source query returned nothing: its error, or that there are none.
+            TX.Text += (VTBCek == null ? DataLayer.HataMesaj.Message : "Alınan Çek Bulunamadı ..!") + "\r\n";
         }
 
         /// <summary>
@@ -1624,7 +1623,7 @@ INNER JOIN " + FirmaOnEk + @"TBLSTOKLAR S ON S.IND=H.STOKNO INNER JOIN " + Firma
                             {
                                 FisId = F.YeniStokCikis(DateTime.Now, depId, ref StokId, "VegaWin>Erp[" + depId.ToString() + "](" + Yonu + ")");
                             }
-                            if (FisId == 0)
+                            if (FisId <= 0)
                             {
                                 TX.Text += "Fiş Id Alınamadı.";
                                 Application.DoEvents();
@@ -1760,8 +1759,7 @@ LEFT JOIN STOK_VERGI V ON V.ID=S.STOK_VERGI";
             SozKod.TumunuOku();
 
 
-            // The brand column comes from the stock-group combo's index, not from CBMarka.
-            StokMarkaKolon = "KOD" + (CBStokGrup.SelectedIndex + 1).ToString();
+            StokMarkaKolon = "KOD" + (CBMarka.SelectedIndex + 1).ToString();
             StokMenseiKolon = "KOD" + (CMMensei.SelectedIndex + 1).ToString();
             DataTable VTBStokKart = new DataTable();
             string SQLCmd = "";
@@ -2381,6 +2379,7 @@ LEFT JOIN STOK_VERGI V ON V.ID=S.STOK_VERGI";
             if (StokFiyatId == -1)
             {
                 StokFiyatId = DataLayer.SQLSequences("STOK_STOK_BIRIM_FIYAT", ErpProgram.dbInfo);
+                if (TBDovizAd == null || TBDovizAd.Rows.Count == 0) DataLayer.TabloDoldur(ref TBDovizAd, "SELECT * FROM DOVIZ_AD", ErpProgram.dbInfo);
                 long DbaDovAd = DataLayer.IdBulDataTable(TBDovizAd, "AD='" + SqlMetin(ParaBirim.Replace("TL", "TRY").Replace("$", "USD").Replace("€", "EUR").Replace("₺", "TRY")) + "'");
                 if (DbaDovAd < 1) { DbaDovAd = 1; }
                 string Sorgu = "INSERT INTO STOK_STOK_BIRIM_FIYAT ([ID],[STOK_STOK_BIRIM],[DOVIZ_AD],[STOK_FIYAT_AD],[FIYAT],[KDV_DAHILMI]) VALUES ";
@@ -2849,7 +2848,7 @@ FROM " + FirmaOnEk + DonemOnEk +@"TBLTAKSITGIRIS AS TBLBELGE
                         if (FTipi == 5) { TaksitliSatis = 1; }
 
                         string CrSpr = "INSERT INTO CARI ([ID],[CARI_TUR],[KOD],[AD],[CARI_GRUP],[USTID],[ISKONTO],[VADE],[VADE_SECENEKLERI],[VADE_FARKI],[RISK],[RISK_DAVRANISI],[STOK_FIYAT_AD],[VERGI_NUMARASI],[KIMLIK_NO],[VERGI_DAIRESI],[WEB],[EMAIL],[ALIS_YAPILIR],[SATIS_YAPILIR],[ODEME_YAPILIR],[IADE_ALINIR],[IADE_VERILIR],[SIPARIS_ZORUNLU],[DOVIZ_AD],[CARI_TAKIP_SEKLI],[TAKSIT_GUNU],[TAKSIT_KESIM_GUNU],[TAKSIT_SAYISI],[AKTIF],[TICARI_SICILNO],[MERSIS_NO],[unboundWECART_ID],[AYLIK_SATIS_LIMITI],[GUNLUK_SATIS_LIMITI],[TARIH],[TEMSILCI],[POS_EKRANIDA_GOZUKUR],[FRANCHISEE_MERKEZ],[FRANCHISEE_CARI],[FRANCHISEE_SATIS_FIYATI],[FRANCHISEE_PAKET_SATIS_FIYATI],[FRANCHISEE_SIPARIS_LOASYONU],[TAHSILAT_CARISI],[ISKONTO_ALIS],[AIDAT],[E_FATURA_TIPI],[EK_AD],[VERGI_MUAFIYETI],[TEVKIF],[CARI_OZEL_KOD_1],[CARI_OZEL_KOD_2],[CARI_OZEL_KOD_3],[CARI_OZEL_KOD_4],[CARI_OZEL_KOD_5],[NAKLIYE_ODEME_TIPI],[URUN_PROMASYONUNDAN_YARALANIR],[TOPLAM_PROMASYONLARINDAN_YARALANIR],[DOVIZ_KUR_SECIMI],[TAKSITLI_SATIS_CARISI],[MAX_TAKSIT_SAYISI],[PESINAT_YUZDESI])";
-                        CrSpr += " VALUES (" + DbaCariId.ToString() + ",1,'" + CCrKod.Trim() + "','" + CCrAdi.Trim().Replace("'", "''") + "'," + CrGrupId.ToString() + ",0,'" + DataLayer.RakamSQL(Iskonto) + "'," + DataLayer.RakamSQL(Vade) + ",17," + CmGecikmeFaiz.ToString() + "," + DataLayer.RakamSQL(Risk) + ",3," + ErpProgram.VarsayilanFiyatId.ToString() + ",'" + SqlMetin(Vergino.Trim()) + "','" + SqlMetin(TCKNo.Trim()) + "','" + SqlMetin(VergiDaire.Trim()) + "','" + SqlMetin(Url) + "','" + SqlMetin(Email) + "','" + SatisYapılmaz.ToString() + "','" + OdemeYapilmaz.ToString() + "','" + IadeFatKes.ToString() + "',1,1,0," + DbaDovizAd.ToString() + ",1," + TaksitGunu.ToString() + ",0,0,1,'','',null,0,0,GETDATE()," + CrAnatemsilciID.ToString() + ",0,0,0,0,0,75919,0,'',0,1,'" + Unvan.Replace("'", "''").Trim() + "',0,0," + CrOzelKod1.ToString() + "," + CrOzelKod2.ToString() + "," + CrOzelKod3.ToString() + "," + CrOzelKod4.ToString() + "," + CrOzelKod5.ToString() + ",0,0,0,2," + TaksitliSatis.ToString() + ",0,10)";
+                        CrSpr += " VALUES (" + DbaCariId.ToString() + ",1,'" + CCrKod.Trim() + "','" + CCrAdi.Trim().Replace("'", "''") + "'," + CrGrupId.ToString() + ",0,'" + DataLayer.RakamSQL(Iskonto) + "'," + DataLayer.RakamSQL(Vade) + ",17," + CmGecikmeFaiz.ToString() + "," + DataLayer.RakamSQL(Risk) + ",3," + ErpProgram.VarsayilanFiyatId.ToString() + ",'" + SqlMetin(Vergino.Trim()) + "','" + SqlMetin(TCKNo.Trim()) + "','" + SqlMetin(VergiDaire.Trim()) + "','" + SqlMetin(Url) + "','" + SqlMetin(Email) + "',1,'" + SatisYapılmaz.ToString() + "','" + OdemeYapilmaz.ToString() + "','" + IadeFatKes.ToString() + "',1,0," + DbaDovizAd.ToString() + ",1," + TaksitGunu.ToString() + ",0,0,1,'','',null,0,0,GETDATE()," + CrAnatemsilciID.ToString() + ",0,0,0,0,0,75919,0,'',0,1,'" + Unvan.Replace("'", "''").Trim() + "',0,0," + CrOzelKod1.ToString() + "," + CrOzelKod2.ToString() + "," + CrOzelKod3.ToString() + "," + CrOzelKod4.ToString() + "," + CrOzelKod5.ToString() + ",0,0,0,2," + TaksitliSatis.ToString() + ",0,10)";
 
                         if (DataLayer.SQLCalistir(CrSpr, ErpProgram.dbInfo))
                         {
@@ -3115,8 +3114,8 @@ FROM " + FirmaOnEk + DonemOnEk +@"TBLTAKSITGIRIS AS TBLBELGE
                     CBFirma.ValueMember = "FD_ONEK";
                     CBFirma.Enabled = true;
                     CBStokGrup.DropDownStyle = ComboBoxStyle.DropDownList;
-                    // Items are appended on every reload, so picking a database again repeats the
-                    // list entries.
+                    // The lists are emptied first, so picking a database again does not repeat them.
+                    CBStokGrup.Items.Clear(); CBMarka.Items.Clear(); CMMensei.Items.Clear(); CMTeraziGram.Items.Clear(); CMTeraziAdet.Items.Clear();
                     CBStokGrup.Items.Add("ÖZEL KOD 1");
                     CBStokGrup.Items.Add("ÖZEL KOD 2");
                     CBStokGrup.Items.Add("ÖZEL KOD 3");

@@ -38,6 +38,7 @@ sealed class Session : IDisposable
         Connection?.Dispose();
         Connection = connection;
         attached.Clear();
+        functions.Clear();
         Catalog = engine.CatalogName(catalog);
     }
 
@@ -57,6 +58,18 @@ sealed class Session : IDisposable
     }
 
     readonly HashSet<string> attached = new(StringComparer.OrdinalIgnoreCase);
+    readonly Dictionary<string, CreateFunctionStatement> functions = new(StringComparer.OrdinalIgnoreCase);
+
+    /// <summary>A scalar function stored with CREATE FUNCTION in this catalog, or null.</summary>
+    public CreateFunctionStatement Function(string name)
+    {
+        if (functions.TryGetValue(name, out var known)) return known;
+        string body = Schema.Body(this, "FN", name);
+        CreateFunctionStatement udf = null;
+        if (body != null)
+            udf = ((TSqlScript)new TSql160Parser(true).Parse(new StringReader(body), out _)).Batches.SelectMany(b => b.Statements).OfType<CreateFunctionStatement>().FirstOrDefault();
+        return functions[name] = udf;
+    }
 
     public void Dispose() => Connection?.Dispose();
 }
@@ -158,6 +171,10 @@ sealed partial class Engine
                 return;
             case AlterTableAddTableElementStatement s:
                 Schema.AlterTableAdd(session, s);
+                w.StatementDone(rpc, 0, false);
+                return;
+            case CreateFunctionStatement s:
+                Schema.StoreObject(session, "FN", s.Name.BaseIdentifier.Value, null, Translator.Text(s));
                 w.StatementDone(rpc, 0, false);
                 return;
             case CreateProcedureStatement s:

@@ -35,6 +35,8 @@ static class Functions
         c.CreateFunction("tsql_day", (object v) => (object)Engine.ToDate(N(v))?.Day, true);
         c.CreateFunction("tsql_add", (object a, object b) => Add(N(a), N(b)), true);
         c.CreateFunction("tsql_cast", (object v, string type) => Cast(N(v), type), true);
+        c.CreateFunction("tsql_bit", (object v) => N(v) is string t && (t.Equals("true", StringComparison.OrdinalIgnoreCase) || t.Equals("false", StringComparison.OrdinalIgnoreCase))
+            ? (object)(t.Equals("true", StringComparison.OrdinalIgnoreCase) ? 1L : 0L) : N(v), true);
         c.CreateFunction("fn_ISKONTO_HESAP", (object v) => IskontoHesap(S(v)), true);
         c.CreateFunction("tsql_sequence", (string table) => Sequence(c, table), false);
         c.CreateFunction("tsql_nextval", (string name) => NextValue(c, name), false);
@@ -139,6 +141,8 @@ static class Functions
                     return Math.Round(n.Value, scale ?? (name.EndsWith("money") ? 4 : 0), MidpointRounding.AwayFromZero);
                 }
             case "float": case "real":
+                if (v is string ds && Number(v) == null && Engine.ToDate(ds) is DateTime day)
+                    return (day - new DateTime(1900, 1, 1)).TotalDays;
                 return Number(v) ?? throw Failed(v, type);
             case "char": case "nchar":
                 {

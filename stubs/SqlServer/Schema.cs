@@ -64,6 +64,15 @@ static class Schema
             Record(session, c.IsPrimaryKey ? "PK" : "UQ", c.ConstraintIdentifier?.Value ?? (c.IsPrimaryKey ? "PK_" : "UQ_") + table, table, columns);
         }
         Run(session, "CREATE TABLE " + Translator.Quote(table) + " (\n  " + string.Join(",\n  ", parts) + "\n)");
+        // SQL Server turns 'True'/'False' text into a bit; these triggers do the same after a write.
+        var bits = definition.ColumnDefinitions.Where(c => c.DataType.Name.BaseIdentifier.Value.Equals("bit", StringComparison.OrdinalIgnoreCase))
+            .Select(c => Translator.Quote(c.ColumnIdentifier.Value)).ToList();
+        if (bits.Count > 0)
+        {
+            string set = "UPDATE " + Translator.Quote(table) + " SET " + string.Join(", ", bits.Select(b => b + " = tsql_bit(" + b + ")")) + " WHERE rowid = NEW.rowid; END";
+            Run(session, "CREATE TRIGGER " + Translator.Quote("__bit_i_" + table) + " AFTER INSERT ON " + Translator.Quote(table) + " BEGIN " + set);
+            Run(session, "CREATE TRIGGER " + Translator.Quote("__bit_u_" + table) + " AFTER UPDATE OF " + string.Join(", ", bits) + " ON " + Translator.Quote(table) + " BEGIN " + set);
+        }
     }
 
     public static void AlterTableAdd(Session session, AlterTableAddTableElementStatement s)

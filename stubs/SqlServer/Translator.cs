@@ -93,7 +93,7 @@ sealed class Translator
         {
             bool rewrite = node switch
             {
-                QuerySpecification q => q.TopRowFilter != null,
+                QuerySpecification q => q.TopRowFilter != null || q.ForClause != null,
                 FunctionCall or LeftFunctionCall or RightFunctionCall or CastCall or ConvertCall or TryCastCall or TryConvertCall => true,
                 BinaryExpression b => b.BinaryExpressionType == BinaryExpressionType.Add,
                 BooleanComparisonExpression or InPredicate or NamedTableReference or SchemaObjectName or OdbcFunctionCall => true,
@@ -145,6 +145,8 @@ sealed class Translator
                 return Quote(text.Substring(1, text.Length - 2).Replace("]]", "]"));
             case TSqlTokenType.UnicodeStringLiteral:
                 return text.Substring(1);
+            case TSqlTokenType.HexLiteral:
+                return "X'" + text.Substring(2) + "'";
             case TSqlTokenType.Identifier when SqliteWords.Contains(text):
                 return Quote(text);
             default:
@@ -160,6 +162,14 @@ sealed class Translator
     {
         switch (node)
         {
+            case QuerySpecification q when q.ForClause != null:
+                {
+                    // FOR XML PATH(''): the one unnamed column's values joined into one text.
+                    int end = q.ForClause.FirstTokenIndex - 1;
+                    while (end > q.FirstTokenIndex && tokens[end].TokenType != TSqlTokenType.For) end--;
+                    return "SELECT group_concat(" + Emit(((SelectScalarExpression)q.SelectElements[0]).Expression) + ", '') "
+                        + (q.FromClause != null ? Emit(q.FromClause.FirstTokenIndex, end - 1) : "");
+                }
             case QuerySpecification q:
                 return Emit(q.FirstTokenIndex, q.TopRowFilter.FirstTokenIndex - 1) + Emit(q.TopRowFilter.LastTokenIndex + 1, q.LastTokenIndex)
                     + " LIMIT " + Emit(q.TopRowFilter.Expression);
@@ -168,6 +178,8 @@ sealed class Translator
                     string name = f.FunctionName.Value;
                     if (name.Equals("COL_LENGTH", StringComparison.OrdinalIgnoreCase) && f.Parameters.Count == 2)
                         return "(SELECT 1 FROM pragma_table_info(" + Emit(f.Parameters[0]) + ") WHERE name = " + Emit(f.Parameters[1]) + " COLLATE NOCASE)";
+                    if (session.Function(name) is CreateFunctionStatement udf)
+                        return Inline(udf, f.Parameters);
                     string mapped = FunctionNames.TryGetValue(name, out var m) ? m : name;
                     string distinct = f.UniqueRowFilter == UniqueRowFilter.Distinct ? "DISTINCT " : "";
                     string over = f.OverClause != null ? " " + Emit(f.OverClause) : "";
@@ -251,6 +263,20 @@ sealed class Translator
         if (conditions.Count > 0) sb.Append(" WHERE ").Append(string.Join(" AND ", conditions));
         return sb.ToString();
     }
+
+    /// <summary>A scalar function made by CREATE FUNCTION ... RETURN expr: its expression, the arguments in place of the parameters.</summary>
+    string Inline(CreateFunctionStatement udf, IList<ScalarExpression> args)
+    {
+        var body = udf.StatementList.Statements.SelectMany(st => st is BeginEndBlockStatement b ? b.StatementList.Statements : new List<TSqlStatement> { st })
+            .OfType<ReturnStatement>().FirstOrDefault()
+            ?? throw new SqlError(8116, "Only functions that RETURN an expression are supported.");
+        string text = Translate(session, body.Expression);
+        for (int i = 0; i < udf.Parameters.Count && i < args.Count; i++)
+            text = System.Text.RegularExpressions.Regex.Replace(text, Regex(udf.Parameters[i].VariableName.Value), "(" + Emit(args[i]) + ")");
+        return "(" + text + ")";
+    }
+
+    static string Regex(string variable) => System.Text.RegularExpressions.Regex.Escape(variable) + @"(?!\w)";
 
     string ObjectName(SchemaObjectName name)
     {

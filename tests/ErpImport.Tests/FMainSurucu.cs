@@ -116,6 +116,17 @@ namespace ErpImport.Tests
             throw new ArgumentException(Ad);
         }
 
+        /// <summary>Shows the importer's panel on a form, as FMain's other-programs tab does with Goster.</summary>
+        public static Form Panele(DigerProgram Aktarici)
+        {
+            Form Pencere = new Form { Width = 400, Height = 700 };
+            Panel Alan = new Panel { Dock = DockStyle.Fill };
+            Pencere.Controls.Add(Alan);
+            Aktarici.GetType().GetMethod("Goster").Invoke(Aktarici, new object[] { Alan });
+            Pencere.Show();
+            return Pencere;
+        }
+
         public static void Veritabani(DigerProgram Aktarici, DatabaseInfo Kaynak)
         {
             Aktarici.Veritabani = Kaynak;

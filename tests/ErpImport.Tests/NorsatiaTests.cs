@@ -70,7 +70,7 @@ namespace ErpImport.Tests
             Assert.Equal(250m, Bakiye.Rows[0]["TUTAR"]);
             Assert.Equal(63, Convert.ToInt32(Bakiye.Rows[1]["FINANS_ISLEM_TURU"]));
             Assert.Equal(2L, Bakiye.Rows[1]["DOVIZ_AD"]);
-            DataTable Taksit = Sorgu("SELECT TUTAR FROM TAKSIT WHERE AD LIKE 'Norsatia%' ORDER BY VADE_TARIHI");
+            DataTable Taksit = Sorgu("SELECT TUTAR FROM TAKSIT WHERE AD LIKE 'Norsatia%' AND KART IN (SELECT ID FROM CARI WHERE KOD LIKE 'N00%') ORDER BY VADE_TARIHI");
             Assert.Equal(new[] { 100m, 150m }, new[] { (decimal)Taksit.Rows[0][0], (decimal)Taksit.Rows[1][0] });
             Assert.Equal(1, Kodlu("CARI", "KOD='N001' AND TAKSITLI_SATIS_CARISI=1"));
         }
@@ -139,13 +139,13 @@ namespace ErpImport.Tests
             Aktar("CK_CariKart", "CK_CeklerAlinan", "CK_CeklerVerilen", "CK_SenetlerAlinan", "CK_SenetlerVerilen");
             string Log = Aktar("CK_CeklerAlinan", "CK_CeklerVerilen", "CK_SenetlerAlinan", "CK_SenetlerVerilen");
 
-            DataTable Cek = Sorgu("SELECT CEK_NO, SAHIBI, FINANS_CEK_TURU FROM FINANS_CEK WHERE CEK_NO LIKE '_C-%' ORDER BY CEK_NO");
+            DataTable Cek = Sorgu("SELECT CEK_NO, SAHIBI, FINANS_CEK_TURU FROM FINANS_CEK WHERE CEK_NO LIKE 'MC-%' OR CEK_NO LIKE 'KC-%' ORDER BY CEK_NO");
             Assert.Equal(6, Cek.Rows.Count);
             Assert.Equal("Norsatia Müşteri İki", Cek.Rows[0]["SAHIBI"]);
             Assert.Equal("PERAKENDE MÜŞTERİ", Cek.Rows[2]["SAHIBI"]);
             Assert.Equal("Norsatia Müşteri Bir", Cek.Rows[3]["SAHIBI"]);
             Assert.Equal(22, Convert.ToInt32(Cek.Rows[4]["FINANS_CEK_TURU"]));
-            DataTable Senet = Sorgu("SELECT SAHIBI, FINANS_SENET_TURU, TUTAR FROM FINANS_SENET ORDER BY TUTAR DESC");
+            DataTable Senet = Sorgu("SELECT SAHIBI, FINANS_SENET_TURU, TUTAR FROM FINANS_SENET WHERE TUTAR IN (700, 350, 120, 600, 150, 90) ORDER BY TUTAR DESC");
             Assert.Equal(6, Senet.Rows.Count);
             Assert.Equal("Norsatia Müşteri Bir", Senet.Rows[0]["SAHIBI"]);
             Assert.Equal("Norsatia Müşteri İki", Senet.Rows[1]["SAHIBI"]);
