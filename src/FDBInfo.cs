@@ -25,10 +25,10 @@ namespace ErpImport
             MaximizeBox = false;
             ClientSize = new Size(380, 200);
             txSifre.UseSystemPasswordChar = true;
-            Satir("Server", txServer, 0);
-            Satir("Kullanıcı", txKullanici, 1);
-            Satir("Şifre", txSifre, 2);
-            Satir("Veritabanı", txDataBase, 3);
+            FLogin.Satir(this, "Server", txServer, 0);
+            FLogin.Satir(this, "Kullanıcı", txKullanici, 1);
+            FLogin.Satir(this, "Şifre", txSifre, 2);
+            FLogin.Satir(this, "Veritabanı", txDataBase, 3);
             ckWindows.Text = "Windows Kimlik Doğrulaması";
             ckWindows.SetBounds(110, 126, 260, 22);
             btKaydet.Text = "Kaydet";
@@ -42,16 +42,6 @@ namespace ErpImport
             Controls.Add(btIptal);
             AcceptButton = btKaydet;
             CancelButton = btIptal;
-        }
-
-        void Satir(string Etiket, Control C, int Sira)
-        {
-            Label L = new Label();
-            L.Text = Etiket;
-            L.SetBounds(10, 13 + Sira * 29, 95, 20);
-            C.SetBounds(110, 10 + Sira * 29, 260, 22);
-            Controls.Add(L);
-            Controls.Add(C);
         }
 
         protected override void OnLoad(EventArgs e)

@@ -27,24 +27,14 @@ namespace ErpImport
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             ClientSize = new Size(380, Islem == "DOLDUR" ? 80 : 110);
-            Satir(Islem == "DOLDUR" ? "Değer" : "Aranan", txDeger, 0);
+            FLogin.Satir(this, Islem == "DOLDUR" ? "Değer" : "Aranan", txDeger, 0);
             if (Islem == "DEGISTIR")
-                Satir("Yeni Değer", txYeni, 1);
+                FLogin.Satir(this, "Yeni Değer", txYeni, 1);
             btTamam.Text = "Tamam";
             btTamam.SetBounds(250, ClientSize.Height - 38, 120, 28);
             btTamam.Click += (s, e) => { Uygula(); Close(); };
             Controls.Add(btTamam);
             AcceptButton = btTamam;
-        }
-
-        void Satir(string Etiket, Control C, int Sira)
-        {
-            Label L = new Label();
-            L.Text = Etiket;
-            L.SetBounds(10, 13 + Sira * 29, 95, 20);
-            C.SetBounds(110, 10 + Sira * 29, 260, 22);
-            Controls.Add(L);
-            Controls.Add(C);
         }
 
         internal void Uygula()

@@ -33,11 +33,11 @@ namespace ErpImport
             txKullanici.Text = Settings.Default.UserId;
             txSifre.Text = Settings.Default.Password;
             txDataBase.Text = Settings.Default.DataBase;
-            Satir("ERP Veritabanı", cbVeritabani, 0);
-            Satir("Server", txServer, 1);
-            Satir("Kullanıcı", txKullanici, 2);
-            Satir("Şifre", txSifre, 3);
-            Satir("Veritabanı", txDataBase, 4);
+            Satir(this, "ERP Veritabanı", cbVeritabani, 0);
+            Satir(this, "Server", txServer, 1);
+            Satir(this, "Kullanıcı", txKullanici, 2);
+            Satir(this, "Şifre", txSifre, 3);
+            Satir(this, "Veritabanı", txDataBase, 4);
             btYenile.Text = "Listeyi Yenile";
             btYenile.SetBounds(110, 160, 120, 28);
             btYenile.Click += (s, e) => { Yol.ErpConfigYenile(); ListeYukle(); };
@@ -51,14 +51,15 @@ namespace ErpImport
             ListeYukle();
         }
 
-        void Satir(string Etiket, Control C, int Sira)
+        /// <summary>A labelled row of the small dialogs (FLogin, FDBInfo, FKolon).</summary>
+        internal static void Satir(Form F, string Etiket, Control C, int Sira)
         {
             Label L = new Label();
             L.Text = Etiket;
             L.SetBounds(10, 13 + Sira * 29, 95, 20);
             C.SetBounds(110, 10 + Sira * 29, 260, 22);
-            Controls.Add(L);
-            Controls.Add(C);
+            F.Controls.Add(L);
+            F.Controls.Add(C);
         }
 
         void ListeYukle()

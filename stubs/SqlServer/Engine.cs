@@ -39,7 +39,7 @@ sealed class Session : IDisposable
         Connection = connection;
         attached.Clear();
         functions.Clear();
-        Catalog = engine.CatalogName(catalog);
+        Catalog = catalog;
     }
 
     /// <summary>Attaches another catalog for db..table names; its alias is the catalog's name.</summary>
@@ -64,11 +64,7 @@ sealed class Session : IDisposable
     public CreateFunctionStatement Function(string name)
     {
         if (functions.TryGetValue(name, out var known)) return known;
-        string body = Schema.Body(this, "FN", name);
-        CreateFunctionStatement udf = null;
-        if (body != null)
-            udf = ((TSqlScript)new TSql160Parser(true).Parse(new StringReader(body), out _)).Batches.SelectMany(b => b.Statements).OfType<CreateFunctionStatement>().FirstOrDefault();
-        return functions[name] = udf;
+        return functions[name] = Schema.Stored<CreateFunctionStatement>(this, "FN", name);
     }
 
     public void Dispose() => Connection?.Dispose();
@@ -88,7 +84,6 @@ sealed partial class Engine
     }
 
     public string FilePath(string catalog) => Path.Combine(DataDir, catalog.ToUpperInvariant() + ".db");
-    public string CatalogName(string catalog) => catalog;
     public bool Exists(string catalog) => File.Exists(FilePath(catalog));
 
     public SqliteConnection Open(string catalog, bool create)
@@ -144,11 +139,9 @@ sealed partial class Engine
         e.Message.Contains("NOT NULL constraint") ? 515 :
         e.Message.Contains("syntax error") ? 102 : 50000;
 
-    public void RunStatement(Session session, TSqlStatement statement, TokenWriter w, bool rpc) => Run(session, statement, w, rpc);
-
     public object Evaluate(Session session, ScalarExpression expression) => Scalar(session, expression, null);
 
-    void Run(Session session, TSqlStatement statement, TokenWriter w, bool rpc)
+    public void Run(Session session, TSqlStatement statement, TokenWriter w, bool rpc)
     {
         switch (statement)
         {
@@ -190,8 +183,7 @@ sealed partial class Engine
                     long start = 1;
                     foreach (var o in s.SequenceOptions.OfType<ScalarExpressionSequenceOption>())
                         if (o.OptionKind == SequenceOptionKind.Start) start = Convert.ToInt64(Scalar(session, o.OptionValue, null));
-                    Schema.StoreObject(session, "SO", s.Name.BaseIdentifier.Value, null, null);
-                    Schema.Run(session, "UPDATE __tsql_objects SET value=" + (start - 1) + " WHERE kind='SO' AND name='" + s.Name.BaseIdentifier.Value.Replace("'", "''") + "'");
+                    Schema.StoreObject(session, "SO", s.Name.BaseIdentifier.Value, null, null, start - 1);
                     w.StatementDone(rpc, 0, false);
                     return;
                 }

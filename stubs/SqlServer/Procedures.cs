@@ -32,12 +32,10 @@ static class Procedures
                 }
             default:
                 {
-                    string body = Schema.Body(session, "P", name) ?? throw new SqlError(2812, $"Could not find stored procedure '{name}'.");
-                    var parsed = (TSqlScript)new TSql160Parser(true).Parse(new StringReader(body), out _);
-                    var proc = parsed.Batches.SelectMany(b => b.Statements).OfType<CreateProcedureStatement>().First();
+                    var proc = Schema.Stored<CreateProcedureStatement>(session, "P", name) ?? throw new SqlError(2812, $"Could not find stored procedure '{name}'.");
                     for (int i = 0; i < proc.Parameters.Count; i++)
                         session.Variables[proc.Parameters[i].VariableName.Value.TrimStart('@')] = Arg(proc.Parameters[i].VariableName.Value.TrimStart('@'), i);
-                    foreach (var statement in proc.StatementList.Statements) engine.RunStatement(session, statement, w, true);
+                    foreach (var statement in proc.StatementList.Statements) engine.Run(session, statement, w, true);
                     return;
                 }
         }

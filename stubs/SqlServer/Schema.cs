@@ -99,16 +99,17 @@ static class Schema
         Record(session, "IX", s.Name.Value, table, columns);
     }
 
-    public static void StoreObject(Session session, string kind, string name, string table, string body)
+    public static void StoreObject(Session session, string kind, string name, string table, string body, long? value = null)
     {
         if (ObjectExists(session, name))
             throw new SqlError(2714, $"There is already an object named '{name}' in the database.");
         using var cmd = session.Connection.CreateCommand();
-        cmd.CommandText = "INSERT INTO __tsql_objects(kind, name, table_name, body) VALUES ($k, $n, $t, $b)";
+        cmd.CommandText = "INSERT INTO __tsql_objects(kind, name, table_name, body, value) VALUES ($k, $n, $t, $b, $v)";
         cmd.Parameters.AddWithValue("$k", kind);
         cmd.Parameters.AddWithValue("$n", name);
         cmd.Parameters.AddWithValue("$t", (object)table ?? DBNull.Value);
         cmd.Parameters.AddWithValue("$b", (object)body ?? DBNull.Value);
+        cmd.Parameters.AddWithValue("$v", (object)value ?? DBNull.Value);
         cmd.ExecuteNonQuery();
     }
 
@@ -124,6 +125,14 @@ static class Schema
         return cmd.ExecuteScalar() as string;
     }
 
+    /// <summary>A function or procedure stored with CREATE, parsed again; null when there is none.</summary>
+    public static T Stored<T>(Session session, string kind, string name) where T : TSqlStatement
+    {
+        string body = Body(session, kind, name);
+        if (body == null) return null;
+        return ((TSqlScript)new TSql160Parser(true).Parse(new StringReader(body), out _)).Batches.SelectMany(b => b.Statements).OfType<T>().FirstOrDefault();
+    }
+
     static bool ObjectExists(Session session, string name)
     {
         using var cmd = session.Connection.CreateCommand();
@@ -132,7 +141,7 @@ static class Schema
         return Convert.ToInt64(cmd.ExecuteScalar()) > 0;
     }
 
-    public static void Run(Session session, string sql)
+    static void Run(Session session, string sql)
     {
         using var cmd = session.Connection.CreateCommand();
         cmd.CommandText = sql;

@@ -192,13 +192,13 @@ sealed class Translator
             case OdbcFunctionCall o:
                 return (FunctionNames.TryGetValue(o.Name.Value, out var om) ? om : o.Name.Value) + "(" + Arguments(o.Parameters) + ")";
             case CastCall c:
-                return "tsql_cast(" + Emit(c.Parameter) + ", '" + TypeText(c.DataType) + "')";
+                return Cast(c.Parameter, c.DataType);
             case TryCastCall c:
-                return "tsql_cast(" + Emit(c.Parameter) + ", '" + TypeText(c.DataType) + "')";
+                return Cast(c.Parameter, c.DataType);
             case ConvertCall c:
-                return "tsql_cast(" + Emit(c.Parameter) + ", '" + TypeText(c.DataType) + "')";
+                return Cast(c.Parameter, c.DataType);
             case TryConvertCall c:
-                return "tsql_cast(" + Emit(c.Parameter) + ", '" + TypeText(c.DataType) + "')";
+                return Cast(c.Parameter, c.DataType);
             case BinaryExpression b:
                 return "tsql_add(" + Emit(b.FirstExpression) + ", " + Emit(b.SecondExpression) + ")";
             case BooleanComparisonExpression c:
@@ -225,6 +225,8 @@ sealed class Translator
                 return Emit(node.FirstTokenIndex, node.LastTokenIndex);
         }
     }
+
+    string Cast(ScalarExpression value, DataTypeReference type) => "tsql_cast(" + Emit(value) + ", '" + TypeText(type) + "')";
 
     /// <summary>
     /// UPDATE alias SET alias.col=... FROM table alias [JOIN ...] WHERE ...: SQLite names the target

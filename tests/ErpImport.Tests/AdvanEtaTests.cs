@@ -15,13 +15,9 @@ namespace ErpImport.Tests
         {
             sunucu.Baglan();
             if (Advan != null) return;
-            DatabaseInfo Master = sunucu.Veritabani("master");
-            foreach (string Katalog in new[] { "ADVAN_T", "ETA_T", "ETA_MASTERV8" })
-                Assert.True(DataLayer.SQLCalistir("CREATE DATABASE " + Katalog, Master), DataLayer.HataMesaj?.Message);
-            Advan = sunucu.Veritabani("ADVAN_T");
-            Eta = sunucu.Veritabani("ETA_T");
-            Assert.True(DataLayer.SQLCalistir(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "advan.sql")), Advan), DataLayer.HataMesaj?.Message);
-            Assert.True(DataLayer.SQLCalistir(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "eta.sql")), Eta), DataLayer.HataMesaj?.Message);
+            Advan = sunucu.Kaynak("ADVAN_T", "advan.sql");
+            sunucu.Kaynak("ETA_MASTERV8", null);
+            Eta = sunucu.Kaynak("ETA_T", "eta.sql");
             Assert.True(DataLayer.SQLCalistir("CREATE TABLE KDVKISIM (KDVKISNO int, KDVKISORAN decimal(18,2)) INSERT INTO KDVKISIM VALUES (1, 1), (2, 10), (3, 20)", sunucu.Veritabani("ETA_MASTERV8")), DataLayer.HataMesaj?.Message);
             DataLayer.SQLCalistir("INSERT INTO STOK_MARKA (ID, AD) VALUES (990001, 'ETAMARKA')", ErpProgram.dbInfo);
         }

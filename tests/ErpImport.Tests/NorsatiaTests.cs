@@ -15,9 +15,7 @@ namespace ErpImport.Tests
         {
             sunucu.Baglan();
             if (Kaynak != null) return;
-            Assert.True(DataLayer.SQLCalistir("CREATE DATABASE NORSATIA_T", sunucu.Veritabani("master")), DataLayer.HataMesaj?.Message);
-            Kaynak = sunucu.Veritabani("NORSATIA_T");
-            Assert.True(DataLayer.SQLCalistir(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "norsatia.sql")), Kaynak), DataLayer.HataMesaj?.Message);
+            Kaynak = sunucu.Kaynak("NORSATIA_T", "norsatia.sql");
         }
 
         /// <summary>The Norsatia panel: the database FDBInfo chose, the given boxes checked, Aktarım Başlat.</summary>

@@ -46,6 +46,16 @@ namespace ErpImport.Tests
         internal DatabaseInfo Veritabani(string katalog = Katalog) =>
             new DatabaseInfo(DatabaseInfo.databasetype.MsSQL, "127.0.0.1," + Port, "sa", "standin", katalog);
 
+        /// <summary>Makes a source program's catalog and fills it from a file in Data, if one is named.</summary>
+        internal DatabaseInfo Kaynak(string Katalog, string Dosya)
+        {
+            Assert.True(DataLayer.SQLCalistir("CREATE DATABASE " + Katalog, Veritabani("master")), DataLayer.HataMesaj?.Message);
+            DatabaseInfo Kaynak = Veritabani(Katalog);
+            if (Dosya != null)
+                Assert.True(DataLayer.SQLCalistir(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", Dosya)), Kaynak), DataLayer.HataMesaj?.Message);
+            return Kaynak;
+        }
+
         /// <summary>Logs in the way FMain does, through FLogin and the ERP's config file.</summary>
         public void Baglan()
         {

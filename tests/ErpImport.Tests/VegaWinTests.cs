@@ -15,9 +15,7 @@ namespace ErpImport.Tests
         {
             sunucu.Baglan();
             if (Vega != null) return;
-            Assert.True(DataLayer.SQLCalistir("CREATE DATABASE VEGA_T", sunucu.Veritabani("master")), DataLayer.HataMesaj?.Message);
-            Vega = sunucu.Veritabani("VEGA_T");
-            Assert.True(DataLayer.SQLCalistir(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "vegawin.sql")), Vega), DataLayer.HataMesaj?.Message);
+            Vega = sunucu.Kaynak("VEGA_T", "vegawin.sql");
         }
 
         /// <summary>The VegaWin panel: database, firm and period, group/brand/origin combos, the given boxes, Aktarım Başlat.</summary>
