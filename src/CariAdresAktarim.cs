@@ -13,15 +13,15 @@ namespace ErpImport
         internal Alanlar VAdresAd = new Alanlar("V.AdresAdı", "AD", true, "CARI_ADRES", "nvarchar", 50, 0, "İŞ", "", "Genel");
         internal Alanlar VAdres = new Alanlar("V.Adres", "ADRES", true, "CARI_ADRES", "nvarchar", 150, 0, "", "", "Genel");
         internal Alanlar VSehir = new Alanlar("V.Sehir", "ILILCE", false, "temp", "nvarchar", 50, 0, "", "", "Genel");
-        internal Alanlar VIlce = new Alanlar("V.Ilce", "ILILCE", false, "CARI_ADRES", "bigint", 0, 0, "", "ILILCE_W", "Genel");
+        internal Alanlar VIlce = new Alanlar("V.Ilce", "ILILCE", true, "CARI_ADRES", "bigint", 0, 0, "", "ILILCE_W", "Genel");
         internal Alanlar VPostaKodu = new Alanlar("V.PostaKutusu", "POSTA_KUTUSU", false, "CARI_ADRES", "nvarchar", 10, 0, "", "", "Genel");
         internal Alanlar VYetkili = new Alanlar("V.Yetkili", "YETKILI", false, "CARI_ADRES", "nvarchar", 100, 0, "", "", "Genel");
         internal Alanlar VEnlem = new Alanlar("V.Enlem", "ENLEM", false, "CARI_ADRES", "nvarchar", 20, 0, "", "", "Genel");
         internal Alanlar VBoylam = new Alanlar("V.Boylam", "BOYLAM", false, "CARI_ADRES", "nvarchar", 20, 0, "", "", "Genel");
-        internal Alanlar VTelefon = new Alanlar("V.Telefon", "TELEFON", false, "CARI_ADRES", "nvarchar", 15, 0, "", "", "Genel");
-        internal Alanlar VTelefonCep = new Alanlar("V.TelefonCep", "TELEFON_CEP", false, "CARI_ADRES", "nvarchar", 15, 0, "", "", "Genel");
-        internal Alanlar VFaks = new Alanlar("V.Faks", "FAX", false, "CARI_ADRES", "nvarchar", 15, 0, "", "", "Genel");
-        internal Alanlar VEMail = new Alanlar("V.EMail", "EMail", false, "CARI_ADRES", "nvarchar", 150, 0, "", "", "Genel");
+        internal Alanlar VTelefon = new Alanlar("V.Telefon", "TELEFON", true, "CARI_ADRES", "nvarchar", 15, 0, "", "", "Genel");
+        internal Alanlar VTelefonCep = new Alanlar("V.TelefonCep", "TELEFON_CEP", true, "CARI_ADRES", "nvarchar", 15, 0, "", "", "Genel");
+        internal Alanlar VFaks = new Alanlar("V.Faks", "FAX", true, "CARI_ADRES", "nvarchar", 15, 0, "", "", "Genel");
+        internal Alanlar VEMail = new Alanlar("V.EMail", "EMail", true, "CARI_ADRES", "nvarchar", 150, 0, "", "", "Genel");
         internal Alanlar VGun = new Alanlar("V.Gün", "GUN", false, "CARI_ADRES", "bigint", 0, 0, "", "GUN", "Genel");
 
         public CariAdresAktarim()
@@ -64,14 +64,6 @@ namespace ErpImport
                 HataSay++;
                 HataYaz("Excel Dosyası Seçilmedi veya Boş", ref TXT);
             }
-            foreach (Alanlar item in AlanListesi)
-            {
-                if (item.Zorunlu && item.Kolon.Count == 0 && (item.SabitSatir == null || item.SabitSatir.Cells[2].Value == null))
-                {
-                    HataSay++;
-                    HataYaz("Mecburi Alan Boş Olamaz : " + item.Etiket, ref TXT);
-                }
-            }
             if (HataSay > 0)
                 return;
 
@@ -93,8 +85,10 @@ namespace ErpImport
                     continue;
                 }
                 long ilce = long.Parse(IlceDegerGetir(VSehir, VIlce, row));
+                string adresAd = DegerGetir(VAdresAd, row);
+                if (adresAd == "''") adresAd = "'" + VAdresAd.Varsayilan + "'";
                 var adres = new CariAdres();
-                long adresId = adres.CariAdresId(cariId, DegerGetir(VAdresAd, row), DegerGetir(VAdres, row), ilce, false,
+                long adresId = adres.CariAdresId(cariId, adresAd, DegerGetir(VAdres, row), ilce, false,
                     DegerGetir(VPostaKodu, row), DegerGetir(VYetkili, row), DegerGetir(VEnlem, row), DegerGetir(VBoylam, row),
                     DataLayer.TelFormat(DegerGetir(VTelefon, row)), DataLayer.TelFormat(DegerGetir(VTelefonCep, row)),
                     DataLayer.TelFormat(DegerGetir(VFaks, row)), DegerGetir(VEMail, row), 0, DegerGetir(VGun, row));

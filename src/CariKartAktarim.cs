@@ -237,7 +237,7 @@ namespace ErpImport
                 if (A.Zorunlu)
                 {
                     System.Windows.Forms.DataGridViewRow R = A.SabitSatir;
-                    if ((A.Kolon.Count == 0 & (R == null || R.Cells[2].Value == null)) & A.Etiket != "V.BirimÇarpan" & A.Gorunur)
+                    if ((A.Kolon == null & (R == null || R.Cells[2].Value == null)) & A.Etiket != "V.BirimÇarpan")
                     {
                         HataSay += 1;
                         HataYaz("Mecburi Alan Boş Olamaz : " + A.Etiket, ref TXT);

@@ -430,6 +430,8 @@ namespace ErpImport
             this.GRDSabit.Size = new System.Drawing.Size(328, 205);
             this.GRDSabit.TabIndex = 5;
             this.GRDSabit.CellValidating += new System.Windows.Forms.DataGridViewCellValidatingEventHandler(this.GRDSabit_CellValidating);
+            this.GRDSabit.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.GRDSabit_CellValueChanged);
+            this.GRDSabit.CellFormatting += new System.Windows.Forms.DataGridViewCellFormattingEventHandler(this.GRDSabit_CellFormatting);
             this.GRDSabit.CurrentCellDirtyStateChanged += new System.EventHandler(this.GRDSabit_CurrentCellDirtyStateChanged);
             this.GRDSabit.DataError += new System.Windows.Forms.DataGridViewDataErrorEventHandler(this.GRDSabit_DataError);
             this.GRDSabit.EditingControlShowing += new System.Windows.Forms.DataGridViewEditingControlShowingEventHandler(this.GRDSabit_EditingControlShowing);

@@ -1115,6 +1115,14 @@ namespace ErpImport
 
         private void GRDSabit_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
         {
+            // A combo with no lookup list takes typed text, which CellValidating makes its value.
+            // Mono parses the edited text with the type of the value already there: held as text,
+            // a picked name is taken, and CellValueChanged puts its ID back.
+            if (e.Control is ComboBox CB && GRDSabit.CurrentCell is DataGridViewComboBoxCell Cell)
+            {
+                CB.DropDownStyle = Cell.DataSource == null ? ComboBoxStyle.DropDown : ComboBoxStyle.DropDownList;
+                if (Cell.Value != null) Cell.Value = Cell.Value.ToString();
+            }
 
         }
 
@@ -1153,6 +1161,32 @@ namespace ErpImport
                     if (e.FormattedValue.ToString() != "") Current.Items.Add(e.FormattedValue.ToString());
                     Current.Value = e.FormattedValue;
                 }
+            }
+        }
+
+        /// <summary>
+        /// Mono's combo cell keeps the picked item's text as its value: the item's ID is put in its
+        /// place, as the templates and the saved settings read it.
+        /// </summary>
+        private void GRDSabit_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        {
+            if (e.ColumnIndex == 2 && GRDSabit.Rows[e.RowIndex].Cells[2] is DataGridViewComboBoxCell Cell && Cell.DataSource is DataTable Tablo && Cell.Value is string Metin)
+            {
+                DataRow[] DR = Tablo.Select("AD='" + Metin.Replace("'", "''") + "'");
+                if (DR.Length > 0) Cell.Value = DR[0]["ID"];
+            }
+        }
+
+        /// <summary>
+        /// Mono shows a combo cell's value itself: the lookup item's name is shown for its ID, and
+        /// DegerGetir's bit branch reads that name ("Varsayılan", "Dahil", "Haric").
+        /// </summary>
+        private void GRDSabit_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            if (e.ColumnIndex == 2 && e.Value != null && GRDSabit.Rows[e.RowIndex].Cells[2] is DataGridViewComboBoxCell Cell && Cell.DataSource is DataTable Tablo && long.TryParse(e.Value.ToString(), out long Id))
+            {
+                DataRow[] DR = Tablo.Select("ID=" + Id);
+                if (DR.Length > 0) { e.Value = DR[0]["AD"]; e.FormattingApplied = true; }
             }
         }
 

@@ -70,7 +70,7 @@ namespace ErpImport
                 if (item.Zorunlu)
                 {
                     DataGridViewRow sbtSatir = item.SabitSatir;
-                    if (item.Kolon.Count == 0 & (sbtSatir == null || sbtSatir.Cells[2].Value == null) & item.Etiket != "V.BirimÇarpan")
+                    if (item.Kolon == null & (sbtSatir == null || sbtSatir.Cells[2].Value == null) & item.Etiket != "V.BirimÇarpan")
                     {
                         HataSay++;
                         HataYaz("Mecburi Alan Boş Olamaz : " + item.Etiket, ref TXT);

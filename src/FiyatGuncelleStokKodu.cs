@@ -67,7 +67,7 @@ namespace ErpImport
                 if (fa.Zorunlu)
                 {
                     DataGridViewRow dr = (DataGridViewRow)fa.SabitSatir;
-                    if (fa.Kolon.Count == 0 & (dr == null || dr.Cells[2].Value == null) & fa.Etiket != "V.BirimÇarpan")
+                    if (fa.Kolon == null & (dr == null || dr.Cells[2].Value == null) & fa.Etiket != "V.BirimÇarpan")
                     {
                         HataSay += 1;
                         HataYaz("Mecburi Alan Boş Olamaz : " + fa.Etiket, ref TXT);

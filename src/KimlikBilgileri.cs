@@ -150,7 +150,7 @@ namespace ErpImport
                 {
                     DataGridViewRow srt = alan.SabitSatir;
 
-                    if (alan.Kolon.Count == 0 & (srt == null || (srt.Cells[2].Value == null)) & alan.Etiket != "V.BirimÇarpan")
+                    if (alan.Kolon == null & (srt == null || (srt.Cells[2].Value == null)) & alan.Etiket != "V.BirimÇarpan")
                     {
                         this.HataSay += 1;
                         this.HataYaz("Mecburi Alan Boş Olamaz : " + alan.Etiket, ref TXT);

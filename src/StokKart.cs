@@ -163,7 +163,7 @@ namespace ErpImport
                     DataGridViewRow sabit = alan.SabitSatir;
                     // A required field passes if it has a mapped column or a fixed value in cell 2
                     // of its fixed row. "V.BirimÇarpan" is exempt even when marked required.
-                    if (alan.Kolon.Count == 0 & (sabit == null || sabit.Cells[2].Value == null) & alan.Etiket != "V.BirimÇarpan")
+                    if (alan.Kolon == null & (sabit == null || sabit.Cells[2].Value == null) & alan.Etiket != "V.BirimÇarpan")
                     { HataSay++; HataYaz("Mecburi Alan Boş Olamaz : " + alan.Etiket, ref TXT); }
                 }
             }

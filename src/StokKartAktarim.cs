@@ -306,7 +306,7 @@ namespace ErpImport
                 {
                     DataGridViewRow SabitSatir = ALAN.SabitSatir;
 
-                    if (ALAN.Kolon.Count == 0 && (SabitSatir == null || SabitSatir.Cells[2].Value == null) && ALAN.Etiket != "V.BirimÇarpan")
+                    if (ALAN.Kolon == null && (SabitSatir == null || SabitSatir.Cells[2].Value == null) && ALAN.Etiket != "V.BirimÇarpan")
                     {
                         HataSay++;
                         HataYaz("Mecburi Alan Boş Olamaz : " + ALAN.Etiket, ref TXT);

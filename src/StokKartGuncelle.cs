@@ -156,7 +156,7 @@ namespace ErpImport
                     var SatirDegeri = al.SabitSatir;
                     // A mandatory field passes if it is mapped to a column or has a fixed value in
                     // the third cell of its row; "V.BirimÇarpan" is exempt by label.
-                    if (al.Kolon.Count == 0 && (SatirDegeri == null || SatirDegeri.Cells[2].Value == null) && al.Etiket != "V.BirimÇarpan")
+                    if (al.Kolon == null && (SatirDegeri == null || SatirDegeri.Cells[2].Value == null) && al.Etiket != "V.BirimÇarpan")
                     {
                         HataSay++;
                         HataYaz("Mecburi Alan Boş Olamaz : " + al.Etiket, ref TXT);

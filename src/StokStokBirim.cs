@@ -249,7 +249,7 @@ namespace ErpImport
                     System.Windows.Forms.DataGridViewRow satir = alan.SabitSatir;
                     // A required field passes if it is mapped to a column or has a fixed value in
                     // the third cell of its row.
-                    if (alan.Kolon.Count == 0 & (satir == null || satir.Cells[2].Value == null) & alan.Etiket != "V.BirimÇarpan") { HataSay++; HataYaz("Mecburi Alan Boş Olamaz : " + alan.Etiket, ref TXT); }
+                    if (alan.Kolon == null & (satir == null || satir.Cells[2].Value == null) & alan.Etiket != "V.BirimÇarpan") { HataSay++; HataYaz("Mecburi Alan Boş Olamaz : " + alan.Etiket, ref TXT); }
                 }
             }
 

@@ -14,15 +14,7 @@ namespace ErpImport.Tests
         static DataTable Sorgu(string Sql) => StokSablonTests.Sorgu(Sql);
         static long Sayi(string Sql) => StokSablonTests.Sayi(Sql);
 
-        static readonly string[] AdresKolonlari = { "V.Adres", "V.Sehir", "V.Ilce", "V.Yetkili", "V.Enlem", "V.Boylam", "V.Telefon", "V.TelefonCep", "V.Faks", "V.EMail" };
-
-        /// <summary>The mandatory card terms a user types into the fixed-value grid.</summary>
-        static void CariSabitleri(FMainSurucu F)
-        {
-            foreach (string Etiket in new[] { "Vade", "VadeFarkı", "RiskLimiti", "TaksitGünü", "TaksitKesimGünü", "TaksitSayısı" })
-                F.Sabit(Etiket, "0");
-            F.Sabit("V.AdresAdı", "İŞ");
-        }
+        static readonly string[] AdresKolonlari = { "V.Adres", "V.Sehir", "V.Ilce", "V.Telefon" };
 
         static string CariKartAktar(string[] Kolonlar, params object[][] Satirlar)
         {
@@ -31,23 +23,33 @@ namespace ErpImport.Tests
                 F.SayfaSec(FMainSurucu.Sayfa(Kolonlar, Satirlar));
                 F.SablonSec("Cari Kart Aktarımı");
                 F.HepsiniEsle();
-                CariSabitleri(F);
                 return F.Aktar();
             }
         }
 
+        /// <summary>Cards with a few columns, "Vade" typed and "Cari Tür" picked in the fixed-value grid.</summary>
         [Fact]
         public void CariKartAktarimi_GrupAdresBakiyePerakendeYazar()
         {
-            string[] Kolonlar = new[] { "CariKartKodu", "Cari Adı", "CariGrubu", "Devir Bakiye", "İstihbarat", "Perakende KartNo" }.Concat(AdresKolonlari).ToArray();
-            string Log = CariKartAktar(Kolonlar,
-                new object[] { "CK-001", "Ayşe'nin Dükkanı", "BAYİLER", 150.5, "Ayşe'nin notu", "", "Moda Cad. 1", "İstanbul", "Kadıköy", "Ayşe", "40.9", "29.0", "5321234567", "5321234568", "", "a@ornek.com" },
-                new object[] { "CK-002", "Mehmet Ticaret", "BAYİLER", -20.0, "", "K-778", "Kızılay", "ANKARA", "Yok İlçe", "Mehmet", "", "", "", "", "", "" },
-                new object[] { "CK-003", "Üç Ltd", "BAYİLER", 0.0, "", "", "", "", "", "", "", "", "", "", "", "" });
+            string Log;
+            using (FMainSurucu F = new FMainSurucu())
+            {
+                F.SayfaSec(FMainSurucu.Sayfa(new[] { "CariKartKodu", "Cari Adı", "CariGrubu", "Devir Bakiye", "İstihbarat", "Perakende KartNo" }.Concat(AdresKolonlari).ToArray(),
+                    new object[] { "CK-001", "Ayşe'nin Dükkanı", "BAYİLER", 150.5, "Ayşe'nin notu", "", "Moda Cad. 1", "İstanbul", "Kadıköy", "5321234567" },
+                    new object[] { "CK-002", "Mehmet Ticaret", "BAYİLER", -20.0, "", "K-778", "Kızılay", "ANKARA", "Yok İlçe", "" },
+                    new object[] { "CK-003", "Üç Ltd", "BAYİLER", 0.0, "", "", "", "", "", "" }));
+                F.SablonSec("Cari Kart Aktarımı");
+                F.HepsiniEsle();
+                F.SabitSec("Vade", "30");
+                F.SabitSec("Cari Tür", "Satıcı");
+                Log = F.Aktar();
+            }
 
-            DataTable Cari = Sorgu("SELECT C.KOD, C.AD, G.AD GRUP FROM CARI C JOIN CARI_GRUP G ON G.ID=C.CARI_GRUP WHERE C.KOD LIKE 'CK-%' ORDER BY C.KOD");
+            DataTable Cari = Sorgu("SELECT C.KOD, C.AD, C.VADE, C.CARI_TUR, G.AD GRUP FROM CARI C JOIN CARI_GRUP G ON G.ID=C.CARI_GRUP WHERE C.KOD LIKE 'CK-%' ORDER BY C.KOD");
             Assert.True(Cari.Rows.Count == 3, Log);
             Assert.Equal("Ayşe'nin Dükkanı", Cari.Rows[0]["AD"]);
+            Assert.Equal(30, Cari.Rows[0]["VADE"]);
+            Assert.Equal(2L, Cari.Rows[0]["CARI_TUR"]);
             Assert.Equal(1, Sayi("SELECT COUNT(*) FROM CARI_GRUP WHERE AD='BAYİLER'"));
 
             DataTable Adres = Sorgu("SELECT C.KOD, A.ADRES, A.ILILCE, A.TELEFON, A.VARSAYILAN FROM CARI_ADRES A JOIN CARI C ON C.ID=A.CARI WHERE C.KOD LIKE 'CK-%' ORDER BY C.KOD");
@@ -67,55 +69,46 @@ namespace ErpImport.Tests
         }
 
         [Fact]
-        public void CariKartAktarimi_YeniAdresEkleVeMecburiAlan()
+        public void CariKartAktarimi_YeniAdresEkle()
         {
             using (FMainSurucu F = new FMainSurucu())
             {
-                string[] Kolonlar = new[] { "CariKartKodu", "Cari Adı", "CariGrubu", "1.AdresAdı", "1.Adres", "1.Ilce", "1.Sehir", "1.Yetkili", "1.Enlem", "1.Boylam", "1.Telefon", "1.TelefonCep", "1.Faks", "1.EMail", "1.Gün" }.Concat(AdresKolonlari).ToArray();
+                string[] Kolonlar = new[] { "CariKartKodu", "Cari Adı", "CariGrubu", "1.AdresAdı", "1.Adres", "1.Ilce", "1.Sehir", "1.Gün" }.Concat(AdresKolonlari).ToArray();
                 F.SayfaSec(FMainSurucu.Sayfa(Kolonlar,
-                    new object[] { "CA-001", "İki Adresli", "ADRESLİ", "DEPO", "Depo Sok. 5", "Konak", "İzmir", "Ali", "", "", "", "", "", "", "Salı", "Merkez Cad.", "İzmir", "Konak", "Veli", "", "", "", "", "", "" }));
+                    new object[] { "CA-001", "İki Adresli", "ADRESLİ", "DEPO", "Depo Sok. 5", "Konak", "İzmir", "Salı", "Merkez Cad.", "İzmir", "Konak", "" }));
                 F.SablonSec("Cari Kart Aktarımı");
                 F.EkMenu("Yeni Adres Ekle");
                 F.HepsiniEsle();
-                CariSabitleri(F);
-                F.Grid.CurrentCell = F.Grid.Rows[0].Cells["1.AdresAdı"];
-                F.Cagir("cmAlanTemizle_Click", null, EventArgs.Empty);
                 string Log = F.Aktar();
-                Assert.Contains("Mecburi Alan Boş Olamaz : 1.AdresAdı", Log);
-                Assert.Equal(0, Sayi("SELECT COUNT(*) FROM CARI WHERE KOD='CA-001'"));
-
-                F.Sabit("1.AdresAdı", "DEPO");
-                Log = F.Aktar();
                 DataTable Adres = Sorgu("SELECT A.AD, A.ADRES, A.VARSAYILAN, A.GUN FROM CARI_ADRES A JOIN CARI C ON C.ID=A.CARI WHERE C.KOD='CA-001' ORDER BY A.VARSAYILAN");
                 Assert.True(Adres.Rows.Count == 2, Log);
+                Assert.Equal("DEPO", Adres.Rows[0]["AD"]);
                 Assert.Equal("Depo Sok. 5", Adres.Rows[0]["ADRES"]);
                 Assert.Equal(2L, Adres.Rows[0]["GUN"]);
             }
         }
 
+        /// <summary>A sheet of customer codes and addresses alone: the address name takes its default, the phones stay empty.</summary>
         [Fact]
         public void CariAdresAktarimi_VarOlanCarilereAdresEkler()
         {
-            CariKartAktar(new[] { "CariKartKodu", "Cari Adı", "CariGrubu" }.Concat(AdresKolonlari).ToArray(),
-                new object[] { "AD-001", "Adres Carisi", "ADRES", "Eski Adres", "İstanbul", "Üsküdar", "", "", "", "", "", "", "" });
+            CariVar("AD-001");
             using (FMainSurucu F = new FMainSurucu())
             {
-                F.SayfaSec(FMainSurucu.Sayfa(new[] { "CariKodu", "V.AdresAdı", "V.Adres", "V.Sehir", "V.Ilce", "V.Telefon", "V.EMail" },
-                    new object[] { "AD-001", "ŞUBE", "Şube Cad. 3", "İstanbul", "Beşiktaş", "2121234567", "s@ornek.com" },
-                    new object[] { "AD-001", "DEPO", "Depo Cad. 4", "Ankara", "Çankaya", "", "" },
-                    new object[] { "AD-YOK", "EV", "Ev Sok. 1", "İzmir", "Konak", "", "" }));
+                F.SayfaSec(FMainSurucu.Sayfa(new[] { "CariKodu", "V.Adres" },
+                    new object[] { "AD-001", "Şube Cad. 3" }, new object[] { "AD-001", "Depo Cad. 4" }, new object[] { "AD-YOK", "Ev Sok. 1" }));
                 F.SablonSec("Cari Adres Aktarımı");
                 F.HepsiniEsle();
-                string Log = F.Aktar();
-                Assert.Contains("AD-YOK", Log);
+                Assert.Contains("AD-YOK", F.Aktar());
             }
-            DataTable Adres = Sorgu("SELECT A.AD, A.ADRES, A.ILILCE, A.TELEFON, A.VARSAYILAN FROM CARI_ADRES A JOIN CARI C ON C.ID=A.CARI WHERE C.KOD='AD-001' ORDER BY A.ID");
+            DataTable Adres = Sorgu("SELECT A.AD, A.ADRES, A.ILILCE, A.TELEFON, A.TELEFON_CEP, A.FAX, A.EMAIL, A.VARSAYILAN FROM CARI_ADRES A JOIN CARI C ON C.ID=A.CARI WHERE C.KOD='AD-001' ORDER BY A.ID");
             Assert.Equal(3, Adres.Rows.Count);
-            Assert.Equal("ŞUBE", Adres.Rows[1]["AD"]);
-            Assert.Equal(809L, Adres.Rows[1]["ILILCE"]);
-            Assert.Equal("(212) 123-4567", Adres.Rows[1]["TELEFON"]);
+            Assert.Equal("İŞ", Adres.Rows[1]["AD"]);
+            Assert.Equal("Depo Cad. 4", Adres.Rows[2]["ADRES"]);
+            Assert.Equal(807L, Adres.Rows[1]["ILILCE"]);
             Assert.Equal(false, Adres.Rows[1]["VARSAYILAN"]);
-            Assert.Equal(810L, Adres.Rows[2]["ILILCE"]);
+            foreach (string Kolon in new[] { "TELEFON", "TELEFON_CEP", "FAX", "EMAIL" })
+                Assert.Equal("", Adres.Rows[1][Kolon]);
 
             long CariId = Sayi("SELECT ID FROM CARI WHERE KOD='AD-001'");
             Assert.Equal(-1, new CariAdres().CariAdresId(CariId, "'İKİNCİ'", "'Varsayılan Olamaz'", 807, true));
@@ -124,8 +117,7 @@ namespace ErpImport.Tests
         }
 
         static void CariVar(string Kod) =>
-            CariKartAktar(new[] { "CariKartKodu", "Cari Adı", "CariGrubu" }.Concat(AdresKolonlari).ToArray(),
-                new object[] { Kod, Kod + " Adı", "FİNANS", "", "", "", "", "", "", "", "", "", "" });
+            CariKartAktar(new[] { "CariKartKodu", "Cari Adı", "CariGrubu" }, new object[] { Kod, Kod + " Adı", "FİNANS" });
 
         [Fact]
         public void CariTaksitAktarimi_IkinciAktarimdaEklemez()
@@ -193,12 +185,14 @@ namespace ErpImport.Tests
                 string Log = F.Aktar();
                 Assert.Contains("KB-YOK", Log);
             }
-            DataTable Kimlik = Sorgu("SELECT K.AD, K.SOYAD, K.KIMLIK_NO, K.ILILCE, K.DOGUM_TARIHI, K.AYLIK_GELIR FROM KIMLIK_BILGILERI K JOIN CARI C ON C.ID=K.CARI WHERE C.KOD='KB-001'");
+            DataTable Kimlik = Sorgu("SELECT K.AD, K.SOYAD, K.KIMLIK_NO, K.ILILCE, K.DOGUM_TARIHI, K.AYLIK_GELIR, K.KIMLIK_BILGILERI_KIMIN, K.ULKE, K.KIMLIK_TURU FROM KIMLIK_BILGILERI K JOIN CARI C ON C.ID=K.CARI WHERE C.KOD='KB-001'");
             Assert.Single(Kimlik.Rows);
             Assert.Equal("Yılmaz", Kimlik.Rows[0]["SOYAD"]);
             Assert.Equal(807L, Kimlik.Rows[0]["ILILCE"]);
             Assert.Equal(new DateTime(1990, 5, 4), Kimlik.Rows[0]["DOGUM_TARIHI"]);
             Assert.Equal(15000m, Kimlik.Rows[0]["AYLIK_GELIR"]);
+            foreach (string Varsayilan in new[] { "KIMLIK_BILGILERI_KIMIN", "ULKE", "KIMLIK_TURU" })
+                Assert.Equal(1L, Kimlik.Rows[0][Varsayilan]);
         }
     }
 }

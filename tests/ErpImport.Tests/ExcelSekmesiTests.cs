@@ -52,7 +52,7 @@ namespace ErpImport.Tests
         {
             using (FMainSurucu F = new FMainSurucu())
             {
-                F.SayfaSec(FMainSurucu.Sayfa(new[] { "KOD", "AD", "GRUP", "BOLEN" }, new object[] { "KA-001", "Ayar Ürünü", "AYAR", 1 }));
+                F.SayfaSec(FMainSurucu.Sayfa(new[] { "KOD", "AD", "GRUP" }, new object[] { "KA-001", "Ayar Ürünü", "AYAR" }));
                 F.SablonSec("Stok Kart Aktarımı");
                 F.Esle("StokKodu", "KOD");
                 F.Esle("StokAdı", "AD");
@@ -74,7 +74,6 @@ namespace ErpImport.Tests
                 Assert.Equal(1022L, Convert.ToInt64(F.Aktif.GetAlan("StokVergi").SabitSatir.Cells[2].Value));
 
                 F.Esle("StokGrubu", "GRUP");
-                F.Esle("V.EtiketBölen", "BOLEN");
                 using (new Diyaloglar(DialogResult.OK, F.Pencere))
                     F.Cagir("cmKullaniciAyarKaydet_Click", null, EventArgs.Empty);
                 Assert.Contains("[GRUP]", DataLayer.SQLString("SELECT AYARLAR FROM VERI_IMPORT_AYARLARI WHERE AD='Yeni'", "", ErpProgram.dbInfo));

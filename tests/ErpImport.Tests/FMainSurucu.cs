@@ -79,6 +79,17 @@ namespace ErpImport.Tests
 
         public void Sabit(string Etiket, object Deger) => Aktif.GetAlan(Etiket).SabitSatir.Cells[2].Value = Deger;
 
+        /// <summary>In the fixed-value grid's editor, picks the item of that name from a lookup list or types the text, then clicks the field's name.</summary>
+        public void SabitSec(string Etiket, string Metin)
+        {
+            Sabitler.CurrentCell = Aktif.GetAlan(Etiket).SabitSatir.Cells[2];
+            Sabitler.BeginEdit(true);
+            ComboBox Editor = (ComboBox)Sabitler.EditingControl;
+            if (Editor.DropDownStyle == ComboBoxStyle.DropDownList) Editor.SelectedIndex = Editor.FindStringExact(Metin);
+            else Editor.Text = Metin;
+            Sabitler.CurrentCell = Sabitler.CurrentRow.Cells[1];
+        }
+
         public void Parametre(string Etiket, bool Deger) => Aktif.Parametreler.First(P => P.Etiket == Etiket).ParamObje.Checked = Deger;
 
         /// <summary>Aktarım Başlat, answering "Evet" to its question.</summary>

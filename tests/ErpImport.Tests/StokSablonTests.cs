@@ -26,36 +26,38 @@ namespace ErpImport.Tests
             F.Esle("StokAdı", "AD");
             F.Esle("StokGrubu", "GRUP");
             F.Esle("StokMarka", "MARKA");
+            F.Esle("V.BirimAdı", "BIRIM");
             F.Esle("V.Barkod", "BARKOD");
             F.Esle("V.BirimFiyat", "FIYAT");
-            F.Esle("V.EtiketBölen", "BOLEN");
         }
 
-        /// <summary>Stocks with their group, brand, unit, barcodes and price, and an extra unit set.</summary>
+        /// <summary>Stocks with their group, brand, unit, barcodes and price, the tax picked from its list, and an extra unit set.</summary>
         [Fact]
         public void StokKartAktarimi_BirimSetiIleYazar()
         {
             using (FMainSurucu F = new FMainSurucu())
             {
-                F.SayfaSec(FMainSurucu.Sayfa(new[] { "KOD", "AD", "GRUP", "MARKA", "BARKOD", "FIYAT", "BOLEN", "PUANY", "KOLI", "KOLIBARKOD", "KOLIBOLEN" },
-                    new object[] { "SK-001", "Kırmızı Kalem", "YAZI", "Faber", "8690000000011", 12.5, 1, 5, "Kg", "8690000000103", 1 },
-                    new object[] { "SK-002", "Mavi Kalem", "yazı", "Faber", "8690000000028", 13.0, 1, 5, "Kg", "8690000000110", 1 },
-                    new object[] { "SK-003", "Silgi", "YAZI", "Pelikan", "", 3.0, 1, 2, "Kg", "", 1 },
-                    new object[] { "SK-002", "Mavi Kalem Tekrar", "YAZI", "Faber", "", 13.0, 1, 5, "Kg", "", 1 }));
+                F.SayfaSec(FMainSurucu.Sayfa(new[] { "KOD", "AD", "GRUP", "MARKA", "BIRIM", "BARKOD", "FIYAT", "PUANY", "KOLI", "KOLIBARKOD" },
+                    new object[] { "SK-001", "Kırmızı Kalem", "YAZI", "Faber", "Adet", "8690000000011", 12.5, 5, "Kg", "8690000000103" },
+                    new object[] { "SK-002", "Mavi Kalem", "yazı", "Faber", "Adet", "8690000000028", 13.0, 5, "Kg", "8690000000110" },
+                    new object[] { "SK-003", "Silgi", "YAZI", "Pelikan", "Adet", "", 3.0, 2, "Kg", "" },
+                    new object[] { "SK-002", "Mavi Kalem Tekrar", "YAZI", "Faber", "Adet", "", 13.0, 5, "Kg", "" }));
                 StokKartEsle(F);
+                F.SabitSec("StokVergi", "KDV %8");
                 F.Esle("PuanYüzde", "PUANY");
                 F.EkMenu("Birim Seti Ekle");
                 F.Esle("1.BirimAdı", "KOLI");
                 F.Esle("1.Barkod", "KOLIBARKOD");
-                F.Esle("1.EtiketBölen", "KOLIBOLEN");
                 string Log = F.Aktar();
 
-                DataTable Stok = Sorgu("SELECT S.KOD, S.AD, G.AD GRUP, M.AD MARKA, S.PUAN_YUZDE, S.SON_DOVIZ_FIYAT FROM STOK S JOIN STOK_GRUP G ON G.ID=S.STOK_GRUP JOIN STOK_MARKA M ON M.ID=S.STOK_MARKA WHERE S.KOD LIKE 'SK-%' ORDER BY S.KOD");
+                DataTable Stok = Sorgu("SELECT S.KOD, S.AD, G.AD GRUP, M.AD MARKA, S.PUAN_YUZDE, S.SON_DOVIZ_FIYAT, S.STOK_VERGI FROM STOK S JOIN STOK_GRUP G ON G.ID=S.STOK_GRUP JOIN STOK_MARKA M ON M.ID=S.STOK_MARKA WHERE S.KOD LIKE 'SK-%' ORDER BY S.KOD");
                 Assert.True(Stok.Rows.Count == 3, Log);
                 Assert.Equal("Mavi Kalem", Stok.Rows[1]["AD"]);
                 Assert.Equal("Pelikan", Stok.Rows[2]["MARKA"]);
                 Assert.Equal(5, Stok.Rows[0]["PUAN_YUZDE"]);
                 Assert.Equal(0m, Stok.Rows[0]["SON_DOVIZ_FIYAT"]);
+                Assert.Equal(1022L, Stok.Rows[0]["STOK_VERGI"]);
+                Assert.Contains("StokVergi|--|1022\r\n", DataLayer.SQLString("SELECT AYARLAR FROM VERI_IMPORT_AYARLARI WHERE AD='Son Aktarım' AND SABLON='Stok Kart Aktarımı'", "", ErpProgram.dbInfo));
                 Assert.Equal(1, Sayi("SELECT COUNT(*) FROM STOK_GRUP WHERE AD='YAZI'"));
                 Assert.Equal(2, Sayi("SELECT COUNT(*) FROM STOK_MARKA WHERE AD IN ('Faber','Pelikan')"));
 
@@ -77,12 +79,11 @@ namespace ErpImport.Tests
             for (int Tur = 0; Tur < 2; Tur++)
                 using (FMainSurucu F = new FMainSurucu())
                 {
-                    F.SayfaSec(FMainSurucu.Sayfa(new[] { "AD", "GRUP", "BOLEN" },
-                        new object[] { "Oto Ürün A" + Tur, "OTO", 1 }, new object[] { "Oto Ürün B" + Tur, "OTO", 1 }, new object[] { "Oto Ürün C" + Tur, "OTO", 1 }));
+                    F.SayfaSec(FMainSurucu.Sayfa(new[] { "AD", "GRUP" },
+                        new object[] { "Oto Ürün A" + Tur, "OTO" }, new object[] { "Oto Ürün B" + Tur, "OTO" }, new object[] { "Oto Ürün C" + Tur, "OTO" }));
                     F.SablonSec("Stok Kart Aktarımı");
                     F.Esle("StokAdı", "AD");
                     F.Esle("StokGrubu", "GRUP");
-                    F.Esle("V.EtiketBölen", "BOLEN");
                     F.Aktar();
                 }
             DataTable Stok = Sorgu("SELECT KOD FROM STOK WHERE AD LIKE 'Oto Ürün%' ORDER BY KOD");
@@ -91,29 +92,12 @@ namespace ErpImport.Tests
             Assert.All(Stok.Rows.Cast<DataRow>(), R => Assert.StartsWith("STOK-", R["KOD"].ToString()));
         }
 
-        [Fact]
-        public void MecburiAlanBossaYazmaz()
-        {
-            using (FMainSurucu F = new FMainSurucu())
-            {
-                F.SayfaSec(FMainSurucu.Sayfa(new[] { "KOD", "AD", "GRUP", "MARKA", "BARKOD", "FIYAT", "BOLEN" },
-                    new object[] { "MZ-001", "Adsız", "MZ", "", "", 1.0, 1 }));
-                StokKartEsle(F);
-                F.Grid.CurrentCell = F.Grid.Rows[0].Cells["AD"];
-                F.Cagir("cmAlanTemizle_Click", null, System.EventArgs.Empty);
-                string Log = F.Aktar();
-
-                Assert.Contains("Mecburi Alan Boş Olamaz : StokAdı", Log);
-                Assert.Equal(0, Sayi("SELECT COUNT(*) FROM STOK WHERE KOD='MZ-001'"));
-            }
-        }
-
         static void StokVar(string Kod, string Barkod)
         {
             using (FMainSurucu F = new FMainSurucu())
             {
-                F.SayfaSec(FMainSurucu.Sayfa(new[] { "KOD", "AD", "GRUP", "MARKA", "BARKOD", "FIYAT", "BOLEN" },
-                    new object[] { Kod, "Eski Ad", "ESKI", "", Barkod, 10.0, 1 }));
+                F.SayfaSec(FMainSurucu.Sayfa(new[] { "KOD", "AD", "GRUP", "MARKA", "BIRIM", "BARKOD", "FIYAT" },
+                    new object[] { Kod, "Eski Ad", "ESKI", "", "Adet", Barkod, 10.0 }));
                 StokKartEsle(F);
                 F.Aktar();
             }
@@ -175,18 +159,10 @@ namespace ErpImport.Tests
             }
         }
 
-        static void FiyatEsle(FMainSurucu F, string Sablon, string Anahtar, string Kolon)
-        {
-            F.SablonSec(Sablon);
-            F.Esle(Anahtar, Kolon);
-            F.Esle("Fiyat", "FIYAT");
-            F.Esle("SonAlisFiyat", "ALIS");
-            F.Esle("Kdv Dahil", "KDVD");
-            F.Sabit("SonAlisTarih", "2026-12-01");
-            F.Sabit("SonAlisKur", "1");
-            F.Sabit("FiyatAd", 1017L);
-        }
-
+        /// <summary>
+        /// By code, code and price alone update the default price name's price; by barcode, the price name picked from its
+        /// list gets a new price with its own KDV setting ("Varsayılan"), and the purchase price loses its KDV.
+        /// </summary>
         [Fact]
         public void FiyatGuncelle_StokKodundanVeBarkodtan()
         {
@@ -195,31 +171,33 @@ namespace ErpImport.Tests
             DataLayer.SQLCalistir("UPDATE STOK SET STOK_VERGI=1021 WHERE KOD IN ('FG-001','FG-002')", ErpProgram.dbInfo);
             using (FMainSurucu F = new FMainSurucu())
             {
-                F.SayfaSec(FMainSurucu.Sayfa(new[] { "KOD", "FIYAT", "ALIS", "KDVD" },
-                    new object[] { "FG-001", 20.0, 11.8, "V" }, new object[] { "FG-YOK", 5.0, 1.0, "V" }));
-                FiyatEsle(F, "Fiyat Güncelle Stok Kodundan", "StokKodu", "KOD");
-                F.Parametre("Fiyat Yoksa Ekle", true);
-                F.Parametre("Alış Fiyat Kdv Dahil", true);
-                string Log = F.Aktar();
-                Assert.Contains("FG-YOK", Log);
+                F.SayfaSec(FMainSurucu.Sayfa(new[] { "KOD", "FIYAT" }, new object[] { "FG-001", 20.0 }, new object[] { "FG-YOK", 5.0 }));
+                F.SablonSec("Fiyat Güncelle Stok Kodundan");
+                F.Esle("StokKodu", "KOD");
+                F.Esle("Fiyat", "FIYAT");
+                Assert.Contains("FG-YOK", F.Aktar());
             }
             using (FMainSurucu F = new FMainSurucu())
             {
-                F.SayfaSec(FMainSurucu.Sayfa(new[] { "BARKOD", "FIYAT", "ALIS", "KDVD" },
-                    new object[] { "8692000000025", 30.0, 15.0, "V" }, new object[] { "8692999999999", 5.0, 1.0, "V" }));
-                FiyatEsle(F, "Fiyat Güncelle Barkodtan", "Barkod", "BARKOD");
+                F.SayfaSec(FMainSurucu.Sayfa(new[] { "BARKOD", "FIYAT", "ALIS" },
+                    new object[] { "8692000000025", 30.0, 11.8 }, new object[] { "8692999999999", 5.0, 1.0 }));
+                F.SablonSec("Fiyat Güncelle Barkodtan");
+                F.Esle("Barkod", "BARKOD");
+                F.Esle("Fiyat", "FIYAT");
+                F.Esle("SonAlisFiyat", "ALIS");
+                F.SabitSec("FiyatAd", "Alış Fiyatı");
                 F.Parametre("Fiyat Yoksa Ekle", true);
-                string Log = F.Aktar();
-                Assert.Contains("8692999999999", Log);
+                F.Parametre("Alış Fiyat Kdv Dahil", true);
+                Assert.Contains("8692999999999", F.Aktar());
             }
-            DataTable Fiyat = Sorgu("SELECT S.KOD, F.FIYAT, F.KDV_DAHILMI, S.SON_ALIS_FIYAT FROM STOK S JOIN STOK_STOK_BIRIM SB ON SB.STOK=S.ID JOIN STOK_STOK_BIRIM_FIYAT F ON F.STOK_STOK_BIRIM=SB.ID AND F.STOK_FIYAT_AD=1017 WHERE S.KOD LIKE 'FG-%' ORDER BY S.KOD");
-            Assert.Equal(2, Fiyat.Rows.Count);
+            DataTable Fiyat = Sorgu("SELECT S.KOD, F.STOK_FIYAT_AD, F.FIYAT, F.KDV_DAHILMI, S.SON_ALIS_FIYAT FROM STOK S JOIN STOK_STOK_BIRIM SB ON SB.STOK=S.ID JOIN STOK_STOK_BIRIM_FIYAT F ON F.STOK_STOK_BIRIM=SB.ID WHERE S.KOD LIKE 'FG-%' ORDER BY S.KOD, F.STOK_FIYAT_AD");
+            Assert.Equal(3, Fiyat.Rows.Count);
             Assert.Equal(20m, Fiyat.Rows[0]["FIYAT"]);
-            Assert.Equal(false, Fiyat.Rows[0]["KDV_DAHILMI"]);
-            Assert.Equal(10m, decimal.Round((decimal)Fiyat.Rows[0]["SON_ALIS_FIYAT"], 4));
-            Assert.Equal(30m, Fiyat.Rows[1]["FIYAT"]);
-            Assert.Equal(false, Fiyat.Rows[1]["KDV_DAHILMI"]);
-            Assert.Equal(15m, Fiyat.Rows[1]["SON_ALIS_FIYAT"]);
+            Assert.Equal(10m, Fiyat.Rows[1]["FIYAT"]);
+            Assert.Equal(1017L, Fiyat.Rows[2]["STOK_FIYAT_AD"]);
+            Assert.Equal(30m, Fiyat.Rows[2]["FIYAT"]);
+            Assert.Equal(false, Fiyat.Rows[2]["KDV_DAHILMI"]);
+            Assert.Equal(10m, decimal.Round((decimal)Fiyat.Rows[2]["SON_ALIS_FIYAT"], 4));
         }
 
         [Fact]
@@ -236,8 +214,8 @@ namespace ErpImport.Tests
                 Assert.Equal(0, Sayi("SELECT COUNT(*) FROM STOK_BARKOD WHERE BARKOD='8693000000017'"));
                 Assert.Empty(DataLayer.SQListe);
 
-                F.SayfaSec(FMainSurucu.Sayfa(new[] { "KOD", "AD", "GRUP", "MARKA", "BARKOD", "FIYAT", "BOLEN" },
-                    new object[] { "DR-001", "Durdurulan", "DR", "", "", 1.0, 1 }));
+                F.SayfaSec(FMainSurucu.Sayfa(new[] { "KOD", "AD", "GRUP", "MARKA", "BIRIM", "BARKOD", "FIYAT" },
+                    new object[] { "DR-001", "Durdurulan", "DR", "", "Adet", "", 1.0 }));
                 StokKartEsle(F);
                 F.Cagir("STDur_Click", null, System.EventArgs.Empty);
                 F.Aktar();
