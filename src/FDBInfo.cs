@@ -20,7 +20,7 @@ namespace ErpImport
 
         public FDBInfo()
         {
-            StartPosition = FormStartPosition.CenterParent;
+            StartPosition = FormStartPosition.CenterScreen;
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             ClientSize = new Size(380, 200);

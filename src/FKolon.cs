@@ -23,7 +23,7 @@ namespace ErpImport
             Islem = IslemTipi;
             string Kolon = GRD.CurrentCell != null ? GRD.CurrentCell.OwningColumn.HeaderText : "";
             Text = (Islem == "DOLDUR" ? "Kolon Doldur : " : "Kolon Değiştir : ") + Kolon;
-            StartPosition = FormStartPosition.CenterParent;
+            StartPosition = FormStartPosition.CenterScreen;
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             ClientSize = new Size(380, Islem == "DOLDUR" ? 80 : 110);

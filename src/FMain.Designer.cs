@@ -394,6 +394,7 @@ namespace ErpImport
             this.cmenuSablon.Size = new System.Drawing.Size(185, 70);
             this.cmenuSablon.ItemAdded += new System.Windows.Forms.ToolStripItemEventHandler(this.cmenuSablon_ItemAdded);
             this.cmenuSablon.ItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.CmenuSablon_ItemClicked);
+            this.cmenuSablon.Opening += new System.ComponentModel.CancelEventHandler(this.cmenuSablon_Opening);
             // 
             // cmAlanTemizle
             // 

@@ -42,6 +42,7 @@ namespace ErpImport
             STFirma.Text = "Server : " + ErpProgram.dbInfo.Host + " | DataBase : " + ErpProgram.dbInfo.DataCatalog;
             cmAlanTemizle.Image = ResimList1.Images[4];
             cmTumAlanTemizle.Image = ResimList1.Images[5];
+            TXTKayit.ContextMenu = null; // Mono's text box has a menu of its own, which hides cmenuLog
 
             cmbExportSablon.SelectedIndex = 0;
             SablonListesiYukle();
@@ -236,6 +237,10 @@ namespace ErpImport
                     AktifSablon.KolonTemizle();
 
                 }
+                // Mono's grid keeps its horizontal scroll, and the columns the tools added, across
+                // tables: back to the first column, and the old table's columns go with it.
+                if (GRDExcel.Rows.Count > 0) GRDExcel.CurrentCell = GRDExcel.Rows[0].Cells[0];
+                GRDExcel.Columns.Clear();
                 GRDExcel.DataSource = DS.Tables[comboExcelSayfa.Text];
             }
             catch (Exception ex)
@@ -1091,7 +1096,7 @@ namespace ErpImport
             long AktarimSure = 0;
             Stopwatch sw = new Stopwatch();
             sw.Start();
-            if (sonuc == DialogResult.Yes)
+            if (sonuc == DialogResult.Yes && AktifSablon != null)
             {
                 AktifSablon.KullaniciAyarKaydet(GRDExcel, GRDSabit, "Son Aktarım", false);
                 TXTKayit.Text += "Veri Aktarım Tip Adı    : " + AktifSablon.SablonAdi + Environment.NewLine;
@@ -1589,6 +1594,16 @@ namespace ErpImport
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Mono opens the right-clicked cell's editor, which would write its old text back over the
+        /// column tools' changes, and would be left on a row that Satır Sil removes (the next
+        /// right-click then fails): the edit ends before any item of the menu runs.
+        /// </summary>
+        private void cmenuSablon_Opening(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            GRDExcel.EndEdit();
         }
 
         /// <summary>

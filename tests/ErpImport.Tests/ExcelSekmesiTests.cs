@@ -47,6 +47,40 @@ namespace ErpImport.Tests
             }
         }
 
+        /// <summary>Doldur fills the right-clicked row too; after Satır Sil on the last row the grid still takes a right-click.</summary>
+        [Fact]
+        public void SagTiklananSatir_DoldurVeSonSatirSil()
+        {
+            using (FMainSurucu F = new FMainSurucu())
+            {
+                DataTable Sayfa = FMainSurucu.Sayfa(new[] { "A", "B" }, new object[] { "a1", "b1" }, new object[] { "a2", "b2" });
+                F.SayfaSec(Sayfa);
+                F.SablonSec("Stok Kart Aktarımı");
+                F.SagTikla(0, "B");
+                using (Timer Doldur = new Timer { Interval = 200 })
+                {
+                    Doldur.Tick += (s, e) =>
+                    {
+                        FKolon Pencere = Application.OpenForms.OfType<FKolon>().FirstOrDefault();
+                        if (Pencere == null) return;
+                        Pencere.txDeger.Text = "X";
+                        Pencere.btTamam.PerformClick();
+                    };
+                    Doldur.Start();
+                    F.Cagir("KolonDoldur", null, EventArgs.Empty);
+                }
+                F.Grid.EndEdit();
+                Assert.Equal(new[] { "X", "X" }, Sayfa.Rows.Cast<DataRow>().Select(R => R["B"].ToString()));
+
+                F.SagTikla(1, "A");
+                using (new Diyaloglar(DialogResult.Yes, F.Pencere))
+                    F.Cagir("SatirSil", null, EventArgs.Empty);
+                F.SagTikla(0, "A");
+                Assert.Equal("a1", Sayfa.Rows.Cast<DataRow>().Single()["A"]);
+                Assert.Equal(0, F.Grid.CurrentCell.RowIndex);
+            }
+        }
+
         [Fact]
         public void KullaniciAyari_KaydetUygulaSil_AktarimSonAktarimiSaklar()
         {

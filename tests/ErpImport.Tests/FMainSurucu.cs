@@ -61,6 +61,16 @@ namespace ErpImport.Tests
             Cagir("MenuyeTikla", A.Menu, EventArgs.Empty);
         }
 
+        /// <summary>A right-click on a cell as the grid takes it (its own mouse-down, then its context menu opening); the menu is closed again.</summary>
+        public void SagTikla(int Satir, string Kolon)
+        {
+            System.Drawing.Rectangle Hucre = Grid.GetCellDisplayRectangle(Grid.Columns[Kolon].Index, Satir, false);
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Grid, new object[] { new MouseEventArgs(MouseButtons.Right, 1, Hucre.X + 5, Hucre.Y + 5, 0) });
+            ContextMenuStrip Menu = Alan<ContextMenuStrip>("cmenuSablon");
+            Menu.Show(Grid, Hucre.Location);
+            Menu.Close();
+        }
+
         /// <summary>Clicks an extra menu item of the template, then hovers the fixed grid, which adds the new fields' rows.</summary>
         public void EkMenu(string Metin)
         {
