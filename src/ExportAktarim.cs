@@ -522,14 +522,11 @@ GROUP BY S.KOD,L.AD,SB.AD
 
             if (tbListe != null && tbListe.Rows.Count > 0)
             {
-                if (tbListe != null && tbListe.Rows.Count > 0)
-                {
-                    DosyaOlustur(tbListe);
-                }
-                else
-                {
-                    MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
-                }
+                DosyaOlustur(tbListe);
+            }
+            else
+            {
+                MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
             }
 
 

@@ -1515,8 +1515,6 @@ namespace ErpImport
             {
                 export EXP = (export)cmbExportSablon.Tag;
                 String DosyaAdi = "";
-                // When the save dialog is cancelled, DosyaAdi stays empty and the export is still
-                // started with an empty name.
                 if (!EXP.SabitDosyaAdi) DosyaAdi = kaydedilecekDosya(EXP);
                 else
                 {
@@ -1526,7 +1524,8 @@ namespace ErpImport
                     DosyaAdi = DosyaYolu + "\\" + EXP.exporFileNameSafe;
                 }
 
-
+                // A cancelled save dialog starts no export.
+                if (DosyaAdi == "") return;
                 EXP.exporFileName = DosyaAdi;
                 EXP.AktarimBaslat();
             }

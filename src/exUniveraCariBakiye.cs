@@ -53,14 +53,11 @@ GROUP BY C.ID,C.KOD,C.AD) AS C WHERE C.ID>0 ";
 
             if (tbListe != null && tbListe.Rows.Count > 0)
             {
-                if (tbListe != null && tbListe.Rows.Count > 0)
-                {
-                    DosyaOlustur(tbListe);
-                }
-                else
-                {
-                    MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
-                }
+                DosyaOlustur(tbListe);
+            }
+            else
+            {
+                MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
             }
         }
 

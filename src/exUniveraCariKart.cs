@@ -76,14 +76,11 @@ WHERE C.ID>0 /*SART*/
 
             if (tbListe != null && tbListe.Rows.Count > 0)
             {
-                if (tbListe != null && tbListe.Rows.Count > 0)
-                {
-                    DosyaOlustur(tbListe);
-                }
-                else
-                {
-                    MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
-                }
+                DosyaOlustur(tbListe);
+            }
+            else
+            {
+                MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
             }
         }
 

@@ -32,6 +32,7 @@ namespace ErpImport.Tests
                     "(740002, 730002, 720001, 75919, 1012, 2, '" + Bugun + " 11:00:00', 0, 3, 3, 0, 8, 1, 24, 1, '10', 10, 0, 0, 0, 18, 0), " +
                     "(740003, 730002, 720002, 75919, 1012, 2, '" + Bugun + " 11:00:00', 0, 2, 2, 0, 4, 1, 8, 1, '', 0, 0, 0, 0, 8, 0)",
                 "INSERT INTO FINANS_DETAY (ID, FINANS, FINANS_ISLEM_TURU, DOVIZ_AD, KUR, KART_BORCLU, KART_ALACAKLI, TUTAR) VALUES (750001, 0, 63, 1, 1, 710001, 75995, 100), (750002, 0, 63, 1, 1, 75995, 710002, 40)",
+                "INSERT INTO STOK_MARKA (ID, AD) VALUES (770001, 'Export Hareketsiz Marka')",
             })
                 Assert.True(DataLayer.SQLCalistir(Sql, ErpProgram.dbInfo), DataLayer.HataMesaj?.Message);
         }
@@ -99,6 +100,23 @@ namespace ErpImport.Tests
             XDocument Bakiye = Aktar("Cari Bakiye (Univera Generic Format)", E => Sec(((exUniveraCariBakiye)E).CariKart, 710002), out _);
             Assert.Equal(new[] { "EX-002" }, Degerler(Bakiye, "MusteriReferansKod"));
             Assert.Equal(new[] { "-40" }, Degerler(Bakiye, "Bakiye"));
+        }
+
+        /// <summary>A filter that matches nothing writes no file and shows DataLayer.HataMesaj.</summary>
+        [Fact]
+        public void BosSonuc_CariKartCariBakiyeStokDurum_MesajGosterir()
+        {
+            foreach (string Baslik in new[] { "Cari Kart Aktarımı (Univera Generic Format)", "Cari Bakiye (Univera Generic Format)", "Son Stok Durum (Univera Generic Format)" })
+            {
+                XDocument Bos = Aktar(Baslik, E =>
+                {
+                    if (E is exUniveraCariKart Kart) { Sec(Kart.CariKart, 710001); Sec(Kart.CariTur, 2); }
+                    if (E is exUniveraCariBakiye Bakiye) { Sec(Bakiye.CariKart, 710001); Sec(Bakiye.CariTur, 2); }
+                    if (E is exUniveraStokDurum Stok) Sec(Stok.StokMarka, 770001);
+                }, out string Mesaj);
+                Assert.Null(Bos);
+                Assert.Contains("Aktarılacak Kayıt Bulunamadı", Mesaj);
+            }
         }
 
         [Fact]
