@@ -123,6 +123,7 @@ namespace ErpImport
             foreach (Control C in Parametreler)
             {
                 if(C.Name.StartsWith("CK_")){
+                    SkorReset();
                     CheckBox Ck = (CheckBox)C;
 
                     if (Ck.Checked)

@@ -150,6 +150,7 @@ namespace ErpImport
             {
                 if (CTR.Name.StartsWith("CK_"))
                 {
+                    SkorReset();
                     var CK = (CheckBox)CTR;
                     if (CK.Checked)
                     {
@@ -326,11 +327,11 @@ namespace ErpImport
 
                         // Tax-inclusive values are taken from the target VAT rate. With a price of
                         // 10, a quantity of 3 and KDV_TOPTAN 18: DAHIL_FIYAT is 10*118/100 = 11.8,
-                        // TUTAR is 30, DAHIL_TUTAR is 35.4 and TOPLAM_KDV is 30/100*18 = 5.4. The
+                        // TUTAR is 30, DAHIL_TUTAR is 35.4 and TOPLAM_KDV is 30*18/100 = 5.4. The
                         // LEFT JOIN on STOK_VERGI makes these expressions NULL when the stock has
                         // no tax row.
                         string SQL_FisDetay = "INSERT INTO FIS_DETAY ([ID],[FIS],[LOKASYON],[STOK],[STOK_CINSI],[STOK_BIRIM],[BARKOD],[KOLI_BARKODU],[DOVIZ_AD],[CARPAN],[KAB],[MIKTAR_FIS],[MIKTAR_BEDELSIZ],[MIKTAR_GIRIS],[MIKTAR_CIKIS],[ANLASMA_FIYAT],[FIYAT],[DAHIL_FIYAT],[TUTAR],[DAHIL_TUTAR],[ISKONTO],[ISKONTO_HESAP],[OTV_ORAN],[OTV_TUTAR],[KDV_TOPTAN],[TEVKIF],[KUR],[PUAN],[FIYAT_FARKI],[SERINO_ZORUNLU],[FK_PERSONEL],[SATIR],[YEREL_KARSI_FIYAT],[BELGE_TARIHINDEKI_SON_ALIS_FIYATI],[HK_MIKTAR_FIS],[FATRALANDIRILMIS_IRSALIYEMI],[URETILENMI],[FK_VERGI_MUAFIYET_KODU],[TOPLAM_SATIR_ISKONTOSU],[TOPLAM_FIS_ISKONTOSU],[TOPLAM_OTV],[TOPLAM_KDV_MATRAHI],[TOPLAM_KDV],[TOPLAM_TEVKIF],[HESAPLANAN_FIYAT],[PRIM],[FIS_DETAY_SATIR_TURU],[LISTE_FIYATI],[RECETE_MALIYET_ORANI],[JOKER],[RECETE],[PARTINO],[PARTINO_ZORUNLU],[YEREL_FIYAT],[FIS_TARIHI],[ISLENDI],[ACIKLAMA],[KOD],[BAGLI_SATIR],[FIS_TURU],[MASA],[AMBALAJ_BIRIM],[AMBALAJ_MIKTAR],[AMBALAJ_CARPAN],[GTIPNO],[POS_PROMASYON],[POS_PROMASYON_TOPLAM],[FK_STOK_TEVKIF_LESTE]) " +
-     "SELECT TOP 1 " + StokId + "," + RFisId + "," + DepoId + ",S.ID,S.STOK_CINSI,SSB.STOK_BIRIM,BAR.BARKOD,'',1,SSB.CARPAN,1," + DataLayer.RakamSQL(MiktarDec) + ",0," + DataLayer.RakamSQL(GirisDec) + "," + DataLayer.RakamSQL(CikisDec) + ",0," + DataLayer.RakamSQL(FiyatDec) + "," + DataLayer.RakamSQL(FiyatDec) + "*((V.KDV_TOPTAN+100)/100)," + DataLayer.RakamSQL(MiktarDec * FiyatDec) + "," + DataLayer.RakamSQL(MiktarDec * FiyatDec) + "*((V.KDV_TOPTAN+100)/100),'',0,0,0,V.KDV_TOPTAN,0,1,0,0,/*SERİ*/ 0,0,0,0," + DataLayer.RakamSQL(FiyatDec) + "," + DataLayer.RakamSQL(MiktarDec) + ",0,0,0,0,0,0," + DataLayer.RakamSQL(FiyatDec * MiktarDec) + "," + DataLayer.RakamSQL(FiyatDec * MiktarDec) + "/100*V.KDV_TOPTAN,0," + DataLayer.RakamSQL(FiyatDec) + ",0,0,0,0,'',0,'',0,0,GETDATE(),0,'VegaWin > Erp12',S.KOD,0," + FisTuru + ",0,SSB.VARSAYILAN_AMBALAJ,1,1,'',0,0,S.STOK_TEVKIF_LESTE FROM STOK_BARKOD BAR INNER JOIN STOK_STOK_BIRIM SSB ON SSB.ID=BAR.STOK_STOK_BIRIM INNER JOIN STOK S ON S.ID=SSB.STOK LEFT JOIN STOK_VERGI V ON V.ID=S.STOK_VERGI" +
+     "SELECT TOP 1 " + StokId + "," + RFisId + "," + DepoId + ",S.ID,S.STOK_CINSI,SSB.STOK_BIRIM,BAR.BARKOD,'',1,SSB.CARPAN,1," + DataLayer.RakamSQL(MiktarDec) + ",0," + DataLayer.RakamSQL(GirisDec) + "," + DataLayer.RakamSQL(CikisDec) + ",0," + DataLayer.RakamSQL(FiyatDec) + "," + DataLayer.RakamSQL(FiyatDec) + "*((V.KDV_TOPTAN+100)/100)," + DataLayer.RakamSQL(MiktarDec * FiyatDec) + "," + DataLayer.RakamSQL(MiktarDec * FiyatDec) + "*((V.KDV_TOPTAN+100)/100),'',0,0,0,V.KDV_TOPTAN,0,1,0,0,/*SERİ*/ 0,0,0,0," + DataLayer.RakamSQL(FiyatDec) + "," + DataLayer.RakamSQL(MiktarDec) + ",0,0,0,0,0,0," + DataLayer.RakamSQL(FiyatDec * MiktarDec) + "," + DataLayer.RakamSQL(FiyatDec * MiktarDec) + "*V.KDV_TOPTAN/100,0," + DataLayer.RakamSQL(FiyatDec) + ",0,0,0,0,'',0,'',0,0,GETDATE(),0,'VegaWin > Erp12',S.KOD,0," + FisTuru + ",0,SSB.VARSAYILAN_AMBALAJ,1,1,'',0,0,S.STOK_TEVKIF_LESTE FROM STOK_BARKOD BAR INNER JOIN STOK_STOK_BIRIM SSB ON SSB.ID=BAR.STOK_STOK_BIRIM INNER JOIN STOK S ON S.ID=SSB.STOK LEFT JOIN STOK_VERGI V ON V.ID=S.STOK_VERGI" +
      "  WHERE BAR.BARKOD='" + BARKOD + "' OR S.KOD='" + KOD + "'";
                     
                              // When the barcode and the code both match nothing in the target, the
@@ -576,6 +577,7 @@ namespace ErpImport
 
                         if (DataLayer.SQLCalistir(SQL_Stok, ErpProgram.dbInfo))
                         {
+                            KayitEklenen++;
                             // With fewer than 2000 rows the label changes on every row; otherwise
                             // only every 250th row. With 5000 rows it updates at 250, 500 and so
                             // on, which keeps the UI from repainting constantly on large imports.

@@ -484,7 +484,7 @@ namespace ErpImport
                     // Finds or creates the product's stock, its unit and its barcode in the
                     // target.
                     BarkodKontrolEt(Kodu, ref StokId, ref StokStokBirimId, ref Barkod,ref StokBarkodId);
-                    if (StokId>=0)
+                    if (StokId>0)
                     {
                         long ReceteId = DataLayer.SQLSequences("RECETE", ErpProgram.dbInfo);
                         string Sorgu1 = "INSERT INTO RECETE (ID,KOD,STOK,STOK_BIRIM,STOK_BARKOD,ACIKLAMA,DOVIZ_AD,MIKTAR,TARIH,ISLEM_TARIHI,AKTIF,RECETE_TIPI,CARI,GIRIS_CIKIS_URETIM_LOKASYONUNDAN,HK_MIKTAR_FIS,URETIM_SURESI,URETIM_MAKINASI,MAKINA_SAAT_UCRET,CALISACAK_ISCI_SAYISI,ISCI_SAAT_UCRET,MAKINA_UCRETI_MASRAF_KARTI,ISCILIK_UCRETI_MASFAF_KARTI,MALIYETLER_ELLE_GIRILIR) ";
@@ -497,6 +497,7 @@ INNER JOIN STOK AS S ON S.ID = SSB.STOK
 WHERE SSB.ID = "+ StokStokBirimId.ToString() + "";
                         if (DataLayer.SQLCalistir(Sorgu1, ErpProgram.dbInfo))
                         {
+                            KayitEklenen++;
                             DataRow[] Soncular = TBReceteler.Select("EVRAKNO=" + ReceteInd.ToString());
                             if (Soncular.Length>0)
                             {
@@ -1541,7 +1542,7 @@ GROUP BY H.BANKANO,B.KOD,H.PARABIRIMI", Veritabani);
                     string bknBankHesaNo = R["HESAPNO"].ToString();
                     string bknParaBirim = R["PARABIRIMI"].ToString();
                     Banka Bsavekle = new Banka();
-                    Bsavekle.BankaEkle(bknKod, bknAd, bknSube);
+                    if (Bsavekle.BankaEkle(bknKod, bknAd, bknSube) > 0) KayitEklenen++;
                 }
                 BTX.Text = "Banka Kartları Açıldı..!";
                 TX.Text += OzetSkor();
@@ -1659,7 +1660,7 @@ INNER JOIN " + FirmaOnEk + @"TBLSTOKLAR S ON S.IND=H.STOKNO INNER JOIN " + Firma
                         string SOnc2 = @"INSERT INTO FIS_DETAY ([ID],[FIS],[LOKASYON],[STOK],[STOK_CINSI],[STOK_BIRIM],[BARKOD],[KOLI_BARKODU],[DOVIZ_AD],[CARPAN],[KAB],[MIKTAR_FIS],[MIKTAR_BEDELSIZ],[MIKTAR_GIRIS],[MIKTAR_CIKIS],[ANLASMA_FIYAT],[FIYAT],[DAHIL_FIYAT],[TUTAR],[DAHIL_TUTAR],[ISKONTO],[ISKONTO_HESAP],[OTV_ORAN],[OTV_TUTAR],[KDV_TOPTAN],[TEVKIF],[KUR],[PUAN],[FIYAT_FARKI],[SERINO_ZORUNLU],[FK_PERSONEL],[SATIR],[YEREL_KARSI_FIYAT],[BELGE_TARIHINDEKI_SON_ALIS_FIYATI],[HK_MIKTAR_FIS],[FATRALANDIRILMIS_IRSALIYEMI],[URETILENMI],[FK_VERGI_MUAFIYET_KODU],[TOPLAM_SATIR_ISKONTOSU],[TOPLAM_FIS_ISKONTOSU],[TOPLAM_OTV],[TOPLAM_KDV_MATRAHI],[TOPLAM_KDV],[TOPLAM_TEVKIF],[HESAPLANAN_FIYAT],[PRIM],[FIS_DETAY_SATIR_TURU],[LISTE_FIYATI],[RECETE_MALIYET_ORANI],[JOKER],[RECETE],[PARTINO],[PARTINO_ZORUNLU],[YEREL_FIYAT],[FIS_TARIHI],[ISLENDI],[ACIKLAMA],[KOD],[BAGLI_SATIR],[FIS_TURU],[MASA],[AMBALAJ_BIRIM],[AMBALAJ_MIKTAR],[AMBALAJ_CARPAN],[GTIPNO],[POS_PROMASYON],[POS_PROMASYON_TOPLAM],[FK_STOK_TEVKIF_LESTE]) ";
                         // Prices include VAT through the ERP VAT rate, e.g. price 10 at 18% gives
                         // 10 × 118/100 = 11.8. TOP 1 picks one unit when the OR matches several.
-                        SOnc2 += "SELECT TOP 1 " + FisDetayId.ToString() + "," + FisId.ToString() + "," + depId.ToString() + @",S.ID,S.STOK_CINSI,SSB.STOK_BIRIM,BAR.BARKOD,'',1,SSB.CARPAN,1," + DataLayer.RakamSQL(stokCount) + @",0," + DataLayer.RakamSQL(FisGiris) + "," + DataLayer.RakamSQL(FisCikis) + ",0," + DataLayer.RakamSQL(stokAlFy) + "," + DataLayer.RakamSQL(stokAlFy) + "*((V.KDV_TOPTAN+100)/100)," + DataLayer.RakamSQL(stokCount * stokAlFy) + "," + DataLayer.RakamSQL(stokCount * stokAlFy) + "*((V.KDV_TOPTAN+100)/100),'',0,0,0,V.KDV_TOPTAN,0,1,0,0,/*SERİ*/ 0,0,0,0," + DataLayer.RakamSQL(stokAlFy) + "," + DataLayer.RakamSQL(stokCount) + @",0,0,0,0,0,0," + DataLayer.RakamSQL(stokAlFy * stokCount) + "," + DataLayer.RakamSQL(stokAlFy * stokCount) + "/100*V.KDV_TOPTAN,0," + DataLayer.RakamSQL(stokAlFy) + @",0,0,0,0,'',0,'',0,0,GETDATE(),0,'VegaWin > Erp12',S.KOD,0," + FisGirisTurId.ToString() + @",0,SSB.VARSAYILAN_AMBALAJ,1,1,'',0,0,S.STOK_TEVKIF_LESTE   FROM STOK_BARKOD BAR 
+                        SOnc2 += "SELECT TOP 1 " + FisDetayId.ToString() + "," + FisId.ToString() + "," + depId.ToString() + @",S.ID,S.STOK_CINSI,SSB.STOK_BIRIM,BAR.BARKOD,'',1,SSB.CARPAN,1," + DataLayer.RakamSQL(stokCount) + @",0," + DataLayer.RakamSQL(FisGiris) + "," + DataLayer.RakamSQL(FisCikis) + ",0," + DataLayer.RakamSQL(stokAlFy) + "," + DataLayer.RakamSQL(stokAlFy) + "*((V.KDV_TOPTAN+100)/100)," + DataLayer.RakamSQL(stokCount * stokAlFy) + "," + DataLayer.RakamSQL(stokCount * stokAlFy) + "*((V.KDV_TOPTAN+100)/100),'',0,0,0,V.KDV_TOPTAN,0,1,0,0,/*SERİ*/ 0,0,0,0," + DataLayer.RakamSQL(stokAlFy) + "," + DataLayer.RakamSQL(stokCount) + @",0,0,0,0,0,0," + DataLayer.RakamSQL(stokAlFy * stokCount) + "," + DataLayer.RakamSQL(stokAlFy * stokCount) + "*V.KDV_TOPTAN/100,0," + DataLayer.RakamSQL(stokAlFy) + @",0,0,0,0,'',0,'',0,0,GETDATE(),0,'VegaWin > Erp12',S.KOD,0," + FisGirisTurId.ToString() + @",0,SSB.VARSAYILAN_AMBALAJ,1,1,'',0,0,S.STOK_TEVKIF_LESTE   FROM STOK_BARKOD BAR 
 INNER JOIN STOK_STOK_BIRIM SSB ON SSB.ID=BAR.STOK_STOK_BIRIM
 INNER JOIN STOK S ON S.ID=SSB.STOK
 LEFT JOIN STOK_VERGI V ON V.ID=S.STOK_VERGI";
@@ -2676,7 +2677,7 @@ FROM " + FirmaOnEk + DonemOnEk +@"TBLTAKSITGIRIS AS TBLBELGE
                         long VdaId = DataLayer.SQLSequences("TAKSIT", ErpProgram.dbInfo);
                         string Sorgu = "INSERT INTO TAKSIT ([ID],[FINANS],[FINANS_DETAY],[VADE_TARIHI],[TUTAR],[FIS],[HANGI_YENIDEN_KAPATTI],[KART],[YENIDEN],[PERSONEL],[ISLEM_TARIHI],[YON],[AD]) VALUES ";
                         Sorgu += " (" + VdaId.ToString() + "," + FinansId.ToString() + "," + DbaDetayId.ToString() + ",'" + TaksiDate + "'," + DataLayer.RakamSQL(Kalan) + ",0,0," + DbaCariId.ToString() + ",0,0,GETDATE(),1,'WinShop')";
-                        DataLayer.SQLCalistir(Sorgu, ErpProgram.dbInfo);
+                        if (DataLayer.SQLCalistir(Sorgu, ErpProgram.dbInfo)) KayitEklenen++;
                     }
                 }
                 PBar.Value = 0;
@@ -3140,6 +3141,7 @@ FROM " + FirmaOnEk + DonemOnEk +@"TBLTAKSITGIRIS AS TBLBELGE
                     CBMarka.Items.Add("ÖZEL KOD 9");
                     CBMarka.Items.Add("ÖZEL KOD 10");
                     CBMarka.Enabled = true;
+                    CBMarka.SelectedIndex = 0;
 
                     CMMensei.DropDownStyle = ComboBoxStyle.DropDownList;
                     CMMensei.Items.Add("ÖZEL KOD 1");

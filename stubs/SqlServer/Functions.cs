@@ -66,6 +66,9 @@ static class Functions
         if (Scalar(c, "SELECT COUNT(*) FROM __tsql_objects WHERE kind='SQ' AND name=$n", table) == 0)
             Scalar(c, "INSERT INTO __tsql_objects(kind, name, value) VALUES ('SQ', $n, 0)", table);
         Scalar(c, "UPDATE __tsql_objects SET value=" + next + " WHERE kind='SQ' AND name=$n", table);
+        // The code also fills the same tables with NEXT VALUE FOR ID: that sequence goes on above
+        // every ID handed out here, so the two never give the same ID.
+        Scalar(c, "UPDATE __tsql_objects SET value=" + next + " WHERE kind='SO' AND value<" + next, null);
         return next;
     }
 

@@ -121,13 +121,13 @@ sealed class Translator
             if (node != null)
             {
                 active.Add(node);
-                sb.Append(Rewrite(node));
+                Append(sb, Rewrite(node));
                 active.Remove(node);
                 i = node.LastTokenIndex + 1;
             }
             else
             {
-                sb.Append(Token(tokens[i]));
+                Append(sb, Token(tokens[i]));
                 i++;
             }
         }
@@ -135,6 +135,15 @@ sealed class Translator
     }
 
     string Emit(TSqlFragment f) => f == null ? "" : Emit(f.FirstTokenIndex, f.LastTokenIndex);
+
+    // SQL Server reads a number followed at once by a keyword (21GROUP) as two tokens; SQLite
+    // would read one, so a space goes between two pieces that meet on word characters.
+    static void Append(StringBuilder sb, string piece)
+    {
+        static bool Word(char c) => char.IsLetterOrDigit(c) || c == '_';
+        if (sb.Length > 0 && piece.Length > 0 && Word(sb[sb.Length - 1]) && Word(piece[0])) sb.Append(' ');
+        sb.Append(piece);
+    }
 
     static string Token(TSqlParserToken token)
     {

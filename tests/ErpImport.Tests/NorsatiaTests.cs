@@ -106,11 +106,13 @@ namespace ErpImport.Tests
             Aktar("CK_StokKart", "CK_StokAdetleriArti", "CK_StokAdetleriEksi", "CK_SeriNumara");
             Aktar("CK_StokAdetleriArti", "CK_StokAdetleriEksi", "CK_SeriNumara");
 
-            DataTable Hareket = Sorgu("SELECT S.KOD, L.AD, F.FIS_TURU, D.MIKTAR_GIRIS, D.MIKTAR_CIKIS FROM FIS_DETAY D JOIN FIS F ON F.ID=D.FIS JOIN STOK S ON S.ID=D.STOK JOIN LOKASYON L ON L.ID=D.LOKASYON WHERE S.KOD LIKE 'NS%' ORDER BY S.KOD");
+            DataTable Hareket = Sorgu("SELECT S.KOD, L.AD, F.FIS_TURU, D.MIKTAR_GIRIS, D.MIKTAR_CIKIS, D.TOPLAM_KDV FROM FIS_DETAY D JOIN FIS F ON F.ID=D.FIS JOIN STOK S ON S.ID=D.STOK JOIN LOKASYON L ON L.ID=D.LOKASYON WHERE S.KOD LIKE 'NS%' ORDER BY S.KOD");
             Assert.Equal(3, Hareket.Rows.Count);
             Assert.Equal(50m, Hareket.Rows[0]["MIKTAR_GIRIS"]);
             Assert.Equal("NORS MERKEZ DEPO", Hareket.Rows[0]["AD"]);
             Assert.Equal(3m, Hareket.Rows[1]["MIKTAR_CIKIS"]);
+            Assert.Equal(4m, Hareket.Rows[2]["TOPLAM_KDV"]); // 40 at 10 %
+            Assert.Equal(3m, Hareket.Rows[1]["TOPLAM_KDV"]); // 15 at 20 %
             Assert.Equal(20m, Hareket.Rows[2]["MIKTAR_GIRIS"]);
             Assert.Equal(2, Kodlu("SERI_NO", "SERI_NO LIKE 'SN-%'"));
         }
@@ -134,7 +136,7 @@ namespace ErpImport.Tests
         [Fact]
         public void CeklerVeSenetler_SahibiCaridenGelir()
         {
-            Aktar("CK_CariKart", "CK_CeklerAlinan", "CK_CeklerVerilen", "CK_SenetlerAlinan", "CK_SenetlerVerilen");
+            Aktar("CK_CariKart", "CK_CeklerAlinan", "CK_CeklerVerilen", "CK_SenetlerAlinan", "CK_SenetlerVerilen", "CP_CekSenetBakiyeEtkilemesin");
             string Log = Aktar("CK_CeklerAlinan", "CK_CeklerVerilen", "CK_SenetlerAlinan", "CK_SenetlerVerilen");
 
             DataTable Cek = Sorgu("SELECT CEK_NO, SAHIBI, FINANS_CEK_TURU FROM FINANS_CEK WHERE CEK_NO LIKE 'MC-%' OR CEK_NO LIKE 'KC-%' ORDER BY CEK_NO");
@@ -148,6 +150,12 @@ namespace ErpImport.Tests
             Assert.Equal("Norsatia Müşteri Bir", Senet.Rows[0]["SAHIBI"]);
             Assert.Equal("Norsatia Müşteri İki", Senet.Rows[1]["SAHIBI"]);
             Assert.Contains("Tekrar Kayıt Sayısı    : 3", Log);
+
+            // "Çek ve Senetler Bakiye Etkilemesin": a closing row takes the cheques' and the notes' amounts off the customer's balance.
+            long N001 = Sayi("SELECT ID FROM CARI WHERE KOD='N001'");
+            string Kapanis = " FROM FINANS_DETAY WHERE FINANS IN (SELECT FINANS FROM FINANS_DETAY WHERE ACIKLAMA='Çek Senet Bakiye Kapatma') AND " + N001 + " IN (KART_BORCLU, KART_ALACAKLI)";
+            Assert.Equal(2, Sayi("SELECT COUNT(*)" + Kapanis + " AND ACIKLAMA='Çek Senet Bakiye Kapatma'"));
+            Assert.Equal(0m, DataLayer.SQLDecimal("SELECT SUM(CASE WHEN KART_BORCLU=" + N001 + " THEN TUTAR ELSE -TUTAR END)" + Kapanis, -1, ErpProgram.dbInfo));
         }
     }
 }

@@ -117,7 +117,7 @@ namespace ErpImport.Tests
         [Fact]
         public void BankalarCeklerSenetler()
         {
-            Aktar("CK_CariKart", "CK_BankaKart", "CK_BankaBakiye", "CK_AlinanCekler", "CK_VerilenCekler", "CK_AlinanSenetler", "CK_VerilenSenetler");
+            Aktar("CK_CariKart", "CK_BankaKart", "CK_BankaBakiye", "CK_AlinanCekler", "CK_VerilenCekler", "CK_AlinanSenetler", "CK_VerilenSenetler", "CK_CekSenetBakiyeEtkilemesin");
             string Log = Aktar("CK_BankaKart", "CK_BankaBakiye", "CK_AlinanCekler", "CK_VerilenCekler", "CK_AlinanSenetler", "CK_VerilenSenetler");
 
             DataTable Banka = Sorgu("SELECT FINANS_ISLEM_TURU, DOVIZ_AD, TUTAR FROM FINANS_DETAY WHERE ACIKLAMA LIKE 'VegaWin > VB0%' ORDER BY ACIKLAMA");
@@ -132,14 +132,17 @@ namespace ErpImport.Tests
             Assert.Equal(3, Sayi("SELECT COUNT(*) FROM FINANS_SENET WHERE FINANS_SENET_TURU=31 AND TUTAR IN (330, 220, 110)"));
             Assert.Equal(3, Sayi("SELECT COUNT(*) FROM FINANS_SENET WHERE TUTAR IN (900, 450, 80)"));
             Assert.Contains("Tekrar Kayıt Sayısı    : 3", Log);
+            Assert.Equal(4, Sayi("SELECT COUNT(*) FROM FINANS_DETAY D JOIN CARI C ON C.ID IN (D.KART_BORCLU, D.KART_ALACAKLI) WHERE D.ACIKLAMA='Çek Senet Bakiye Kapatma' AND C.KOD='V001'"));
         }
 
         [Fact]
         public void UretimReceteleri_VeOzelKodListesiTekrarlanmaz()
         {
-            Aktar("CK_StokKart", "CK_Recete");
+            string Ozet = Aktar("CK_StokKart", "CK_Recete");
             DataTable Recete = Sorgu("SELECT R.KOD, D.KOD DKOD, D.MIKTAR FROM RECETE R JOIN RECETE_DETAY D ON D.RECETE=R.ID WHERE R.KOD LIKE 'VS%' ORDER BY R.KOD");
             Assert.Equal(2, Recete.Rows.Count);
+            Assert.Equal(0, Sayi("SELECT COUNT(*) FROM RECETE_DETAY WHERE RECETE NOT IN (SELECT ID FROM RECETE)")); // VSYOK's line has no recipe to join
+            Assert.Contains("Aktarılan Kayıt Sayısı : 2", Ozet.Substring(Ozet.IndexOf("Üretim Reçeteleri")));
             Assert.Equal("VS004", Recete.Rows[0]["DKOD"]);
             Assert.Equal(3m, Recete.Rows[1]["MIKTAR"]);
 
