@@ -68,7 +68,7 @@ static class Functions
         Scalar(c, "UPDATE __tsql_objects SET value=" + next + " WHERE kind='SQ' AND name=$n", table);
         // The code also fills the same tables with NEXT VALUE FOR ID: that sequence goes on above
         // every ID handed out here, so the two never give the same ID.
-        Scalar(c, "UPDATE __tsql_objects SET value=" + next + " WHERE kind='SO' AND value<" + next, null);
+        Scalar(c, "UPDATE __tsql_objects SET value=CAST($n AS INTEGER) WHERE kind='SO' AND value<CAST($n AS INTEGER)", next.ToString());
         return next;
     }
 
