@@ -429,6 +429,8 @@ namespace ErpImport
                     }
 
                 }
+                else if (AdresOnEk != "V" & (RpAdres == "''" | RpAdres == pAdres.Varsayilan))
+                    RpAdres = "'" + pAdres.Varsayilan + "'";
 
                 if (RAdres.Replace("''", "") != "" & RpAdres.Replace("''", "") != "")
                 {

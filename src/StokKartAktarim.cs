@@ -821,7 +821,7 @@ namespace ErpImport
                 if (frAA != "" && frBirim != 0)
                 {
                     Boolean LKDVDahil = false;
-                    if (KdvDhl == "1")
+                    if (KdvDhl == "1" | KdvDhl == "Dahil")
                     {
                         LKDVDahil = true;
                     }
@@ -1053,8 +1053,8 @@ namespace ErpImport
             Alanlar VBirimBarkod = new Alanlar(TagKey + ".Barkod", "BARKOD", false, "STOK_BARKOD", "nvarchar", 50, 0, "", "", TagKey + ".Birim");
             Alanlar VBirimFiyatAd = new Alanlar(TagKey + ".BirimFiyatAdı", "STOK_FIYAT_AD", false, "STOK_STOK_BIRIM_FIYAT", "bigint", 50, 0, "", "STOK_FIYAT_AD", TagKey + ".Birim");
             Alanlar VBirimFiyat = new Alanlar(TagKey + ".BirimFiyat", "FIYAT", false, "STOK_STOK_BIRIM_FIYAT", "decimal", 18, 8, "", "", TagKey + ".Birim");
-            Alanlar VBirimFiyatKdvDahil = new Alanlar(TagKey + ".BirimFiyatKdvDahil", "KDV_DAHILMI", false, "STOK_STOK_BIRIM_FIYAT", "bit", 0, 0, "Dahil", "Dahil|Hariç", TagKey + ".Birim");
-            Alanlar VBirimFiyatDoviz = new Alanlar(TagKey + ".BirimFiyatDöviz", "DOVIZ_AD", false, "DOVIZ_AD", "bigint", 0, 0, "1", "DOVIZ_AD", TagKey + ".Birim");
+            Alanlar VBirimFiyatKdvDahil = new Alanlar(TagKey + ".BirimFiyatKdvDahil", "KDV_DAHILMI", true, "STOK_STOK_BIRIM_FIYAT", "bit", 0, 0, "Dahil", "Dahil|Hariç", TagKey + ".Birim");
+            Alanlar VBirimFiyatDoviz = new Alanlar(TagKey + ".BirimFiyatDöviz", "DOVIZ_AD", true, "DOVIZ_AD", "bigint", 0, 0, "1", "DOVIZ_AD", TagKey + ".Birim");
 
             Alanlar VBirimEtiket = new Alanlar(TagKey + ".EtiketBirim", "FK_ETIKET_BIRIM_ADI", false, "STOK_STOK_BIRIM", "bigint", 0, 0, "", "STOK_BIRIM", TagKey + ".Birim");
             Alanlar VBirimEtiketBolen = new Alanlar(TagKey + ".EtiketBölen", "FK_ETIKET_BOLENI", true, "STOK_STOK_BIRIM", "decimal", 18, 3, "1", "", TagKey + ".Birim");

@@ -347,7 +347,7 @@ namespace ErpImport.Sablonlar
             if (SEHIR != null && SEHIR!="")
                     SEHIRID = DataLayer.SQLInt64("SELECT TOP 1 ID FROM ILILCE WHERE UPPER(AD)=UPPER('" + TirnakKacir(SEHIR) + "') AND USTID=0", -1, ErpProgram.dbInfo);
 
-            if (SEHIRID > -1 && ILCE != null && ILCE != "")
+            if (SEHIRID > -1)
             {
                 ILCEID = DataLayer.SQLInt64("SELECT TOP 1 ID FROM ILILCE WHERE UPPER(AD)=UPPER('" + TirnakKacir(ILCE) + "') AND USTID=" + SEHIRID.ToString(), -1, ErpProgram.dbInfo);
 

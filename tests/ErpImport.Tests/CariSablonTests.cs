@@ -88,15 +88,15 @@ namespace ErpImport.Tests
             }
         }
 
-        /// <summary>A sheet of customer codes and addresses alone: the address name takes its default, the phones stay empty.</summary>
+        /// <summary>A sheet of customer codes and addresses alone: the address name takes its default, a city without a district its MERKEZ district, the phones stay empty.</summary>
         [Fact]
         public void CariAdresAktarimi_VarOlanCarilereAdresEkler()
         {
             CariVar("AD-001");
             using (FMainSurucu F = new FMainSurucu())
             {
-                F.SayfaSec(FMainSurucu.Sayfa(new[] { "CariKodu", "V.Adres" },
-                    new object[] { "AD-001", "Şube Cad. 3" }, new object[] { "AD-001", "Depo Cad. 4" }, new object[] { "AD-YOK", "Ev Sok. 1" }));
+                F.SayfaSec(FMainSurucu.Sayfa(new[] { "CariKodu", "V.Adres", "V.Sehir" },
+                    new object[] { "AD-001", "Şube Cad. 3", "" }, new object[] { "AD-001", "Depo Cad. 4", "İzmir" }, new object[] { "AD-YOK", "Ev Sok. 1", "" }));
                 F.SablonSec("Cari Adres Aktarımı");
                 F.HepsiniEsle();
                 Assert.Contains("AD-YOK", F.Aktar());
@@ -105,6 +105,7 @@ namespace ErpImport.Tests
             Assert.Equal(3, Adres.Rows.Count);
             Assert.Equal("İŞ", Adres.Rows[1]["AD"]);
             Assert.Equal("Depo Cad. 4", Adres.Rows[2]["ADRES"]);
+            Assert.Equal(813L, Adres.Rows[2]["ILILCE"]);
             Assert.Equal(807L, Adres.Rows[1]["ILILCE"]);
             Assert.Equal(false, Adres.Rows[1]["VARSAYILAN"]);
             foreach (string Kolon in new[] { "TELEFON", "TELEFON_CEP", "FAX", "EMAIL" })

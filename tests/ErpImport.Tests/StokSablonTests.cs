@@ -31,23 +31,24 @@ namespace ErpImport.Tests
             F.Esle("V.BirimFiyat", "FIYAT");
         }
 
-        /// <summary>Stocks with their group, brand, unit, barcodes and price, the tax picked from its list, and an extra unit set.</summary>
+        /// <summary>Stocks with their group, brand, unit, barcodes and price, the tax picked from its list, and an extra unit set with its price.</summary>
         [Fact]
         public void StokKartAktarimi_BirimSetiIleYazar()
         {
             using (FMainSurucu F = new FMainSurucu())
             {
-                F.SayfaSec(FMainSurucu.Sayfa(new[] { "KOD", "AD", "GRUP", "MARKA", "BIRIM", "BARKOD", "FIYAT", "PUANY", "KOLI", "KOLIBARKOD" },
-                    new object[] { "SK-001", "Kırmızı Kalem", "YAZI", "Faber", "Adet", "8690000000011", 12.5, 5, "Kg", "8690000000103" },
-                    new object[] { "SK-002", "Mavi Kalem", "yazı", "Faber", "Adet", "8690000000028", 13.0, 5, "Kg", "8690000000110" },
-                    new object[] { "SK-003", "Silgi", "YAZI", "Pelikan", "Adet", "", 3.0, 2, "Kg", "" },
-                    new object[] { "SK-002", "Mavi Kalem Tekrar", "YAZI", "Faber", "Adet", "", 13.0, 5, "Kg", "" }));
+                F.SayfaSec(FMainSurucu.Sayfa(new[] { "KOD", "AD", "GRUP", "MARKA", "BIRIM", "BARKOD", "FIYAT", "PUANY", "KOLI", "KOLIBARKOD", "KOLIFIYAT" },
+                    new object[] { "SK-001", "Kırmızı Kalem", "YAZI", "Faber", "Adet", "8690000000011", 12.5, 5, "Kg", "8690000000103", 150.0 },
+                    new object[] { "SK-002", "Mavi Kalem", "yazı", "Faber", "Adet", "8690000000028", 13.0, 5, "Kg", "8690000000110", 156.0 },
+                    new object[] { "SK-003", "Silgi", "YAZI", "Pelikan", "Adet", "", 3.0, 2, "Kg", "", 36.0 },
+                    new object[] { "SK-002", "Mavi Kalem Tekrar", "YAZI", "Faber", "Adet", "", 13.0, 5, "Kg", "", 156.0 }));
                 StokKartEsle(F);
                 F.SabitSec("StokVergi", "KDV %8");
                 F.Esle("PuanYüzde", "PUANY");
                 F.EkMenu("Birim Seti Ekle");
                 F.Esle("1.BirimAdı", "KOLI");
                 F.Esle("1.Barkod", "KOLIBARKOD");
+                F.Esle("1.BirimFiyat", "KOLIFIYAT");
                 string Log = F.Aktar();
 
                 DataTable Stok = Sorgu("SELECT S.KOD, S.AD, G.AD GRUP, M.AD MARKA, S.PUAN_YUZDE, S.SON_DOVIZ_FIYAT, S.STOK_VERGI FROM STOK S JOIN STOK_GRUP G ON G.ID=S.STOK_GRUP JOIN STOK_MARKA M ON M.ID=S.STOK_MARKA WHERE S.KOD LIKE 'SK-%' ORDER BY S.KOD");
@@ -61,13 +62,16 @@ namespace ErpImport.Tests
                 Assert.Equal(1, Sayi("SELECT COUNT(*) FROM STOK_GRUP WHERE AD='YAZI'"));
                 Assert.Equal(2, Sayi("SELECT COUNT(*) FROM STOK_MARKA WHERE AD IN ('Faber','Pelikan')"));
 
-                DataTable Birim = Sorgu("SELECT S.KOD, B.AD BIRIM, SB.VARSAYILAN, BR.BARKOD, F.FIYAT FROM STOK S JOIN STOK_STOK_BIRIM SB ON SB.STOK=S.ID JOIN STOK_BIRIM B ON B.ID=SB.STOK_BIRIM LEFT JOIN STOK_BARKOD BR ON BR.STOK_STOK_BIRIM=SB.ID LEFT JOIN STOK_STOK_BIRIM_FIYAT F ON F.STOK_STOK_BIRIM=SB.ID WHERE S.KOD LIKE 'SK-%' ORDER BY S.KOD, SB.VARSAYILAN DESC");
+                DataTable Birim = Sorgu("SELECT S.KOD, B.AD BIRIM, SB.VARSAYILAN, BR.BARKOD, F.FIYAT, F.DOVIZ_AD, F.KDV_DAHILMI FROM STOK S JOIN STOK_STOK_BIRIM SB ON SB.STOK=S.ID JOIN STOK_BIRIM B ON B.ID=SB.STOK_BIRIM LEFT JOIN STOK_BARKOD BR ON BR.STOK_STOK_BIRIM=SB.ID LEFT JOIN STOK_STOK_BIRIM_FIYAT F ON F.STOK_STOK_BIRIM=SB.ID WHERE S.KOD LIKE 'SK-%' ORDER BY S.KOD, SB.VARSAYILAN DESC");
                 Assert.Equal(4, Birim.Rows.Cast<DataRow>().Count(R => R["KOD"].ToString() != "SK-002"));
                 Assert.Equal("Adet", Birim.Rows[0]["BIRIM"]);
                 Assert.Equal("8690000000011", Birim.Rows[0]["BARKOD"]);
                 Assert.Equal(12.5m, Birim.Rows[0]["FIYAT"]);
                 Assert.Equal("Kg", Birim.Rows[1]["BIRIM"]);
                 Assert.Equal("8690000000103", Birim.Rows[1]["BARKOD"]);
+                Assert.Equal(150m, Birim.Rows[1]["FIYAT"]);
+                Assert.Equal(1L, Birim.Rows[1]["DOVIZ_AD"]);
+                Assert.Equal(true, Birim.Rows[1]["KDV_DAHILMI"]);
                 Assert.StartsWith("99", Birim.Rows.Cast<DataRow>().First(R => R["KOD"].ToString() == "SK-003")["BARKOD"].ToString());
             }
         }
