@@ -307,6 +307,7 @@ namespace ErpImport
         /// </summary>
         private void Menutemizle()
         {
+            cmenuSablon.Close();
 
             for (int i = cmenuSablon.Items.Count - 1; i > 2; i--)
             {
@@ -747,6 +748,7 @@ namespace ErpImport
 
         private void BarkodUret(object sender, EventArgs e)
         {
+            GRDExcel.EndEdit();
             if (GRDExcel.DataSource != null && GRDExcel.Columns.Count > 0 && GRDExcel.Rows.Count > 0)
             {
                 if (MessageBox.Show("Tüm Boş Satırlara Barkod Üretilsin mi?", "UYARI", MessageBoxButtons.YesNo, MessageBoxIcon.Information, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
@@ -814,11 +816,12 @@ namespace ErpImport
         }
 
         /// <summary>
-        /// Adds a "Kopya-" column with the same type and copies the values row by row. Copying the
-        /// same column twice would reuse the name and throw.
+        /// Adds a "Kopya-" column with the same type and copies the values row by row. A name already
+        /// in the table takes one more "Kopya-" in front.
         /// </summary>
         private void KolonCogalt(object sender, EventArgs e)
         {
+            GRDExcel.EndEdit();
             if (GRDExcel.Columns.Count > 0 && GRDExcel.CurrentCell != null)
             {
                 String KN = GRDExcel.Columns[GRDExcel.CurrentCell.ColumnIndex].Name.ToString();
@@ -830,6 +833,7 @@ namespace ErpImport
                     DataColumn NDC = new DataColumn();
                     NDC.ColumnMapping = DC.ColumnMapping;
                     NDC.ColumnName = "Kopya-" + DC.ColumnName.ToString();
+                    while (DT.Columns.Contains(NDC.ColumnName)) NDC.ColumnName = "Kopya-" + NDC.ColumnName;
                     NDC.DataType = DC.DataType;
                     DT.Columns.Add(NDC);
                     if (!GRDExcel.Columns.Contains(NDC.ColumnName)) GRDExcel.Columns.Add(new DataGridViewTextBoxColumn { Name = NDC.ColumnName, DataPropertyName = NDC.ColumnName });
@@ -845,6 +849,7 @@ namespace ErpImport
 
         private void BosSatirSil(object sender, EventArgs e)
         {
+            GRDExcel.EndEdit();
             if (GRDExcel.Columns.Count > 0 && GRDExcel.Rows.Count > 0)
             {
                 if (GRDExcel.CurrentCell != null)
@@ -880,6 +885,7 @@ namespace ErpImport
         /// </summary>
         private void SatirSil(object sender, EventArgs e)
         {
+            GRDExcel.EndEdit();
             if (GRDExcel.Rows.Count > 0)
             {
                 if (GRDExcel.CurrentRow != null && MessageBox.Show("Seçili satır silinsin mi?", "Silme Onayı", MessageBoxButtons.YesNo) == DialogResult.Yes)
@@ -901,6 +907,7 @@ namespace ErpImport
 
         private void KolonDegistir(object sender, EventArgs e)
         {
+            GRDExcel.EndEdit();
             if (GRDExcel.DataSource != null && GRDExcel.Columns.Count > 0 && GRDExcel.Rows.Count > 0)
             {
                 FKolon KE = new FKolon(GRDExcel, "DEGISTIR");
@@ -910,6 +917,7 @@ namespace ErpImport
 
         private void KolonDoldur(object sender, EventArgs e)
         {
+            GRDExcel.EndEdit();
             if (GRDExcel.DataSource != null && GRDExcel.Columns.Count > 0 && GRDExcel.Rows.Count > 0)
             {
 
@@ -1371,12 +1379,11 @@ namespace ErpImport
 
                     DataLayer.SQListe.Clear();
                     DataLayer.SQListe.AddRange(HataliKayit);
-
+                    MessageBox.Show("İşlemler Geri Alındı..!");
                 }
 
                 STAciklama.Text = "";
                 prgBar1.Value = 0;
-                MessageBox.Show("İşlemler Geri Alındı..!");
             }
         }
 
@@ -1596,9 +1603,8 @@ namespace ErpImport
         }
 
         /// <summary>
-        /// Mono opens the right-clicked cell's editor, which would write its old text back over the
-        /// column tools' changes, and would be left on a row that Satır Sil removes (the next
-        /// right-click then fails): the edit ends before any item of the menu runs.
+        /// Mono opens the right-clicked cell's editor: the edit ends when the menu opens, so that the
+        /// next right-click on that cell opens this menu again rather than the editor's own.
         /// </summary>
         private void cmenuSablon_Opening(object sender, System.ComponentModel.CancelEventArgs e)
         {

@@ -27,6 +27,8 @@ namespace ErpImport.Tests
                 Assert.True(Sayfa.Columns.Contains("YENIKOLON2"));
                 F.Cagir("KolonCogalt", null, EventArgs.Empty);
                 Assert.Equal("y", Sayfa.Rows[2]["Kopya-A"]);
+                F.Cagir("KolonCogalt", null, EventArgs.Empty);
+                Assert.Equal("y", Sayfa.Rows[2]["Kopya-Kopya-A"]);
 
                 using (new Diyaloglar(DialogResult.Yes, F.Pencere))
                     F.Cagir("BosSatirSil", null, EventArgs.Empty);
@@ -47,16 +49,18 @@ namespace ErpImport.Tests
             }
         }
 
-        /// <summary>Doldur fills the right-clicked row too; after Satır Sil on the last row the grid still takes a right-click.</summary>
+        /// <summary>Ctrl+D fills the row being edited too; after Ctrl+Delete on the last row being edited the grid still takes a right-click.</summary>
         [Fact]
-        public void SagTiklananSatir_DoldurVeSonSatirSil()
+        public void DuzenlenenSatir_KisayolIleDoldurVeSonSatirSil()
         {
             using (FMainSurucu F = new FMainSurucu())
             {
                 DataTable Sayfa = FMainSurucu.Sayfa(new[] { "A", "B" }, new object[] { "a1", "b1" }, new object[] { "a2", "b2" });
                 F.SayfaSec(Sayfa);
                 F.SablonSec("Stok Kart Aktarımı");
-                F.SagTikla(0, "B");
+                F.Grid.CurrentCell = F.Grid.Rows[0].Cells["B"];
+                F.Grid.BeginEdit(true);
+                F.Grid.EditingControl.Text = "yazılan";
                 using (Timer Doldur = new Timer { Interval = 200 })
                 {
                     Doldur.Tick += (s, e) =>
@@ -67,18 +71,25 @@ namespace ErpImport.Tests
                         Pencere.btTamam.PerformClick();
                     };
                     Doldur.Start();
-                    F.Cagir("KolonDoldur", null, EventArgs.Empty);
+                    Kisayol(F, Keys.Control | Keys.D);
                 }
-                F.Grid.EndEdit();
                 Assert.Equal(new[] { "X", "X" }, Sayfa.Rows.Cast<DataRow>().Select(R => R["B"].ToString()));
 
-                F.SagTikla(1, "A");
+                F.Grid.CurrentCell = F.Grid.Rows[1].Cells["A"];
+                F.Grid.BeginEdit(true);
                 using (new Diyaloglar(DialogResult.Yes, F.Pencere))
-                    F.Cagir("SatirSil", null, EventArgs.Empty);
+                    Kisayol(F, Keys.Control | Keys.Delete);
                 F.SagTikla(0, "A");
                 Assert.Equal("a1", Sayfa.Rows.Cast<DataRow>().Single()["A"]);
                 Assert.Equal(0, F.Grid.CurrentCell.RowIndex);
             }
+        }
+
+        /// <summary>A key pressed in the cell's editor, which hands its shortcuts on to the grid's menu.</summary>
+        static void Kisayol(FMainSurucu F, Keys Tus)
+        {
+            object[] Parametreler = { Message.Create(F.Grid.EditingControl.Handle, 0x100, (IntPtr)(int)(Tus & Keys.KeyCode), IntPtr.Zero), Tus };
+            typeof(Control).GetMethod("ProcessCmdKey", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(F.Grid.EditingControl, Parametreler);
         }
 
         [Fact]
