@@ -856,9 +856,14 @@ namespace ErpImport
                         string __iban = item["IBAN"].ToString();
                         if (__hesapAd.Trim() == "") __hesapAd = __bankaAdi;
                         BankaHesap BH = new BankaHesap();
+                        // An account already there comes back with its ID too; only a new one draws an ID onto SQListe.
+                        int __onceki = DataLayer.SQListe.Count;
                         if (BH.BankaHesapEkle(__bankaId, __hesapAd, __hesapNo, __iban, RDoviz, false, 1, 75919) == -1) {
                             KayitHatali++;
                             TX.Text += "Hesap Eklenemedi " + __hesapNo + "\r\n" + DataLayer.HataMesaj.ToString();
+                        }
+                        else if (DataLayer.SQListe.Count == __onceki) {
+                            KayitTekrar++;
                         }
                         else {
                             KayitEklenen++;

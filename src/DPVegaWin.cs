@@ -1542,7 +1542,12 @@ GROUP BY H.BANKANO,B.KOD,H.PARABIRIMI", Veritabani);
                     string bknBankHesaNo = R["HESAPNO"].ToString();
                     string bknParaBirim = R["PARABIRIMI"].ToString();
                     Banka Bsavekle = new Banka();
-                    if (Bsavekle.BankaEkle(bknKod, bknAd, bknSube) > 0) KayitEklenen++;
+                    // A bank already there comes back with its ID too; only a new one draws an ID onto SQListe.
+                    int bknOnceki = DataLayer.SQListe.Count;
+                    if (Bsavekle.BankaEkle(bknKod, bknAd, bknSube) > 0)
+                    {
+                        if (DataLayer.SQListe.Count > bknOnceki) KayitEklenen++; else KayitTekrar++;
+                    }
                 }
                 BTX.Text = "Banka Kartları Açıldı..!";
                 TX.Text += OzetSkor();

@@ -90,7 +90,7 @@ sealed partial class Engine
     {
         if (!create && !Exists(catalog))
             throw new SqlError(4060, $"Cannot open database \"{catalog}\" requested by the login. The login failed.");
-        var connection = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = FilePath(catalog), Mode = SqliteOpenMode.ReadWriteCreate, DefaultTimeout = 30 }.ToString());
+        var connection = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = FilePath(catalog), Mode = SqliteOpenMode.ReadWriteCreate, DefaultTimeout = 30, Pooling = false }.ToString());
         Functions.Register(connection);
         connection.Open();
         using (var cmd = connection.CreateCommand())

@@ -113,7 +113,8 @@ namespace ErpImport.Tests
         public void Eta_StokKartlariGrupMarkaVergiVeMiktarlar()
         {
             EtaAktar("CK_StokKart", "CK_StokMiktar");
-            EtaAktar("CK_StokKart", "CK_StokMiktar");
+            string Log = EtaAktar("CK_StokKart", "CK_StokMiktar");
+            Assert.Contains("Tekrar Kayıt Sayısı    : 3", Log);
 
             DataTable Stok = Sorgu("SELECT S.KOD, G.AD GRUP, M.AD MARKA, V.KDV_PAREKENDE FROM STOK S JOIN STOK_GRUP G ON G.ID=S.STOK_GRUP LEFT JOIN STOK_MARKA M ON M.ID=S.STOK_MARKA LEFT JOIN STOK_VERGI V ON V.ID=S.STOK_VERGI WHERE S.KOD LIKE 'ES%' ORDER BY S.KOD");
             Assert.Equal(3, Stok.Rows.Count);
