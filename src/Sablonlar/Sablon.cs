@@ -349,7 +349,7 @@ namespace ErpImport.Sablonlar
 
             if (SEHIRID > -1)
             {
-                ILCEID = DataLayer.SQLInt64("SELECT TOP 1 ID FROM ILILCE WHERE UPPER(AD)=UPPER('" + TirnakKacir(ILCE) + "') AND USTID=" + SEHIRID.ToString(), -1, ErpProgram.dbInfo);
+                if (ILCE != "") ILCEID = DataLayer.SQLInt64("SELECT TOP 1 ID FROM ILILCE WHERE UPPER(AD)=UPPER('" + TirnakKacir(ILCE) + "') AND USTID=" + SEHIRID.ToString(), -1, ErpProgram.dbInfo);
 
                 if (ILCEID > -1)
                     DONEN = ILCEID.ToString();

@@ -30,7 +30,6 @@ if (erp != null && !engine.Exists(erp))
     {
         Console.Error.WriteLine("erp-schema.sql: " + w.ErrorMessage);
         session.Dispose();
-        Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
         foreach (var f in Directory.GetFiles(engine.DataDir, Path.GetFileName(engine.FilePath(erp)) + "*")) File.Delete(f);
         return 1;
     }
