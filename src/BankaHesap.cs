@@ -11,15 +11,15 @@ namespace ErpImport
         public long BankaHesapEkle(long BankaId,string Adi,string HesapNo,string IBan,long Doviz,bool Vadeli=true,long BankaHesapTuru=1,long Lokasyon=75919)
         {
             long _Id = 0;
+            if(HesapNo.Trim().Length>20)
+            {
+                HesapNo = HesapNo.Trim().Substring(0, 20);
+            }
             _Id = DataLayer.SQLInt64("SELECT TOP 1 ID FROM BANKA_HESAP WHERE BANKA=" + BankaId.ToString() + " AND UPPER(AD)='" + SqlMetin(Adi.Trim().ToUpper()) + "' AND HESAP_NO='" + SqlMetin(HesapNo.Trim()) + "' AND BANKA_HESAP_TURU=" + BankaHesapTuru.ToString(), -1, ErpProgram.dbInfo);
             if (_Id == -1)
             {
                 char[] TemizTrend = new char[] { '\r', '\n' };
                 _Id = DataLayer.SQLSequences("BANKA_HESAP", ErpProgram.dbInfo);
-                if(HesapNo.Trim().Length>20)
-                {
-                    HesapNo = HesapNo.Trim().Substring(0, 20);
-                }
                 string Sql = "INSERT INTO BANKA_HESAP (ID,BANKA,LOKASYON,HESAP_NO,IBAN,BANKA_HESAP_TURU,VADELI,AKTIF,DOVIZ_AD,AD) VALUES ";
                 Sql += "(" + _Id.ToString() + "," + BankaId.ToString() + "," + Lokasyon.ToString() + ",'" + SqlMetin(HesapNo) + "','" + SqlMetin(IBan.TrimEnd(TemizTrend)) + "'," + BankaHesapTuru.ToString() + ", " + DegerVer(Vadeli) + ",1," + Doviz.ToString() + ",'" + SqlMetin(Adi.Trim()) +  "')";
                 if(DataLayer.SQLCalistir(Sql, ErpProgram.dbInfo))
@@ -42,7 +42,10 @@ namespace ErpImport
             {
                 int Kac = Adi.Length - 50;
                 int Pos = Adi.IndexOf("[");
-                Adi = Adi.Substring(0, Adi.IndexOf("[") - Kac) + Adi.Substring(Pos, Adi.Length - Pos);
+                if (Pos < Kac)
+                    Adi = Adi.Substring(0, 50);
+                else
+                    Adi = Adi.Substring(0, Adi.IndexOf("[") - Kac) + Adi.Substring(Pos, Adi.Length - Pos);
             }
             long _Id = -1;
             _Id = DataLayer.SQLInt64("SELECT TOP 1 ID FROM BANKA_KART WHERE BANKA=" + BankaId.ToString() + " AND UPPER(AD)='" + SqlMetin(Adi.Trim().ToUpper()) + "'", -1, ErpProgram.dbInfo);

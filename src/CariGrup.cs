@@ -19,7 +19,7 @@ namespace ErpImport
             Sql = "INSERT INTO CARI_GRUP (ID,USTID,AD,ISKONTO,VADE,VADE_FARKI,RISK,STOK_FIYAT_AD,AKTIF,VADE_SECENEKLERI,ALIS_YAPILIR,SATIS_YAPILIR,ODEME_YAPILIR,IADE_ALINIR,IADE_VERILIR,SIPARIS_ZORUNLU,POS_EKRANIDA_GOZUKUR," +
                 "URUN_PROMASYONUNDAN_YARALANIR,TOPLAM_PROMASYONLARINDAN_YARALANIR,TAKSITLI_SATIS_CARISI,TAKSIT_GUNU,TAKSIT_KESIM_GUNU,TAKSIT_SAYISI,MAX_TAKSIT_SAYISI,PESINAT_YUZDESI) VALUES (";
             _ID = DataLayer.SQLSequences("CARI_GRUP", ErpProgram.dbInfo);
-            Sql += _ID.ToString() + "," + UstId.ToString() + ",'" + SqlMetin(CariGrupAd) + "','" + SqlMetin(Iskonto) + "'," + Vade.ToString() + "," + VadeFarki.ToString() + "," + Risk.ToString() + "," + StokFiyatId.ToString() + ",";
+            Sql += _ID.ToString() + "," + UstId.ToString() + ",'" + SqlMetin(CariGrupAd) + "','" + SqlMetin(Iskonto) + "'," + Vade.ToString() + "," + DataLayer.RakamSQL(VadeFarki) + "," + DataLayer.RakamSQL(Risk) + "," + StokFiyatId.ToString() + ",";
             Sql += DegerVer(Aktif) + "," + VadeSecenekleri.ToString() + "," + DegerVer(AlisYapilir) + "," + DegerVer(SatisYapilir) + "," + DegerVer(OdemeYapilir) + "," + DegerVer(IadeAlinir) + ","
                 + DegerVer(IadeVerilir) + "," + DegerVer(SiparisZorunlu) + "," + DegerVer(PosEkrandaGozukur) + "," + DegerVer(UrunPromosyonundanYararlanir) + "," + DegerVer(ToplamPromosyondanYararlanir) + ","
                 + DegerVer(TaksitliSatisCarisi) + "," + TaksitGunu.ToString() + "," + TaksitKesimGunu.ToString() + "," + TaksitSayisi.ToString() + "," + MaxTaksitSayisi.ToString() + "," + PesinatYuzdesi.ToString() + ")";

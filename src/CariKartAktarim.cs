@@ -30,7 +30,7 @@ namespace ErpImport
         internal Alanlar vergiNo = new Alanlar("VergiNo", "VERGI_NUMARASI", false, "CARI", "nvarchar", 10, 0, "null", "", "Genel");
         internal Alanlar vergiDairesi = new Alanlar("VergiDairesi", "VERGI_DAIRESI", false, "CARI", "nvarchar", 50, 0, "null", "", "Genel");
         internal Alanlar web = new Alanlar("Web", "WEB", false, "CARI", "nvarchar", 50, 0, "null", "", "Genel");
-        internal Alanlar email = new Alanlar("EMail", "EMAIL", false, "CARI", "nvarchar", 11, 0, "null", "", "Genel");
+        internal Alanlar email = new Alanlar("EMail", "EMAIL", false, "CARI", "nvarchar", 150, 0, "null", "", "Genel");
         internal Alanlar temsilci = new Alanlar("Temsilci", "TEMSILCI", false, "CARI", "bigint", 0, 0, "0", "CARI_TEMSILCI", "Genel");
         internal Alanlar devirBakiye = new Alanlar("Devir Bakiye", "TUTAR", false, "FINANS_DETAY", "decimal", 18, 8, "0", "", "Genel");
         internal Alanlar devirVade = new Alanlar("Devir Vadesi", "VADE", false, "FINANS_DETAY", "date", 0, 0, "Bugün", "", "Genel");
@@ -446,7 +446,7 @@ namespace ErpImport
         long CariGrupKaydet(DataRow SATIR, ref TextBox TXT)
         {
             long gID = 0;
-            if (!(cariGrup0.SabitSatir.ReadOnly) && long.TryParse(cariGrup0.SabitSatir.Cells[2].Value.ToString(), out gID))
+            if (!(cariGrup0.SabitSatir.ReadOnly) && long.TryParse(Convert.ToString(cariGrup0.SabitSatir.Cells[2].Value), out gID))
             {
                 return gID;
             }

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using System.Data.OleDb;
+using System.Data.SqlClient;
 using ExcelDataReader;
 
 namespace ErpImport
@@ -223,21 +224,22 @@ namespace ErpImport
                             string txFinansEkle = "INSERT INTO FINANS_DETAY (ID,FINANS,FINANS_ISLEM_TURU,DOVIZ_AD,KUR,KART_BORCLU,KART_ALACAKLI,TUTAR,SECIM,TAHSILID,FIS,VADE_TARIHI,FK_PERSONEL,ACIKLAMA,TAKSIT_SAYISI,ISLEM_TARIHI,YENIDEN_TAKSIT) VALUES (";
                             txFinansEkle += $"{finans_detayId.ToString()},{FinansId.ToString()},{atIslem},{dovId.ToString()},{DataLayer.RakamSQL(dovKur)},{borclu},{alacakli},{DataLayer.RakamSQL(tutarDegeri)}" +
                                                 $",0,0,0,CAST(GETDATE() AS DATE),0,'ERP Import Taksit Aktarım',0,GETDATE(),1)";
-                            if (DataLayer.SQLCalistir(txFinansEkle, ErpProgram.dbInfo) == false) { finans_detayId = -1L;  }
+                            if (FinansId == 0 || DataLayer.SQLCalistir(txFinansEkle, ErpProgram.dbInfo) == false) { finans_detayId = -1L; HataYaz("Bakiye Kaydedilemedi. Kod = " + txKod, ref TXT); }
                         }
                         if (finans_detayId > 0)
                         {
                             long TaksitId = DataLayer.SQLInt64($"SELECT TOP 1 ID FROM TAKSIT WHERE FINANS_DETAY={finans_detayId.ToString()} AND VADE_TARIHI='{dtVade.ToString("yyyy-MM-dd")}' AND TUTAR={DataLayer.RakamSQL(tutarDegeri)} AND AD='ERP Import Taksit Aktarım'", -1L, ErpProgram.dbInfo);
                             if (TaksitId == -1L)
                             {
+                                long detayFinansId = DataLayer.SQLInt64("SELECT FINANS FROM FINANS_DETAY WHERE ID=@ID", FinansId, ErpProgram.dbInfo, new SqlParameter("@ID", finans_detayId));
                                 TaksitId = DataLayer.SQLSequences("TAKSIT", ErpProgram.dbInfo);
                                 string txYon = "1";
                                 if (tutarDegeri < 0) txYon = "-1";
                                 string txTaksitEkle = "INSERT INTO TAKSIT ([ID],[FINANS],[FINANS_DETAY],[VADE_TARIHI],[TUTAR]";
                                 txTaksitEkle += ", [FIS],[HANGI_YENIDEN_KAPATTI],[KART],[YENIDEN],[PERSONEL],[ISLEM_TARIHI],[YON],[AD]) VALUES ";
-                                txTaksitEkle += $" ({TaksitId.ToString()},{FinansId.ToString()},{finans_detayId.ToString()},'{dtVade.ToString("yyyy-MM-dd")}',{DataLayer.RakamSQL(Math.Abs(tutarDegeri))}";
+                                txTaksitEkle += $" ({TaksitId.ToString()},{detayFinansId.ToString()},{finans_detayId.ToString()},'{dtVade.ToString("yyyy-MM-dd")}',{DataLayer.RakamSQL(Math.Abs(tutarDegeri))}";
                                 txTaksitEkle += $",0,0,{cariId.ToString()},0,0,GETDATE(),{txYon},'ERP Import Taksit Aktarım')";
-                                if (DataLayer.SQLCalistir(txTaksitEkle, ErpProgram.dbInfo) == false) { return;  }
+                                if (DataLayer.SQLCalistir(txTaksitEkle, ErpProgram.dbInfo) == false) { HataYaz("Taksit Kaydedilemedi. Kod = " + txKod, ref TXT); }
                             }
                         }
                     }

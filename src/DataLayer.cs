@@ -131,7 +131,7 @@ namespace ErpImport
             }
         }
 
-        public static long SQLInt64(string Komut, long Varsayilan, DatabaseInfo DBI)//TablodanOku Sayi Veri
+        public static long SQLInt64(string Komut, long Varsayilan, DatabaseInfo DBI, params SqlParameter[] Parametreler)//TablodanOku Sayi Veri
         {
             try
             {
@@ -139,6 +139,7 @@ namespace ErpImport
                 {
                     using (SqlCommand Komutx = new SqlCommand(Komut, Baglan))
                     {
+                        Komutx.Parameters.AddRange(Parametreler);
                         Baglan.Open();
                         SqlDataReader DR = Komutx.ExecuteReader();
                         // Only the first column of the first row is read; no row or an unparsable
@@ -221,7 +222,7 @@ namespace ErpImport
             }
         }
 
-        public static bool SQLCalistir(string Komut, DatabaseInfo DBI)//TabloIslemYap
+        public static bool SQLCalistir(string Komut, DatabaseInfo DBI, params SqlParameter[] Parametreler)//TabloIslemYap
         {
             try
             {
@@ -229,6 +230,7 @@ namespace ErpImport
                 {
                     using (SqlCommand Komutx = new SqlCommand(Komut, Baglan))
                     {
+                        Komutx.Parameters.AddRange(Parametreler);
                         // This run uses the temporary timeout, and the reset makes it last for
                         // this call only.
                         Komutx.CommandTimeout = CommandTimeOut;

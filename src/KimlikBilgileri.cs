@@ -224,7 +224,7 @@ namespace ErpImport
                      string adresIsSTR = this.DegerGetir(this.adresIs, aktarilacakRow);                     
                        
                                           
-                     long kimlikbilgiID = DataLayer.SQLInt64("SELECT TOP 1 ID FROM KIMLIK_BILGILERI WHERE CARI=" + cariID.ToString() + " AND KIMLIK_BILGILERI_KIMIN=" + kiminSTR, -1, ErpProgram.dbInfo);
+                     long kimlikbilgiID = DataLayer.SQLInt64("SELECT TOP 1 ID FROM KIMLIK_BILGILERI WHERE CARI=" + cariID.ToString() + " AND KIMLIK_BILGILERI_KIMIN" + (kiminSTR == "NULL" ? " IS NULL" : "=" + kiminSTR), -1, ErpProgram.dbInfo);
                      if (kimlikbilgiID == -1)
                      {
                        kimlikbilgiID=   DataLayer.SQLSequences("KIMLIK_BILGILERI", ErpProgram.dbInfo);

@@ -88,6 +88,21 @@ namespace ErpImport.Tests
             }
         }
 
+        /// <summary>No group column and an empty fixed group (an ERP with no customer group yet): each row is refused with a message.</summary>
+        [Fact]
+        public void CariKartAktarimi_GrupYoksaSatirAtlanir()
+        {
+            using (FMainSurucu F = new FMainSurucu())
+            {
+                F.SayfaSec(FMainSurucu.Sayfa(new[] { "CariKartKodu", "Cari Adı" }, new object[] { "CG-001", "Grupsuz" }));
+                F.SablonSec("Cari Kart Aktarımı");
+                F.HepsiniEsle();
+                F.Sabit("CariGrubu", null);
+                Assert.Contains("Cari Grubu Bulunanadı", F.Aktar());
+            }
+            Assert.Equal(0, Sayi("SELECT COUNT(*) FROM CARI WHERE KOD='CG-001'"));
+        }
+
         /// <summary>A sheet of customer codes and addresses alone: the address name takes its default, a city without a district its MERKEZ district, the phones stay empty.</summary>
         [Fact]
         public void CariAdresAktarimi_VarOlanCarilereAdresEkler()
@@ -120,6 +135,7 @@ namespace ErpImport.Tests
         static void CariVar(string Kod) =>
             CariKartAktar(new[] { "CariKartKodu", "Cari Adı", "CariGrubu" }, new object[] { Kod, Kod + " Adı", "FİNANS" });
 
+        /// <summary>A second run adds only its new installment, under the balance row and its FINANS from the first run.</summary>
         [Fact]
         public void CariTaksitAktarimi_IkinciAktarimdaEklemez()
         {
@@ -130,16 +146,18 @@ namespace ErpImport.Tests
             for (int Tur = 0; Tur < 2; Tur++)
                 using (FMainSurucu F = new FMainSurucu())
                 {
+                    if (Tur == 1) Sayfa.Rows.Add("TK-001", 25.0, "2027-03-15", "USD");
                     F.SayfaSec(Sayfa.Copy());
                     F.SablonSec("Cari Taksit Aktarımı");
                     F.HepsiniEsle();
                     Log = F.Aktar();
                 }
             Assert.Contains("TK-YOK", Log);
-            DataTable Taksit = Sorgu("SELECT T.TUTAR, T.VADE_TARIHI, D.TUTAR TOPLAM, D.DOVIZ_AD FROM TAKSIT T JOIN FINANS_DETAY D ON D.ID=T.FINANS_DETAY JOIN CARI C ON C.ID=T.KART WHERE C.KOD='TK-001' ORDER BY T.VADE_TARIHI");
-            Assert.Equal(2, Taksit.Rows.Count);
-            Assert.Equal(150m, Taksit.Rows[0]["TOPLAM"]);
+            DataTable Taksit = Sorgu("SELECT T.TUTAR, T.VADE_TARIHI, D.TUTAR TOPLAM, D.DOVIZ_AD, T.FINANS, D.FINANS DETAY_FINANS FROM TAKSIT T JOIN FINANS_DETAY D ON D.ID=T.FINANS_DETAY JOIN CARI C ON C.ID=T.KART WHERE C.KOD='TK-001' ORDER BY T.VADE_TARIHI");
+            Assert.Equal(3, Taksit.Rows.Count);
+            Assert.Equal(175m, Taksit.Rows[0]["TOPLAM"]);
             Assert.Equal(2L, Taksit.Rows[0]["DOVIZ_AD"]);
+            Assert.Equal(Taksit.Rows[2]["DETAY_FINANS"], Taksit.Rows[2]["FINANS"]);
         }
 
         [Fact]

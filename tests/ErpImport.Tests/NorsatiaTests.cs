@@ -126,6 +126,7 @@ namespace ErpImport.Tests
             Assert.Equal(3, Kodlu("BANKA_KART", "KART_NO LIKE '540000000000000%'"));
             Assert.Equal(3, Kodlu("BANKA_POS", "AD LIKE '%[NP0%'"));
             Assert.Equal(2, Kodlu("BANKA_HESAP", "HESAP_NO='111111'"));
+            Assert.Equal(1, Kodlu("BANKA_HESAP", "HESAP_NO='12345678901234567890'"));
             DataTable Bakiye = Sorgu("SELECT FINANS_ISLEM_TURU, TUTAR FROM FINANS_DETAY WHERE ACIKLAMA LIKE 'Norsatia > N_0%' ORDER BY ACIKLAMA");
             Assert.Equal(3, Bakiye.Rows.Count);
             Assert.Equal(64, Convert.ToInt32(Bakiye.Rows[0]["FINANS_ISLEM_TURU"]));

@@ -67,7 +67,8 @@ INSERT INTO E_Serino VALUES ('NS001', N'NORS MERKEZ DEPO', 'Bizde', 'SN-0001'), 
 
 CREATE TABLE E_Banka (id int, BankaKodu nvarchar(10), Adi nvarchar(50), SubeKodu nvarchar(10), SubeAdi nvarchar(50), HesapNo nvarchar(30), DovizCinsi nvarchar(5), IBAN nvarchar(40))
 INSERT INTO E_Banka VALUES (1, 'NB01', N'Ziraat Vadesiz', '001', N'Merkez', '111111', 'TL', 'TR000000000000000000000001'),
-    (2, 'NB02', N'İş Bankası Döviz', '002', N'Levent', '222222', 'USD', ''), (3, 'NB03', '', '003', '', '333333', 'TL', '')
+    (2, 'NB02', N'İş Bankası Döviz', '002', N'Levent', '222222', 'USD', ''), (3, 'NB03', '', '003', '', '333333', 'TL', ''),
+    (4, 'NB04', N'Uzun Numaralı', '004', N'Şube', '1234567890123456789012', 'TL', '')
 CREATE TABLE E_Kredikartlari (id int, KartNo nvarchar(20), Kartadı nvarchar(50), HesapNo nvarchar(30), DovizCinsi nvarchar(5), BankaAdı nvarchar(50),
     ŞubeAdı nvarchar(50), KartUzerindekiIsim nvarchar(50), KartNumarasi nvarchar(30), KartTipi nvarchar(20), KartLimiti decimal(18,2),
     KesimGunu int, SonOdemeGunu int, Açıklama nvarchar(50), CCV nvarchar(5), SonKullanma nvarchar(10))
