@@ -193,7 +193,7 @@ namespace ErpImport
                     long sbsFiyatId = DataLayer.SQLInt64($"SELECT TOP 1 ID FROM STOK_STOK_BIRIM_FIYAT WHERE STOK_STOK_BIRIM={stokBirimId} AND STOK_FIYAT_AD={txFiyatAd}", 0L, ErpProgram.dbInfo);
                     if (sbsFiyatId > 0 & decFiyat > 0)
                     {
-                        if (DataLayer.SQLCalistir($"UPDATE STOK_STOK_BIRIM_FIYAT SET FIYAT={decFiyat.ToString("#0.#000000000").Replace(",", ".")},DOVIZ_AD={txDovizD}, KDV_DAHILMI={txkdvDahil} WHERE ID=" + sbsFiyatId.ToString(), ErpProgram.dbInfo) && DataLayer.SQLCalistir("INSERT INTO SEQUNCES_DEGISIKLIK (KOD_PC,SEQUNCES,KULLANICI,ISLEM,TARIH,TABLO,ALAN) VALUES (0," + sbsFiyatId.ToString() + ",0,2,GETDATE(),'STOK_STOK_BIRIM_FIYAT',NULL);", ErpProgram.dbInfo) == false)
+                        if ((DataLayer.SQLCalistir($"UPDATE STOK_STOK_BIRIM_FIYAT SET FIYAT={decFiyat.ToString("#0.#000000000").Replace(",", ".")},DOVIZ_AD={txDovizD}, KDV_DAHILMI={txkdvDahil} WHERE ID=" + sbsFiyatId.ToString(), ErpProgram.dbInfo) && DataLayer.SQLCalistir("INSERT INTO SEQUNCES_DEGISIKLIK (KOD_PC,SEQUNCES,KULLANICI,ISLEM,TARIH,TABLO,ALAN) VALUES (0," + sbsFiyatId.ToString() + ",0,2,GETDATE(),'STOK_STOK_BIRIM_FIYAT',NULL);", ErpProgram.dbInfo)) == false)
                         {
                             HataYaz(DataLayer.HataMesaj.ToString(), ref TXT);
                             continue;
@@ -204,7 +204,7 @@ namespace ErpImport
                         HataYaz($"{txBarkod} barkodlu stok için değiştirilecek fiyat bulunamadı.", ref TXT);
                         continue;
                     }
-                    else
+                    else if (sbsFiyatId == 0)
                     {
                         long nSeq = DataLayer.SQLSequences("STOK_STOK_BIRIM_FIYAT", ErpProgram.dbInfo);
                         if (DataLayer.SQLCalistir($"INSERT INTO STOK_STOK_BIRIM_FIYAT (ID,STOK_STOK_BIRIM,STOK_FIYAT_AD,DOVIZ_AD,FIYAT,KDV_DAHILMI) "+

@@ -218,6 +218,10 @@ namespace ErpImport
                                                     HataYaz(DataLayer.HataMesaj.ToString(), ref TXT);
                                                 }
                                             }
+                                            else
+                                            {
+                                                HataYaz(DataLayer.HataMesaj.ToString(), ref TXT);
+                                            }
                                         }
                                         else
                                         {
@@ -225,7 +229,7 @@ namespace ErpImport
                                             {
                                                 HataYaz(kd + " kodlu stok değiştirilecek fiyat bulunamadı.", ref TXT);
                                             }
-                                            else
+                                            else if (blrfyt == 0)
                                             {
                                                 blrfyt = DataLayer.SQLSequences("STOK_STOK_BIRIM_FIYAT", ErpProgram.dbInfo);
                                                 if (DataLayer.SQLCalistir("INSERT INTO STOK_STOK_BIRIM_FIYAT (ID,STOK_STOK_BIRIM,STOK_FIYAT_AD,DOVIZ_AD,FIYAT,KDV_DAHILMI) VALUES (" +

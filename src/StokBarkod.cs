@@ -56,7 +56,7 @@ namespace ErpImport
             }
             else
             {
-                return Id;
+                return BarkId;
             }
             
 

@@ -19,7 +19,7 @@ namespace ErpImport
                     Id = -1;
                 }
             }
-            else
+            else if (Ad.Trim() == "")
             {
                 Id = -1;
             }

@@ -46,7 +46,7 @@ namespace ErpImport
             {
                 Renk = "null";
             }
-            Komut += Renk + "," + Sira.ToString() + "," + DegerVer(Kisayol) + "," + KarMarji.ToString() + "," + Prim.ToString() + "," + Puan.ToString() + "," + PuanYuzde.ToString() + ",'" + SqlMetin(KodBaslangic) + "',";
+            Komut += Renk + "," + Sira.ToString() + "," + DegerVer(Kisayol) + "," + DataLayer.RakamSQL(KarMarji) + "," + DataLayer.RakamSQL(Prim) + "," + DataLayer.RakamSQL(Puan) + "," + PuanYuzde.ToString() + ",'" + SqlMetin(KodBaslangic) + "',";
             Komut += DegerVer(Aktif) + "," + DegerVer(Webdeyayinlanir) + "," + DegerVer(PromonyonDisi) + "," + StokBedenGrubu.ToString()+",'"+SqlMetin(Iskonto)+"','"+SqlMetin(IskontoAlis)+"',"+DegerVer(ResimPostaGozulurmu)+","+ DegerVer(Garsoniye) +")";
             if (DataLayer.SQLCalistir(Komut, ErpProgram.dbInfo))
             {

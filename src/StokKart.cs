@@ -182,6 +182,7 @@ namespace ErpImport
                 CLSOZEL.TumunuOku();
                 foreach (DataRow satir in DTB.Rows)
                 {
+                    PBAR.Value++;
                     string brk = DegerGetir(barkod, satir, true);
                     long STOKID = 0;
                     // Only the first stock found for the barcode is updated. A barcode that

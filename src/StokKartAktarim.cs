@@ -533,6 +533,10 @@ namespace ErpImport
                 {
                     ALANAD = ALAN.AlanAdi + ALAN.Etiket.Substring(ALAN.Etiket.Length - 1, 1);
                 }
+                while (("," + komutAlan + ",").Contains("," + ALANAD + ","))
+                {
+                    ALANAD = ALANAD + "_";
+                }
                 if (ALAN.Kolon != null && ALAN.Kolon.Count > 0)
                 {
                     for (int x = 0; x < ALAN.Kolon.Count; x++)
@@ -1048,10 +1052,10 @@ namespace ErpImport
             birimAdet = (short)(BirimAdet + 1);
             string TagKey = BirimAdet.ToString();
 
-            Alanlar VBirimAd = new Alanlar(TagKey + ".BirimAdı", "STOK_BIRIM", false, "STOK_BIRIM", "bigint", 50, 0, "Adet", "STOK_BIRIM", TagKey + ".Birim");
+            Alanlar VBirimAd = new Alanlar(TagKey + ".BirimAdı", "STOK_BIRIM", false, "STOK_BIRIM", "bigint", 0, 0, "Adet", "STOK_BIRIM", TagKey + ".Birim");
             Alanlar VBirimCarpan = new Alanlar(TagKey + ".BirimÇarpan", "CARPAN", false, "STOK_STOK_BIRIM", "decimal", 18, 3, "1", "", TagKey + ".Birim");
             Alanlar VBirimBarkod = new Alanlar(TagKey + ".Barkod", "BARKOD", false, "STOK_BARKOD", "nvarchar", 50, 0, "", "", TagKey + ".Birim");
-            Alanlar VBirimFiyatAd = new Alanlar(TagKey + ".BirimFiyatAdı", "STOK_FIYAT_AD", false, "STOK_STOK_BIRIM_FIYAT", "bigint", 50, 0, "", "STOK_FIYAT_AD", TagKey + ".Birim");
+            Alanlar VBirimFiyatAd = new Alanlar(TagKey + ".BirimFiyatAdı", "STOK_FIYAT_AD", false, "STOK_STOK_BIRIM_FIYAT", "bigint", 0, 0, "", "STOK_FIYAT_AD", TagKey + ".Birim");
             Alanlar VBirimFiyat = new Alanlar(TagKey + ".BirimFiyat", "FIYAT", false, "STOK_STOK_BIRIM_FIYAT", "decimal", 18, 8, "", "", TagKey + ".Birim");
             Alanlar VBirimFiyatKdvDahil = new Alanlar(TagKey + ".BirimFiyatKdvDahil", "KDV_DAHILMI", true, "STOK_STOK_BIRIM_FIYAT", "bit", 0, 0, "Dahil", "Dahil|Hariç", TagKey + ".Birim");
             Alanlar VBirimFiyatDoviz = new Alanlar(TagKey + ".BirimFiyatDöviz", "DOVIZ_AD", true, "DOVIZ_AD", "bigint", 0, 0, "1", "DOVIZ_AD", TagKey + ".Birim");

@@ -186,6 +186,7 @@ namespace ErpImport
 
                 foreach (DataRow satir in datatbl.Rows)
                 {
+                    PBAR.Value++;
                     string kodd = DegerGetir(kod, satir, true);
 
                     // Rows whose stock code has no match get -1 and are logged and skipped, so this template

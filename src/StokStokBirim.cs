@@ -21,10 +21,8 @@ namespace ErpImport
 
         public StokStokBirim(bool VarsayilanBirim = false)
         {
-            // The flag is stored inverted: passing true sets the field default to "0" and false
-            // sets it to "1".
-            if (VarsayilanBirim) varsayilanBirim.Varsayilan = "0";
-            else varsayilanBirim.Varsayilan = "1";
+            if (VarsayilanBirim) varsayilanBirim.Varsayilan = "1";
+            else varsayilanBirim.Varsayilan = "0";
 
             // Each new unit starts with one empty barcode and one empty price entry, so both lists
             // are never empty after construction.
@@ -192,7 +190,7 @@ namespace ErpImport
         public long StokVergiEkle(string VergiAdi, long PerakendeKdv, long ToptanKdv, long DepartmanNo, long StokSiraNo)
         {
             // An existing tax with the same name is reused and its rates are left unchanged.
-            long key = DataLayer.SQLInt64("SELECT TOP 1 ID FROM STOK_VERGI WHERE AD='" + (VergiAdi ?? "").Replace("'", "''") + "'", -1, ErpProgram.dbInfo);
+            long key = DataLayer.SQLInt64("SELECT TOP 1 ID FROM STOK_VERGI WHERE AD='" + (VergiAdi ?? "").Trim().Replace("'", "''") + "'", -1, ErpProgram.dbInfo);
             if (key > -1) return key;
             key = DataLayer.SQLSequences("STOK_VERGI", ErpProgram.dbInfo);
             string sorgu = "INSERT INTO STOK_VERGI (ID,AD,KDV_PAREKENDE,KDV_TOPTAN,KASA_DEPARTMAN_NO,STOK_KDV_SIRA) VALUES ";
@@ -297,10 +295,10 @@ namespace ErpImport
                         }
                         if (CariId > 0)
                         {
-                            // The booked balance adds debit lines and subtracts credit lines, each
-                            // converted by its own rate, up to the reconciliation date and only in
-                            // the row's currency.
-                            decimal findekiBakiye = DataLayer.SQLDecimal("SELECT SUM((D.TUTAR*D.KUR)*IIF(D.KART_ALACAKLI=" + CariId + ",-1,1)) FROM FINANS_DETAY D INNER JOIN FINANS F ON F.ID=D.FINANS WHERE (D.KART_BORCLU=" + CariId + " OR D.KART_ALACAKLI=" + CariId + ") AND F.TARIH<='" + tarihDegeri + "' AND D.DOVIZ_AD=" + dovizId, 0, ErpProgram.dbInfo);
+                            // The booked balance adds debit lines and subtracts credit lines, up to
+                            // the reconciliation date and only in the row's currency, in that
+                            // currency's amounts, as the stated balance is.
+                            decimal findekiBakiye = DataLayer.SQLDecimal("SELECT SUM(D.TUTAR*IIF(D.KART_ALACAKLI=" + CariId + ",-1,1)) FROM FINANS_DETAY D INNER JOIN FINANS F ON F.ID=D.FINANS WHERE (D.KART_BORCLU=" + CariId + " OR D.KART_ALACAKLI=" + CariId + ") AND F.TARIH<='" + tarihDegeri + "' AND D.DOVIZ_AD=" + dovizId, 0, ErpProgram.dbInfo);
                             // The difference is positive when the stated balance is higher. For
                             // example, a stated 1000 against a booked 800 gives 200, posted as a
                             // debit of 200 to this account.
@@ -315,9 +313,11 @@ namespace ErpImport
                             if (bakiyeFarki != 0)
                             {
                                 // A new FINANS header is created for every adjusted row, and its
-                                // date is the row's reconciliation date. Parse throws on an
-                                // unreadable date.
-                                FinansId = FinansIdBul(System.DateTime.Parse(Tarih));
+                                // date is the row's reconciliation date. A row without a readable
+                                // date is logged and skipped.
+                                System.DateTime mutabakatTarihi;
+                                if (!System.DateTime.TryParse(Tarih, out mutabakatTarihi)) { HataYaz("Tarih Değeri Geçersiz ..! CariKod : " + Kod + ",  Tarih : " + Tarih, ref TXT); continue; }
+                                FinansId = FinansIdBul(mutabakatTarihi);
 
                                 long sayac = DataLayer.SQLSequences("FINANS_DETAY", ErpProgram.dbInfo);
                                 string sorgu = "INSERT INTO FINANS_DETAY (ID,FINANS,FINANS_ISLEM_TURU,DOVIZ_AD,KUR,KART_BORCLU,KART_ALACAKLI,TUTAR,SECIM,TAHSILID,FIS,VADE_TARIHI,FK_PERSONEL,ACIKLAMA,TAKSIT_SAYISI,ISLEM_TARIHI,YENIDEN_TAKSIT) VALUES (";

@@ -176,15 +176,23 @@ namespace ErpImport.Tests
             Assert.Equal(25m, Puan.Rows[0]["KAZANILAN"]);
             Assert.Equal(5m, Puan.Rows[1]["HARCANAN"]);
 
-            using (FMainSurucu F = new FMainSurucu())
-            {
-                F.SayfaSec(FMainSurucu.Sayfa(new[] { "CariKodu", "Bakiye", "MutabakatTarihi" },
-                    new object[] { "PM-001", 80.0, "2026-12-31" }, new object[] { "PM-YOK", 1.0, "2026-12-31" }));
-                F.SablonSec("Cari Mutabakat Aktarımı");
-                F.HepsiniEsle();
-                Assert.Contains("PM-YOK", F.Aktar());
-            }
-            Assert.Equal(80m, DataLayer.SQLDecimal("SELECT SUM((D.TUTAR*D.KUR)*IIF(D.KART_ALACAKLI=C.ID,-1,1)) FROM FINANS_DETAY D JOIN CARI C ON C.ID IN (D.KART_BORCLU, D.KART_ALACAKLI) WHERE C.KOD='PM-001'", 0, ErpProgram.dbInfo));
+            // Run twice: the second run finds the balances it wrote, a dollar balance in dollars; a row without a date is refused.
+            string Log = "";
+            for (int Tur = 0; Tur < 2; Tur++)
+                using (FMainSurucu F = new FMainSurucu())
+                {
+                    F.SayfaSec(FMainSurucu.Sayfa(new[] { "CariKodu", "Bakiye", "MutabakatTarihi", "DövizAd" },
+                        new object[] { "PM-001", 80.0, "2026-12-31", "TL" }, new object[] { "PM-001", 100.0, "2026-12-31", "USD" },
+                        new object[] { "PM-YOK", 1.0, "2026-12-31", "TL" }, new object[] { "PM-001", 5.0, "", "TL" }));
+                    F.SablonSec("Cari Mutabakat Aktarımı");
+                    F.HepsiniEsle();
+                    Log = F.Aktar();
+                }
+            Assert.Contains("PM-YOK", Log);
+            Assert.Contains("Tarih Değeri Geçersiz", Log);
+            string Bakiye = "SELECT SUM(D.TUTAR*IIF(D.KART_ALACAKLI=C.ID,-1,1)) FROM FINANS_DETAY D JOIN CARI C ON C.ID IN (D.KART_BORCLU, D.KART_ALACAKLI) WHERE C.KOD='PM-001' AND D.DOVIZ_AD=";
+            Assert.Equal(80m, DataLayer.SQLDecimal(Bakiye + "1", 0, ErpProgram.dbInfo));
+            Assert.Equal(100m, DataLayer.SQLDecimal(Bakiye + "2", 0, ErpProgram.dbInfo));
         }
 
         [Fact]

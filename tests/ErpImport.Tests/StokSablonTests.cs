@@ -76,24 +76,28 @@ namespace ErpImport.Tests
             }
         }
 
-        /// <summary>Codes made automatically continue from the STOK- codes already there.</summary>
+        /// <summary>Codes made automatically continue from the STOK- codes already there; the second run's drop, written with a space before it, is the one the first run added.</summary>
         [Fact]
         public void StokKartAktarimi_OtomatikKodIkinciAktarimdaYeniKodVerir()
         {
             for (int Tur = 0; Tur < 2; Tur++)
                 using (FMainSurucu F = new FMainSurucu())
                 {
-                    F.SayfaSec(FMainSurucu.Sayfa(new[] { "AD", "GRUP" },
-                        new object[] { "Oto Ürün A" + Tur, "OTO" }, new object[] { "Oto Ürün B" + Tur, "OTO" }, new object[] { "Oto Ürün C" + Tur, "OTO" }));
+                    string Drop = (Tur == 0 ? "" : " ") + "Oto Drop";
+                    F.SayfaSec(FMainSurucu.Sayfa(new[] { "AD", "GRUP", "DROP", "BARKOD" },
+                        new object[] { "Oto Ürün A" + Tur, "OTO", Drop, "OTO-A" + Tur }, new object[] { "Oto Ürün B" + Tur, "OTO", Drop, "OTO-B" + Tur }, new object[] { "Oto Ürün C" + Tur, "OTO", Drop, "OTO-C" + Tur }));
                     F.SablonSec("Stok Kart Aktarımı");
                     F.Esle("StokAdı", "AD");
                     F.Esle("StokGrubu", "GRUP");
+                    F.Esle("Drop", "DROP");
+                    F.Esle("V.Barkod", "BARKOD");
                     F.Aktar();
                 }
             DataTable Stok = Sorgu("SELECT KOD FROM STOK WHERE AD LIKE 'Oto Ürün%' ORDER BY KOD");
             Assert.Equal(6, Stok.Rows.Count);
             Assert.Equal(6, Stok.Rows.Cast<DataRow>().Select(R => R["KOD"].ToString()).Distinct().Count());
             Assert.All(Stok.Rows.Cast<DataRow>(), R => Assert.StartsWith("STOK-", R["KOD"].ToString()));
+            Assert.Equal(6, Sayi("SELECT COUNT(*) FROM STOK_BARKOD BR JOIN STOK_STOK_BIRIM SB ON SB.ID=BR.STOK_STOK_BIRIM JOIN STOK S ON S.ID=SB.STOK WHERE S.AD LIKE 'Oto Ürün%' AND BR.STOK_DROP=(SELECT ID FROM STOK_DROP WHERE AD='Oto Drop')"));
         }
 
         static void StokVar(string Kod, string Barkod)
@@ -194,9 +198,20 @@ namespace ErpImport.Tests
                 F.Parametre("Alış Fiyat Kdv Dahil", true);
                 Assert.Contains("8692999999999", F.Aktar());
             }
+            // The purchase price alone, with "Fiyat Yoksa Ekle": the price that is there stays the only one.
+            using (FMainSurucu F = new FMainSurucu())
+            {
+                F.SayfaSec(FMainSurucu.Sayfa(new[] { "BARKOD", "ALIS" }, new object[] { "8692000000018", 7.0 }));
+                F.SablonSec("Fiyat Güncelle Barkodtan");
+                F.Esle("Barkod", "BARKOD");
+                F.Esle("SonAlisFiyat", "ALIS");
+                F.Parametre("Fiyat Yoksa Ekle", true);
+                F.Aktar();
+            }
             DataTable Fiyat = Sorgu("SELECT S.KOD, F.STOK_FIYAT_AD, F.FIYAT, F.KDV_DAHILMI, S.SON_ALIS_FIYAT FROM STOK S JOIN STOK_STOK_BIRIM SB ON SB.STOK=S.ID JOIN STOK_STOK_BIRIM_FIYAT F ON F.STOK_STOK_BIRIM=SB.ID WHERE S.KOD LIKE 'FG-%' ORDER BY S.KOD, F.STOK_FIYAT_AD");
             Assert.Equal(3, Fiyat.Rows.Count);
             Assert.Equal(20m, Fiyat.Rows[0]["FIYAT"]);
+            Assert.Equal(7m, Fiyat.Rows[0]["SON_ALIS_FIYAT"]);
             Assert.Equal(10m, Fiyat.Rows[1]["FIYAT"]);
             Assert.Equal(1017L, Fiyat.Rows[2]["STOK_FIYAT_AD"]);
             Assert.Equal(30m, Fiyat.Rows[2]["FIYAT"]);
