@@ -339,8 +339,9 @@ namespace ErpImport
             long MasrafKart = DataLayer.SQLInt64("SELECT TOP 1 DEVIR_MASRAF_KARTI FROM FIRMASABITLERI",-1, ErpProgram.dbInfo);
             long FinansID = 0;
             // Each run creates one new FINANS header, and every balance line of the run hangs
-            // under it. A failed insert leaves the ID at 0.
+            // under it. A failed insert stops the step.
             if (FinansID == 0) FinansID = FinansIdBul();
+            if (FinansID == 0) { TX.Text += DataLayer.HataMesaj.ToString() + "\r\n"; return; }
 
             DataTable TableCariBakiye = new DataTable();
             // Balances are summed per customer and currency as BORC-ALACAK, so a positive result
@@ -880,10 +881,10 @@ namespace ErpImport
                         {
                             KayitHatali++;
                             TX.Text += DataLayer.HataMesaj.ToString() + "\r\n";
+                            ERPCARIID = -1;
                         }
 
-                        // ERPCARIID already holds the new sequence ID even when the customer
-                        // insert failed, so this check passes whenever a sequence ID was issued.
+                        // A customer whose insert failed gets no loyalty card row.
                         if (ERPCARIID > -1)
                         {
                             // A loyalty card row is written only when there is a card number or a
@@ -961,6 +962,7 @@ namespace ErpImport
             }
             else
             {
+                DB.Dispose();
                 VT.Text = "Advan Veritabanı Seçmek İçin tıklayınız";
                 VT.BackColor = System.Drawing.Color.LightPink;
                 VtSecildi = false;

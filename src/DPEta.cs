@@ -415,9 +415,8 @@ namespace ErpImport
                 StokMarkaKolon = "STKOZKOD" + CBMarka.SelectedIndex;
             }
 
-            // With no brand chosen the column name is empty. KolonVarmi must then return true or
-            // every stock card import stops here.
-            if (DataLayer.KolonVarmi("STKKART", StokMarkaKolon, Veritabani) == false)
+            // With no brand chosen the column name is empty and no brand is read.
+            if (StokMarkaKolon != "" && DataLayer.KolonVarmi("STKKART", StokMarkaKolon, Veritabani) == false)
             {
                 TX.Text += StokMarkaKolon + " Kolon Stok Tablosunda Bulunamadı. ETA Versiyon Farkından olabilir. 5 ve aşağısını seçip deneyin.\r\n";
                 return;
@@ -467,7 +466,7 @@ namespace ErpImport
                         string STOK_OZEL_KOD_4 = DRow["STKOZKOD4"].ToString();
                         string STOK_OZEL_KOD_5 = DRow["STKOZKOD5"].ToString();
                         string STOK_GRUP = DRow[StokGrupKolon].ToString();
-                        string STOK_MARKA = DRow[StokMarkaKolon].ToString();
+                        string STOK_MARKA = StokMarkaKolon == "" ? "" : DRow[StokMarkaKolon].ToString();
                         long OZK1;
                         // The cached lists are tried first. Only on a miss does StokOzelKodId run,
                         // which may create the special code.
@@ -524,7 +523,7 @@ namespace ErpImport
                         decimal MIKTAR = 0;
                         string STOK_SERI_ZORUNLU = "false";
                         string STOK_SERI_NO = "";
-                        STOK_MARKA = DRow[StokMarkaKolon].ToString();
+                        STOK_MARKA = StokMarkaKolon == "" ? "" : DRow[StokMarkaKolon].ToString();
                         StokId = DataLayer.SQLSequences("STOK", ErpProgram.dbInfo);
 
                         string PARTINO_ZORUNLU = "null";
@@ -566,7 +565,7 @@ namespace ErpImport
                         long PARAKENDE_VERGI_ID;
                         // The stock's VAT is chosen by the retail rate. When no tax row matches,
                         // ID 1021 is used.
-                        PARAKENDE_VERGI_ID = DataLayer.SQLInt64("SELECT TOP 1 ID FROM STOK_VERGI WHERE KDV_PAREKENDE=" + KDV_PARAKENDE.ToString(), 1021, ErpProgram.dbInfo);
+                        PARAKENDE_VERGI_ID = DataLayer.SQLInt64("SELECT TOP 1 ID FROM STOK_VERGI WHERE KDV_PAREKENDE=" + DataLayer.RakamSQL(KDV_PARAKENDE), 1021, ErpProgram.dbInfo);
 
 
                         string SQL_Stok = "INSERT INTO STOK ([ID],[KOD],[STOK_GRUP],[AD],[STOK_CINSI],[STOK_VERGI],[KARMARJI],[OTV_ORAN],[OTV_TUTAR],[TEVKIF],[ISKONTO],[ISKONTO_TUTAR],[PRIM],[PUAN],[PUAN_YUZDE],[RAF_OMRU],[GARANTI_SURESI],[SERINO_ZORUNLU],[SON_ALIS_FIYAT],[SON_ALIS_TARIHI],[YAZICI],[YAZICI_2],[YAZICI_3],[AKTIF],[KISAYOL],[WEBDEYAYINLANIRMI],[STOK_MARKA],[STOK_OTV_LISTE],[STOK_TEVKIF_LESTE],[unboundWECART_ID],[SIRA],[PROMASYON_DISI],[STOK_BEDEN_GRUBU],[PISIRME_SURESI],[KALORI],[SON_DOVIZ_FIYAT],[SON_DOVIZ],[SON_KUR],[POSTA_TUTAR_SUREDEN_HESAPLANIR],[PARTINO_ZORUNLU],[MARS],[RESIM_POSTA_GOZUKURMU],[RENK],[FRANCHISEE_KULLANIR],[ISKONTO_ALIS],[CARI],[STOK_OZEL_KOD_1],[STOK_OZEL_KOD_2],[STOK_OZEL_KOD_3],[STOK_OZEL_KOD_4],[STOK_OZEL_KOD_5],[STOK_OZEL_KOD_6],[STOK_OZEL_KOD_7],[STOK_OZEL_KOD_8],[STOK_OZEL_KOD_9],[IKRAM_EDILEMEZ],[SICAK_ALIS_URUNU],[GARSONIYE]) VALUES ";
@@ -717,14 +716,14 @@ namespace ErpImport
         {
             string sorguBarkodEkle = "";
             // The main unit (0) reads barcodes stored under unit numbers 0 and 1. Unit n reads
-            // number n+1. So BirimNo 0 gives "IN (0,1)" and BirimNo 2 gives "IN (3)".
+            // number n. So BirimNo 0 gives "IN (0,1)" and BirimNo 2 gives "IN (2)".
             if (BirimNo == 0)
             {
                 sorguBarkodEkle = "0," + (BirimNo + 1).ToString();
             }
             else
             {
-                sorguBarkodEkle = (BirimNo + 1).ToString();
+                sorguBarkodEkle = BirimNo.ToString();
             }
             DataTable TBBARKOD = new DataTable();
             DataLayer.TabloDoldur(ref TBBARKOD, "SELECT * FROM STKBARKOD WHERE STKBARSTKKOD='" + SQLMetin(stokKodu) + "' AND STKBARBRMNO IN (" + sorguBarkodEkle + ")", Veritabani);
@@ -1375,6 +1374,7 @@ namespace ErpImport
             }
             else
             {
+                FBI.Dispose();
                 BT.Text = "Eta Veritabanı Seçmek İçin tıklayınız";
                 BT.BackColor = System.Drawing.Color.LightPink;
                 VtSecildi = false;

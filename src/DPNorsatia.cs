@@ -253,7 +253,7 @@ namespace ErpImport
                         decimal KazanilanPuan = 0;
                         decimal HarcananPuan = 0;
                         if (__odsPuan > 0) KazanilanPuan = __odsPuan;
-                        if (__odsPuan < 0) HarcananPuan = __odsPuan;
+                        if (__odsPuan < 0) HarcananPuan = -__odsPuan;
                         DataLayer.SQLCalistir("INSERT INTO PUAN (ID,CARI,POS_GECICI,FIS,KAZANILAN,HARCANAN) VALUES (" + PuanId.ToString() + "," + __cariId.ToString() + ",0,0," + DataLayer.RakamSQL(KazanilanPuan) + "," + DataLayer.RakamSQL(HarcananPuan) + ")", ErpProgram.dbInfo);
                     }
                 }
@@ -388,7 +388,7 @@ namespace ErpImport
                     decimal Kur; if (!decimal.TryParse(item["DovizKuru"].ToString(), out Kur)) Kur = 1;
                     long __cariId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM CARI WHERE UPPER(KOD)='" + CariKodu.Trim().ToUpper() + "'", -1, ErpProgram.dbInfo);
                     if (__cariId == -1) __cariId = ErpProgram.VarsayilanCariId;
-                    long CekId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM FINANS_SENET WHERE CARI_ID=" + __cariId.ToString() + " AND SENET_TANITIM_NO='" + SeriNo + "' AND TARIH='" + Vade.ToString("yyyy-MM-dd") + "' AND ACIKLAMA='" + CekID.Replace(".", "000") + "'", -1, ErpProgram.dbInfo);
+                    long CekId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM FINANS_SENET WHERE CARI_ID=" + __cariId.ToString() + " AND SENET_TANITIM_NO=@SERI AND TARIH='" + Vade.ToString("yyyy-MM-dd") + "' AND ACIKLAMA='" + CekID.Replace(".", "000") + "'", -1, ErpProgram.dbInfo, new SqlParameter("@SERI", SeriNo));
                     if (CekId == -1) {
                         string CekSahibi = item["CekSahibiAdı"].ToString();
                         if (CekSahibi.Trim() == "") CekSahibi = DataLayer.SQLString("SELECT AD FROM CARI WHERE ID=" + __cariId.ToString(), "Cari Ad Yok", ErpProgram.dbInfo);
@@ -397,9 +397,9 @@ namespace ErpImport
                         CekId = DataLayer.SQLSequences("FINANS_SENET", ErpProgram.dbInfo);
                         FDId = -1;
                         string __s = "INSERT INTO FINANS_SENET (ID,MUSTERI_EVRAGI,SAHIBI,ADRES,CIRO,TC,TARIH,DOVIZ_AD,TUTAR,FINANS_SENET_TURU,KASA_AD,CARI_ID,SENET_TANITIM_NO,MOBIL_MI,ACIKLAMA,GUN) VALUES ";
-                        __s = __s + "(" + CekId.ToString() + ",0,left('" + CekSahibi + "',50),NULL,NULL,NULL,'" + Vade.ToString("yyyy-MM-dd") + "'," + RDoviz.ToString() + "," + DataLayer.RakamSQL(Borc) + ",35," + RKasa.ToString() + "," + __cariId.ToString() + "," + SeriNo + ",0,'" + CekID.Replace(".", "000") + "'," + (GunAraligi.Days + 1).ToString() + ")";
+                        __s = __s + "(" + CekId.ToString() + ",0,left('" + CekSahibi + "',50),NULL,NULL,NULL,'" + Vade.ToString("yyyy-MM-dd") + "'," + RDoviz.ToString() + "," + DataLayer.RakamSQL(Borc) + ",35," + RKasa.ToString() + "," + __cariId.ToString() + ",@SERI,0,'" + CekID.Replace(".", "000") + "'," + (GunAraligi.Days + 1).ToString() + ")";
 
-                        if (DataLayer.SQLCalistir(__s, ErpProgram.dbInfo)) {
+                        if (DataLayer.SQLCalistir(__s, ErpProgram.dbInfo, new SqlParameter("@SERI", SeriNo))) {
                             FDId = DataLayer.SQLSequences("FINANS_DETAY", ErpProgram.dbInfo);
                             if (FinansId == 0) FinansId = FinansIdBul();
                             string __kayit = "INSERT INTO FINANS_DETAY ([ID],[FINANS],[FINANS_ISLEM_TURU],[DOVIZ_AD],[KUR],[KART_BORCLU],[KART_ALACAKLI],[TUTAR],[SECIM],[TAHSILID],[FIS],[VADE_TARIHI],[FK_PERSONEL],[ACIKLAMA],[TAKSIT_SAYISI],[ISLEM_TARIHI],[YENIDEN_TAKSIT]) VALUES ";
@@ -842,6 +842,7 @@ namespace ErpImport
                 foreach (System.Data.DataRow item in TBC.Rows) {
                     PBar.Value++;
                     Application.DoEvents();
+                    if (item["Tip"].ToString() != "BANKA_HESAP") continue;
                     string __bankaKodu = item["BankaKodu"].ToString();
                     string __bankaAdi = item["Adi"].ToString();
                     string __subeKodu = item["SubeKodu"].ToString();
@@ -1665,7 +1666,7 @@ namespace ErpImport
                     string __cariEkAdi = Row["EkAdi"].ToString();
                     string __plasyiyerKodu = Row["PlasiyerKodu"].ToString();
 
-                    long _cariId = DataLayer.IdBulDataTable(TBCari, "KOD", "'" + _cariKodu.Trim() + "'");
+                    long _cariId = DataLayer.IdBulDataTable(TBCari, "KOD", "'" + _cariKodu.Trim().Replace("'", "''") + "'");
                     if (_cariId > -1) {
                         KayitTekrar++;
                         BTX.Text = "Cari Kart Bulundu [" + PBar.Maximum.ToString() + " > " + PBar.Value.ToString() + "] \r\n Bulunan : " + _cariAdi;
@@ -1686,7 +1687,7 @@ namespace ErpImport
                         //TAHSİLAT Para Br
                         long __dovizId2 = DataLayer.IdBulDataTable(TBDoviz, "AD", "'" + __takipSekli.Replace("TL", "TRY").Replace("$", "USD").Replace("€", "EUR") + "'");
                         //Plasiyer Agent
-                        long __tahCariId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM CARI WHERE KOD='" + __plasyiyerKodu + "' AND KOD<>''", 0, ErpProgram.dbInfo);
+                        long __tahCariId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM CARI WHERE KOD=@KOD AND KOD<>''", 0, ErpProgram.dbInfo, new SqlParameter("@KOD", __plasyiyerKodu));
 
                         string __eTcKn = "";
                         if (__vergiNo.Length == 11) {
@@ -1709,8 +1710,10 @@ namespace ErpImport
                         if (iCOZdKodu4 == -1) iCOZdKodu4 = 0;
                         if (iCOZdKodu5 == -1) iCOZdKodu5 = 0;
                         string __sql = "INSERT INTO CARI ([ID],[CARI_TUR],[KOD],[AD],[CARI_GRUP],[USTID],[ISKONTO],[VADE],[VADE_SECENEKLERI],[VADE_FARKI],[RISK],[RISK_DAVRANISI],[STOK_FIYAT_AD],[VERGI_NUMARASI],[KIMLIK_NO],[VERGI_DAIRESI],[WEB],[EMAIL],[ALIS_YAPILIR],[SATIS_YAPILIR],[ODEME_YAPILIR],[IADE_ALINIR],[IADE_VERILIR],[SIPARIS_ZORUNLU],[DOVIZ_AD],[CARI_TAKIP_SEKLI],[TAKSIT_GUNU],[TAKSIT_KESIM_GUNU],[TAKSIT_SAYISI],[AKTIF],[TICARI_SICILNO],[MERSIS_NO],[unboundWECART_ID],[AYLIK_SATIS_LIMITI],[GUNLUK_SATIS_LIMITI],[TARIH],[TEMSILCI],[POS_EKRANIDA_GOZUKUR],[FRANCHISEE_MERKEZ],[FRANCHISEE_CARI],[FRANCHISEE_SATIS_FIYATI],[FRANCHISEE_PAKET_SATIS_FIYATI],[FRANCHISEE_SIPARIS_LOASYONU],[TAHSILAT_CARISI],[ISKONTO_ALIS],[AIDAT],[E_FATURA_TIPI],[EK_AD],[VERGI_MUAFIYETI],[TEVKIF],[CARI_OZEL_KOD_1],[CARI_OZEL_KOD_2],[CARI_OZEL_KOD_3],[CARI_OZEL_KOD_4],[CARI_OZEL_KOD_5],[NAKLIYE_ODEME_TIPI],[URUN_PROMASYONUNDAN_YARALANIR],[TOPLAM_PROMASYONLARINDAN_YARALANIR],[DOVIZ_KUR_SECIMI],[TAKSITLI_SATIS_CARISI],[MAX_TAKSIT_SAYISI],[PESINAT_YUZDESI])";
-                        __sql = __sql + " VALUES (" + _cariId.ToString() + ",1,'" + _cariKodu.Trim() + "','" + _cariAdi.Trim() + "'," + __grupId.ToString() + ",0,'" + __iskonto + "'," + __vadeGun + ",17," + __gecikme + "," + __riskLimiti + ",3," + __fiyatId.ToString() + ",'" + __vergiNo.Trim() + "','" + __eTcKn.Trim() + "','" + __vergiDairesi.Trim() + "','" + __webAdres + "','" + __eposta + "',1,1,1,1,1,0," + __dovizId.ToString() + "," + __dovizId2.ToString() + "," + __taksitGun + ",0,0,1,'','',null,0,0,GETDATE()," + __tahCariId.ToString() + ",1,0,0,0,0,75919,0,'',0,1,'" + __cariEkAdi + "',0,0," + iCOZdKodu1.ToString() + "," + iCOZdKodu2.ToString() + "," + iCOZdKodu3.ToString() + "," + iCOZdKodu4.ToString() + "," + iCOZdKodu5.ToString() + ",0,0,0," + __kurId.ToString() + ",0,0,10)";
-                        if (DataLayer.SQLCalistir(__sql, ErpProgram.dbInfo)) {
+                        __sql = __sql + " VALUES (" + _cariId.ToString() + ",1,@KOD,@AD," + __grupId.ToString() + ",0,@ISKONTO," + __vadeGun + ",17," + __gecikme + "," + __riskLimiti + ",3," + __fiyatId.ToString() + ",@VERGI_NUMARASI,@KIMLIK_NO,@VERGI_DAIRESI,@WEB,@EMAIL,1,1,1,1,1,0," + __dovizId.ToString() + "," + __dovizId2.ToString() + "," + __taksitGun + ",0,0,1,'','',null,0,0,GETDATE()," + __tahCariId.ToString() + ",1,0,0,0,0,75919,0,'',0,1,@EK_AD,0,0," + iCOZdKodu1.ToString() + "," + iCOZdKodu2.ToString() + "," + iCOZdKodu3.ToString() + "," + iCOZdKodu4.ToString() + "," + iCOZdKodu5.ToString() + ",0,0,0," + __kurId.ToString() + ",0,0,10)";
+                        if (DataLayer.SQLCalistir(__sql, ErpProgram.dbInfo, new SqlParameter("@KOD", _cariKodu.Trim()), new SqlParameter("@AD", _cariAdi.Trim()), new SqlParameter("@ISKONTO", __iskonto),
+                                new SqlParameter("@VERGI_NUMARASI", __vergiNo.Trim()), new SqlParameter("@KIMLIK_NO", __eTcKn.Trim()), new SqlParameter("@VERGI_DAIRESI", __vergiDairesi.Trim()),
+                                new SqlParameter("@WEB", __webAdres), new SqlParameter("@EMAIL", __eposta), new SqlParameter("@EK_AD", __cariEkAdi))) {
                             KayitEklenen++;
                             //PERAKENDE KART İSE YAZ
                             if (__kartNumarasi != "" & __kartNumarasi != ";") {
@@ -1909,7 +1912,7 @@ namespace ErpImport
         }
         private void Aktar_CariTaksit(string cariKod, long RCariId, long FinansId, long FinansDetayId) {
             string CarileTahsilatSipSan = "With Borclar as (Select VadeTarihi,Sum(Borç) Borc,Max(id) id FROM E_Taksitler Where KartKodu='" + cariKod + "' And Borç>0 Group By VadeTarihi)";
-            CarileTahsilatSipSan = CarileTahsilatSipSan + ", Alacaklar As(Select Sum(Alacak) Alacak FROM E_Taksitler Where KartKodu = '" + cariKod + "' And Alacak > 0)";
+            CarileTahsilatSipSan = CarileTahsilatSipSan + ", Alacaklar As(Select COALESCE(Sum(Alacak),0) Alacak FROM E_Taksitler Where KartKodu = '" + cariKod + "' And Alacak > 0)";
             CarileTahsilatSipSan += "SELECT L.*,CASE WHEN ABS(L.K) < L.Borc THEN ABS(L.K) ELSE L.Borc END Z FROM(Select B.* ,A.Alacak - Sum(B.Borc) Over(Order By VadeTarihi) K From Borclar B Cross Join Alacaklar A) AS L WHERE L.K < 0";
             System.Data.DataTable TBTaksit = new System.Data.DataTable();
             DataLayer.TabloDoldur(ref TBTaksit, CarileTahsilatSipSan, Veritabani);
@@ -1979,6 +1982,7 @@ namespace ErpImport
                 VtSecildi = true;
             }
             else {
+                DBI.Dispose();
                 LBVeriTabani.Text = "Norsatia Veritabanı Seçmek İçin tıklayınız";
                 LBVeriTabani.BackColor = Color.LightPink;
                 VtSecildi = false;

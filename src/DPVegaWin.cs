@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -359,7 +360,7 @@ namespace ErpImport
             {
                 if (ErpProgram.IslemDursun)
                 {
-                    if (DataLayer.Dursunmu(ref BTX)) { return; }
+                    if (DataLayer.Dursunmu(ref BTX)) { break; }
                 }
                 KayitToplam = 0;
                 KayitHatali = 0;
@@ -440,6 +441,7 @@ namespace ErpImport
                 }
             }
             BTX.Enabled = true;
+            VTX.Enabled = true;
         }
 
         /// <summary>
@@ -2540,6 +2542,8 @@ LEFT JOIN STOK_VERGI V ON V.ID=S.STOK_VERGI";
         /// </summary>
         private void Aktar_Taksitler_ShopStar(string CariKod, long CariId, long FinansId, long FinansDetayId)
         {
+            // The instalments go under their balance row's FINANS, also when that row is from an earlier run.
+            FinansId = DataLayer.SQLInt64("SELECT FINANS FROM FINANS_DETAY WHERE ID=@ID", FinansId, ErpProgram.dbInfo, new SqlParameter("@ID", FinansDetayId));
             DataTable VTBTaksit = new DataTable();
             DataLayer.TabloDoldur(ref VTBTaksit, "SELECT C.FIRMAKODU,W.IND, W.MUSTERINO,TARIH,TUTAR FROM " + FirmaOnEk + DonemOnEk + "TBLWSTAKSITLISATIS W LEFT JOIN " + FirmaOnEk + "TBLCARI C ON C.IND=W.MUSTERINO" + " WHERE ISNULL(TUTAR,0)<>0 AND UPPER(C.FIRMAKODU)='" + SqlMetin(CariKod.Trim().ToUpper()) + "'", Veritabani);
             if (VTBTaksit != null && VTBTaksit.Rows.Count > 0)
@@ -2553,7 +2557,8 @@ LEFT JOIN STOK_VERGI V ON V.ID=S.STOK_VERGI";
                     long CarId;
                     if (!long.TryParse(T["IND"].ToString(), out CarId)) { CarId = 0; }
                     // Only positive amounts get here, so YON is always 1.
-                    if (VadeTutar > 0)
+                    // An instalment already under this balance row is not written again.
+                    if (VadeTutar > 0 && DataLayer.SQLInt64("SELECT TOP 1 ID FROM TAKSIT WHERE FINANS_DETAY=@DETAY AND AD=@AD", -1, ErpProgram.dbInfo, new SqlParameter("@DETAY", FinansDetayId), new SqlParameter("@AD", "Norsatia" + CarId.ToString())) == -1)
                     {
                         string YonAcikl = "1";
                         if (VadeTutar < 0)
@@ -2621,7 +2626,7 @@ FROM " + FirmaOnEk + DonemOnEk +@"TBLTAKSITGIRIS AS TBLBELGE
     TBLHAREKET.IZAHAT,
     TBLHAREKET.PARABIRIMI,
     CAST(TBLHAREKET.ACIKLAMA AS NVARCHAR(100))
-    ) AS L WHERE L.KALAN<>0";
+    ) AS L WHERE L.KALAN<>0 ORDER BY L.FIRMANO";
             #endregion
             long VarsayilanDevirTuru = DataLayer.SQLInt64("SELECT TOP 1 DEVIR_MASRAF_KARTI FROM FIRMASABITLERI", -1, ErpProgram.dbInfo);
             long FinansId = 0;
@@ -2656,10 +2661,9 @@ FROM " + FirmaOnEk + DonemOnEk +@"TBLTAKSITGIRIS AS TBLBELGE
                     decimal BakiyeDeger;
                     if (!decimal.TryParse(R["BAKIYE"].ToString(), out BakiyeDeger)) { BakiyeDeger = 0; }
                     long DbaCariId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM CARI WHERE UPPER(KOD)='" + SqlMetin(CMCariKod.Trim().ToUpper()) + "'", -1, ErpProgram.dbInfo);
-                    // Rows for the same cari arrive consecutively only if the source query happens
-                    // to return them in that order. There is no ORDER BY, so one cari can receive
-                    // several balance rows.
-                    if(DbaCariId != CariSayac)
+                    // The source rows come ordered by cari, so each cari found in the target gets one
+                    // balance row.
+                    if(DbaCariId > 0 && DbaCariId != CariSayac)
                     {
                         string Odeme = "1";
                         if (cTaksitAktarShopStar.Checked)
@@ -3090,6 +3094,7 @@ FROM " + FirmaOnEk + DonemOnEk +@"TBLTAKSITGIRIS AS TBLBELGE
             }
             else
             {
+                F.Dispose();
                 VButon.Text = ProgramAdi + " Veritabanı Seçmek İçin tıklayınız";
                 VButon.BackColor = System.Drawing.Color.LightPink;
                 VtSecildi = false;

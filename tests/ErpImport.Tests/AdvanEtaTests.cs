@@ -31,7 +31,9 @@ namespace ErpImport.Tests
             return DigerProgramSurucu.Aktar(Aktarici, Log, "AdvandanAktar", Kutular);
         }
 
-        static string EtaAktar(params string[] Kutular)
+        static string EtaAktar(params string[] Kutular) => EtaAktar(2, Kutular);
+
+        static string EtaAktar(int Marka, params string[] Kutular)
         {
             TextBox Log = new TextBox();
             ToolStripProgressBar Bar = new ToolStripProgressBar();
@@ -39,7 +41,7 @@ namespace ErpImport.Tests
             DigerProgramSurucu.Veritabani(Aktarici, Eta);
             DigerProgramSurucu.Cagir(Aktarici, "EtaBilgiYukle");
             DigerProgramSurucu.Sec(Aktarici, "CBStokGrup", 1);
-            DigerProgramSurucu.Sec(Aktarici, "CBStokMarka", 2);
+            DigerProgramSurucu.Sec(Aktarici, "CBStokMarka", Marka);
             return DigerProgramSurucu.Aktar(Aktarici, Log, "EtadanAktar", Kutular);
         }
 
@@ -129,6 +131,11 @@ namespace ErpImport.Tests
             Assert.Equal(25m, Hareket.Rows[0]["MIKTAR_GIRIS"]);
             Assert.Equal("ETA MERKEZ", Hareket.Rows[0]["AD"]);
             Assert.Equal(8m, Hareket.Rows[1]["MIKTAR_CIKIS"]);
+
+            // No brand chosen ("Seçiniz"): a new card is written without a brand.
+            Assert.True(DataLayer.SQLCalistir("INSERT INTO STKKART VALUES ('EM001', N'Eta Markasız', N'ETA GIDA', N'ETAMARKA', '', '', '', 0, 1, 'ADET', '', '', '', '', 0, 0, 0, 0, 2)", Eta));
+            EtaAktar(0, "CK_StokKart");
+            Assert.Equal(0L, DataLayer.SQLInt64("SELECT STOK_MARKA FROM STOK WHERE KOD='EM001'", -1, ErpProgram.dbInfo));
         }
     }
 }

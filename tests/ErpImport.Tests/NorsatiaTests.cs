@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -44,6 +45,7 @@ namespace ErpImport.Tests
             Assert.Equal("10+5", Cari.Rows[0]["ISKONTO"]);
             Assert.Equal(2L, Cari.Rows[1]["DOVIZ_AD"]);
             Assert.Equal("12345678901", Cari.Rows[1]["KIMLIK_NO"]);
+            Assert.Equal("Üç'üncü Müşteri", Cari.Rows[2]["AD"]);
             Assert.Contains("Tekrar Kayıt Sayısı    : 3", Log);
 
             DataTable Adres = Sorgu("SELECT C.KOD, A.AD, A.ADRES, A.ILILCE, A.GUN FROM CARI_ADRES A JOIN CARI C ON C.ID=A.CARI WHERE C.KOD LIKE 'N00%' ORDER BY C.KOD, A.ID");
@@ -69,18 +71,19 @@ namespace ErpImport.Tests
             Assert.Equal(63, Convert.ToInt32(Bakiye.Rows[1]["FINANS_ISLEM_TURU"]));
             Assert.Equal(2L, Bakiye.Rows[1]["DOVIZ_AD"]);
             DataTable Taksit = Sorgu("SELECT TUTAR FROM TAKSIT WHERE AD LIKE 'Norsatia%' AND KART IN (SELECT ID FROM CARI WHERE KOD LIKE 'N00%') ORDER BY VADE_TARIHI");
-            Assert.Equal(new[] { 100m, 150m }, new[] { (decimal)Taksit.Rows[0][0], (decimal)Taksit.Rows[1][0] });
-            Assert.Equal(1, Kodlu("CARI", "KOD='N001' AND TAKSITLI_SATIS_CARISI=1"));
+            Assert.Equal(new[] { 100m, 150m, 40m }, Taksit.Rows.Cast<DataRow>().Select(R => (decimal)R[0]).ToArray());
+            Assert.Equal(2, Kodlu("CARI", "KOD IN ('N001','N002') AND TAKSITLI_SATIS_CARISI=1"));
         }
 
         [Fact]
         public void CariPuanlari()
         {
             Aktar("CK_CariKart", "CK_Puan");
-            DataTable Puan = Sorgu("SELECT C.KOD, P.KAZANILAN FROM PUAN P JOIN CARI C ON C.ID=P.CARI WHERE C.KOD LIKE 'N00%' ORDER BY C.KOD");
-            Assert.Equal(2, Puan.Rows.Count);
+            DataTable Puan = Sorgu("SELECT C.KOD, P.KAZANILAN, P.HARCANAN FROM PUAN P JOIN CARI C ON C.ID=P.CARI WHERE C.KOD LIKE 'N00%' ORDER BY C.KOD");
+            Assert.Equal(3, Puan.Rows.Count);
             Assert.Equal(80m, Puan.Rows[0]["KAZANILAN"]);
             Assert.Equal(50m, Puan.Rows[1]["KAZANILAN"]);
+            Assert.Equal(20m, Puan.Rows[2]["HARCANAN"]);
         }
 
         [Fact]
@@ -125,7 +128,7 @@ namespace ErpImport.Tests
 
             Assert.Equal(3, Kodlu("BANKA_KART", "KART_NO LIKE '540000000000000%'"));
             Assert.Equal(3, Kodlu("BANKA_POS", "AD LIKE '%[NP0%'"));
-            Assert.Equal(2, Kodlu("BANKA_HESAP", "HESAP_NO='111111'"));
+            Assert.Equal(1, Kodlu("BANKA_HESAP", "HESAP_NO='111111'"));
             Assert.Equal(1, Kodlu("BANKA_HESAP", "HESAP_NO='12345678901234567890'"));
             DataTable Bakiye = Sorgu("SELECT FINANS_ISLEM_TURU, TUTAR FROM FINANS_DETAY WHERE ACIKLAMA LIKE 'Norsatia > N_0%' ORDER BY ACIKLAMA");
             Assert.Equal(3, Bakiye.Rows.Count);

@@ -64,6 +64,7 @@ namespace ErpImport.Tests
         public void CariBakiyelerShopStarVeWinShopTaksitleri()
         {
             Aktar("CK_CariKart", "CK_CariBakiye", "CK_TaksitleriAktarShopStar");
+            Aktar("CK_CariBakiye", "CK_TaksitleriAktarShopStar");
             Aktar("CK_TaksitleriAktarWinShop");
 
             DataTable Bakiye = Sorgu("SELECT FINANS_ISLEM_TURU, DOVIZ_AD, TUTAR FROM FINANS_DETAY WHERE ACIKLAMA LIKE 'VegaWin > V00%' ORDER BY ACIKLAMA");
@@ -72,9 +73,16 @@ namespace ErpImport.Tests
             Assert.Equal(63, Convert.ToInt32(Bakiye.Rows[1]["FINANS_ISLEM_TURU"]));
             Assert.Equal(2L, Bakiye.Rows[1]["DOVIZ_AD"]);
             Assert.Equal(2, Sayi("SELECT COUNT(*) FROM TAKSIT T JOIN CARI C ON C.ID=T.KART WHERE C.KOD='V001' AND T.TUTAR=350"));
+            Assert.Equal(0, Sayi("SELECT COUNT(*) FROM TAKSIT T JOIN FINANS_DETAY D ON D.ID=T.FINANS_DETAY JOIN CARI C ON C.ID=T.KART WHERE C.KOD='V001' AND T.FINANS<>D.FINANS"));
             DataTable WinShop = Sorgu("SELECT T.TUTAR FROM TAKSIT T JOIN CARI C ON C.ID=T.KART WHERE C.KOD='V002' AND T.AD='WinShop' ORDER BY T.VADE_TARIHI");
             Assert.Equal(new[] { 250m, 400m }, new[] { (decimal)WinShop.Rows[0][0], (decimal)WinShop.Rows[1][0] });
             Assert.Equal(1, Sayi("SELECT COUNT(*) FROM CARI WHERE KOD='V002' AND TAKSITLI_SATIS_CARISI=1"));
+
+            // A cari that the target does not have gets no balance row.
+            DataLayer.SQLCalistir("UPDATE CARI SET KOD='V002-X' WHERE KOD='V002'", ErpProgram.dbInfo);
+            Aktar("CK_TaksitleriAktarWinShop");
+            DataLayer.SQLCalistir("UPDATE CARI SET KOD='V002' WHERE KOD='V002-X'", ErpProgram.dbInfo);
+            Assert.Equal(0, Sayi("SELECT COUNT(*) FROM FINANS_DETAY WHERE KART_BORCLU=-1"));
         }
 
         [Fact]

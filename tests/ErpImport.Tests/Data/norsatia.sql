@@ -13,7 +13,7 @@ CREATE TABLE E_CariKart (CariKodu nvarchar(20), CariAdi nvarchar(100), GrupKodu 
 INSERT INTO E_CariKart VALUES
     ('N001', N'Norsatia Müşteri Bir', N'NORS PERAKENDE', 'TL', N'Kadıköy', '1234567890', 'www.bir.com', 'bir@ornek.com', 10, 5, 0, 0, 0, 0, 30, 2, N'SON KULLANICI', 'Satis', 'K-001', 'TL', 5000, 15, N'İSTANBUL', '', '', '', '', N'Bir', '', '1', '2'),
     ('N002', N'Norsatia Müşteri İki', N'NORS TOPTAN', 'USD', N'Çankaya', '12345678901', '', '', 0, 0, 0, 0, 0, 0, 0, 0, N'BAYİ FİYATI', 'Alis', '', 'USD', 0, 0, '', '', '', '', '', '', '', '', ''),
-    ('N003', N'', N'YOK GRUP', 'TL', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, '', '', '', 'TL', 0, 0, '', '', '', '', '', '', '', '', '')
+    ('N003', N'Üç''üncü Müşteri', N'YOK GRUP', 'TL', '', '', '', '', 0, 0, 0, 0, 0, 0, 0, 0, '', '', '', 'TL', 0, 0, '', '', '', '', '', '', '', '', '')
 CREATE TABLE E_Adresler (id int, CariKodu nvarchar(20), CariYetkili nvarchar(50), Adresno nvarchar(5), Adres nvarchar(200), PostaKodu nvarchar(10),
     İl nvarchar(50), İlçe nvarchar(50), Ülke nvarchar(50), Telfonlar nvarchar(50), Faxlar nvarchar(50), Yön nvarchar(20), Uzaklık int,
     IslemMerkezi nvarchar(20), SubeAdi nvarchar(50), Bolge nvarchar(20), KargoFirmasi nvarchar(20), Kargoodemesi nvarchar(20), L nvarchar(10),
@@ -28,9 +28,9 @@ GO
 CREATE VIEW CariBakiyesi AS SELECT CariKodu, CariAdi, DovizCinsi, SUM(Tutar) Bakiye FROM E_CariHareket GROUP BY CariKodu, CariAdi, DovizCinsi
 GO
 CREATE TABLE E_Taksitler (id int, KartKodu nvarchar(20), VadeTarihi nvarchar(8), Borç decimal(18,2), Alacak decimal(18,2))
-INSERT INTO E_Taksitler VALUES (1, 'N001', '20270115', 200, 0), (2, 'N001', '20270215', 150, 0), (3, 'N001', '20261201', 0, 100)
+INSERT INTO E_Taksitler VALUES (1, 'N001', '20270115', 200, 0), (2, 'N001', '20270215', 150, 0), (3, 'N001', '20261201', 0, 100), (4, 'N002', '20270301', 40, 0)
 CREATE TABLE E_Puan (CariKodu nvarchar(20), KazanilanPuan decimal(18,2), HarcanaPuan decimal(18,2))
-INSERT INTO E_Puan VALUES ('N001', 100, 20), ('N002', 50, NULL), ('NYOK', 5, 0)
+INSERT INTO E_Puan VALUES ('N001', 100, 20), ('N002', 50, NULL), ('NYOK', 5, 0), ('N003', 10, 30)
 
 CREATE TABLE E_Birim (Adi nvarchar(20), Pakette decimal(18,2))
 INSERT INTO E_Birim VALUES ('ADET', 1), ('KOLI', 12), ('KG', 1)
@@ -96,7 +96,7 @@ CREATE TABLE E_Senet (CekID int, Çektürü nvarchar(20), ÇekNerde nvarchar(20)
     CekSahibiKodu nvarchar(20), CekSahibiAdı nvarchar(50), Alacak decimal(18,2), Borç decimal(18,2), DövizCisi nvarchar(5), DovizKuru decimal(18,4),
     CiroKodu nvarchar(20), KeşideYeri nvarchar(50))
 INSERT INTO E_Senet VALUES
-    (21, N'Müşteri Seneti', N'Pörtföyde', '5001', '20261201', '20270120', 'N001', '', 0, 700, 'TL', 1, '', N'İstanbul'),
+    (21, N'Müşteri Seneti', N'Pörtföyde', 'S-5001', '20261201', '20270120', 'N001', '', 0, 700, 'TL', 1, '', N'İstanbul'),
     (22, N'Müşteri Seneti', N'Ciroda', '5002', '20261201', '20270220', 'N001', N'Bir Ltd', 0, 350, 'TL', 1, 'N002', N'İstanbul'),
     (23, N'Müşteri Seneti', N'Teminatta', '5003', '20261201', '20270320', 'NYOK', '', 0, 120, 'TL', 1, 'NB02', N'İzmir'),
     (24, N'Kendi Senetimiz', N'Verildi', '6001', '20261201', '20270125', 'N002', '', 600, 0, 'TL', 1, '', N'İstanbul'),
