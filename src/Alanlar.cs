@@ -200,7 +200,7 @@ namespace ErpImport
                     tablo.Columns.Add("ID", Type.GetType("System.Int64"));
                     tablo.Columns.Add("AD", Type.GetType("System.String"));
                     string[] Sectimlik = AramaTablo.Split('|');
-                    if (Sectimlik.Length == 0)
+                    if (AramaTablo == "")
                     {
                         DataRow br = tablo.NewRow();
                         br["ID"] = 0;

@@ -521,8 +521,9 @@ namespace ErpImport
         public static bool ResimKaydet(DataRow RW, long StokId, int Sira, DatabaseInfo DBI)
         {
             string Komut = @"INSERT INTO RESIM (IDX,ID,RESIM,SIRA,TARIH,UZANTI)  VALUES (@IDX,@ID,@RESIM,@SIRA,@TARIH,@UZANTI)";
-            // The number is fetched before the insert. If it fails, -1 is still used as IDX.
+            // The number is fetched before the insert; without one nothing is written.
             long ResId = SQLSequences("RESIM", ErpProgram.dbInfo);
+            if (ResId == -1) return false;
             try
             {
                 using (SqlConnection Baglan = new SqlConnection(DBI.ConnectionString))
@@ -543,9 +544,8 @@ namespace ErpImport
                         PAR_ResId.Value = ResId;
                         PAR_StokID.Value = StokId;
                         PAR_Resim.Value = RW["RESIM"];
-                        // Sira is ignored; every picture is stored with order 1 and the JPG
-                        // extension.
-                        PAR_Sira.Value = 1;
+                        // The picture takes the order given, with the JPG extension.
+                        PAR_Sira.Value = Sira;
                         PAR_Tarih.Value = DateTime.Now;
                         PAR_Uzanti.Value = "JPG";
 

@@ -153,8 +153,10 @@ namespace ErpImport
 
                 if (Kelimeler.Length > 0)
                 {
-                    foreach (string cumle in Kelimeler)
+                    foreach (string parca in Kelimeler)
                     {
+                        // A space after the semicolon, a common layout, is not part of the key.
+                        string cumle = parca.Trim();
                         // When the part has no '=', IndexOf gives -1 and ayrac becomes 0, so the
                         // whole part is taken as the value.
                         int ayrac = cumle.IndexOf("=") + 1;

@@ -77,7 +77,7 @@ namespace ErpImport
                 }
             }
 
-            long sonuc2 = DataLayer.SQLInt64("Select * from sys.indexes where name='PK_VERI_AYARLARI'", 1, ErpProgram.dbInfo);
+            long sonuc2 = DataLayer.SQLInt64("Select * from sys.indexes where name='PK_VERI_AYARLARI'", -1, ErpProgram.dbInfo);
             if (sonuc2 == -1)
             {
                 if (DataLayer.SQLCalistir("ALTER TABLE [dbo].[VERI_IMPORT_AYARLARI] ADD  CONSTRAINT [PK_VERI_AYARLARI] PRIMARY KEY CLUSTERED ([ID] ASC) WITH (PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, SORT_IN_TEMPDB = OFF, IGNORE_DUP_KEY = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON [PRIMARY]", ErpProgram.dbInfo) == false)
@@ -753,11 +753,12 @@ namespace ErpImport
             {
                 if (MessageBox.Show("Tüm Boş Satırlara Barkod Üretilsin mi?", "UYARI", MessageBoxButtons.YesNo, MessageBoxIcon.Information, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
                 {
-                    // Each row of the current column gets the next sequential 12-digit base
+                    // Each empty row of the current column gets the next sequential 12-digit base
                     // followed by its check digit, so the written values are 13 digits.
                     long BR = Convert.ToInt64(YeniBarkodVer());
                     foreach (DataGridViewRow R in GRDExcel.Rows)
                     {
+                        if (Convert.ToString(R.Cells[GRDExcel.CurrentCell.ColumnIndex].Value).Trim() != "") continue;
                         R.Cells[GRDExcel.CurrentCell.ColumnIndex].Value = BR.ToString("#0") + CheckDigit(BR.ToString("#0"));
                         BR++;
                     }
@@ -1064,12 +1065,14 @@ namespace ErpImport
             if (Al.BagliAlan != null) Al.Menu.Enabled = false;
 
             int idx = Al.Kolon.IndexOf(GRDExcel.Columns[GRDExcel.CurrentCell.ColumnIndex]);
+            // A dependent field, reached through AltAlanTemizle, is cleared from its own column.
+            if (idx == -1 && Al.Kolon.Count > 0) idx = 0;
             if (idx > -1)
             {
-                Al.Kolon[idx].HeaderText = GRDExcel.Columns[GRDExcel.CurrentCell.ColumnIndex].Name;
+                Al.Kolon[idx].HeaderText = Al.Kolon[idx].Name;
                 Al.Kolon[idx].DefaultCellStyle.BackColor = Color.White;
                 Al.Kolon[idx].Tag = null;
-                Al.KolonCikar(GRDExcel.Columns[GRDExcel.CurrentCell.ColumnIndex]);
+                Al.KolonCikar(Al.Kolon[idx]);
                 DataGridViewRow Satir = Al.SabitSatir;
                 if (Satir != null)
                 {
@@ -1256,6 +1259,7 @@ namespace ErpImport
             {
                 foreach (ToolStripMenuItem T1 in T.DropDownItems)
                 {
+                    T1.Click -= MenuyeTikla;
                     T1.Click += MenuyeTikla;
                     SabitlereEkFiyatEkle(T1);
                 }
@@ -1373,7 +1377,7 @@ namespace ErpImport
                         String Skript = "DELETE FROM " + dKayit.Tablo + " WHERE ID=" + dKayit.Id;
                         if (DataLayer.SQLCalistir(Skript, ErpProgram.dbInfo) == false)
                         {
-                            HataliKayit.Add(dKayit);
+                            HataliKayit.Insert(0, dKayit);
                         }
                     }
 

@@ -138,6 +138,7 @@ namespace ErpImport.Class
                     catch (Exception e)
 
                     {
+                        aciklama = e.Message;
                         MessageBox.Show(e.Message.ToString());
                     }
 

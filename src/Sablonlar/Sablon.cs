@@ -239,7 +239,7 @@ namespace ErpImport.Sablonlar
                     if (System.DateTime.TryParse(SATIR[KOLON.Name].ToString(), out TARIH))
                         return TARIH.ToString("yyyy-MM-dd HH:mm:ss");
                     else if (Alan.Varsayilan == "Bugün")
-                        return System.DateTime.Now.ToString();
+                        return System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                     else
                         return "";
                 }

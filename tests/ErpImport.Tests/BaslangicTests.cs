@@ -17,6 +17,7 @@ namespace ErpImport.Tests
             Sunucu.Baglan();
 
             Assert.Equal("127.0.0.1," + Sunucu.Port, ErpProgram.dbInfo.Host);
+            Assert.Equal(StandIn.Katalog, ErpProgram.dbInfo.DataCatalog);
             Assert.Equal("ÖRNEK TİCARET A.Ş.", ErpProgram.lisansSahibi);
             Assert.Equal(1016, ErpProgram.VarsayilanFiyatId);
             Assert.Equal(75995, ErpProgram.DevirMasrafId);

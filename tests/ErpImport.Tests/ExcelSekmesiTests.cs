@@ -40,12 +40,31 @@ namespace ErpImport.Tests
                 Assert.Equal(new[] { "3", "4" }, Sayfa.Rows.Cast<DataRow>().Select(R => R["B"].ToString()));
 
                 DataLayer.SQLCalistir("INSERT INTO STOK_BARKOD (ID, BARKOD) VALUES (900001, '9990000004562')", ErpProgram.dbInfo);
+                Sayfa.Rows[0]["YENIKOLON2"] = "8690000000011";
                 F.Grid.CurrentCell = F.Grid.Rows[0].Cells["YENIKOLON2"];
                 using (new Diyaloglar(DialogResult.Yes, F.Pencere))
                     F.Cagir("BarkodUret", null, EventArgs.Empty);
                 long Son = DataLayer.SQLInt64("SELECT MAX(CAST(SUBSTRING(BARKOD,1,12) AS BIGINT)) FROM STOK_BARKOD WHERE BARKOD LIKE '99%'", 0, ErpProgram.dbInfo);
-                Assert.Equal((Son + 1).ToString() + F.Pencere.CheckDigit((Son + 1).ToString()), Sayfa.Rows[0]["YENIKOLON2"]);
-                Assert.Equal((Son + 2).ToString() + F.Pencere.CheckDigit((Son + 2).ToString()), Sayfa.Rows[1]["YENIKOLON2"]);
+                Assert.Equal("8690000000011", Sayfa.Rows[0]["YENIKOLON2"]);
+                Assert.Equal((Son + 1).ToString() + F.Pencere.CheckDigit((Son + 1).ToString()), Sayfa.Rows[1]["YENIKOLON2"]);
+            }
+        }
+
+        /// <summary>Clearing a field's column also clears the field that depends on it.</summary>
+        [Fact]
+        public void SecimTemizle_BagliAlaniDaTemizler()
+        {
+            using (FMainSurucu F = new FMainSurucu())
+            {
+                F.SayfaSec(FMainSurucu.Sayfa(new[] { "GRUP", "ALTGRUP" }, new object[] { "G", "A" }));
+                F.SablonSec("Stok Kart Aktarımı");
+                F.Esle("StokGrubu", "GRUP");
+                F.Esle("StokGrubu 1", "ALTGRUP");
+                F.Grid.CurrentCell = F.Grid.Rows[0].Cells["GRUP"];
+                F.Cagir("cmAlanTemizle_Click", null, EventArgs.Empty);
+                Assert.Empty(F.Aktif.GetAlan("StokGrubu").Kolon);
+                Assert.Empty(F.Aktif.GetAlan("StokGrubu 1").Kolon);
+                Assert.Null(F.Grid.Columns["ALTGRUP"].Tag);
             }
         }
 

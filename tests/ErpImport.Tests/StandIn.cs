@@ -61,7 +61,7 @@ namespace ErpImport.Tests
         {
             File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Erp12.exe.config"),
                 "<configuration><connectionStrings><clear /><add name=\"ERP12\" connectionString=\"Data Source=127.0.0.1," + Port +
-                ";Initial Catalog=" + Katalog + ";User ID=sa;Password=standin\" /></connectionStrings></configuration>");
+                "; Initial Catalog=" + Katalog + "; User ID=sa; Password=standin\" /></connectionStrings></configuration>");
             using (FLogin Giris = new FLogin())
             {
                 Giris.Show();
