@@ -372,6 +372,19 @@ namespace ErpImport
                 mywhere = " AND " + table + "." + column + GetOperatorText(this.filtreOperator) + "'" + dtTarih1.Value.ToString("yyyy-MM-dd") + "'";
                 return mywhere;
             }
+            if (objetype == filterObjeType.Sayi && this.filtreOperator == Operator.Aralik)
+            {
+                // The numbers are read and written again with a point, so no typed text reaches the SQL.
+                if (control1.Text.Trim() != "" && control2.Text.Trim() != "")
+                    mywhere = " AND " + table + "." + column + " BETWEEN " + DataLayer.RakamSQL(control1.Text) + " AND " + DataLayer.RakamSQL(control2.Text);
+                return mywhere;
+            }
+            if (objetype == filterObjeType.Sayi && this.filtreOperator != Operator.Aralik)
+            {
+                if (control1.Text.Trim() != "")
+                    mywhere = " AND " + table + "." + column + GetOperatorText(this.filtreOperator) + DataLayer.RakamSQL(control1.Text);
+                return mywhere;
+            }
             if (objetype == filterObjeType.Metin)
             {
                 TextBox txMetin = (TextBox)control1;

@@ -350,7 +350,7 @@ Order By F.FIS_TARIHI,F.ID,D.ID
             elmIrs.AppendChild(getCellXml(xDOC, "SALESMAN_CODE", RW["PERSONEL_NO"].ToString()));
 
             elmIrs.AppendChild(getCellXml(xDOC, "CURRSEL_TOTALS", DataLayer.RakamSQL(kur)));
-            elmIrs.AppendChild(getCellXml(xDOC, "DATA_SITIED", "1"));
+            elmIrs.AppendChild(getCellXml(xDOC, "DATA_SITEID", "1"));
             elmIrs.AppendChild(getCellXml(xDOC, "DATA_REFERENCE", RW["FIS"].ToString()));
             elmIrs.AppendChild(getCellXml(xDOC, "DISPATCHES", "1"));
 

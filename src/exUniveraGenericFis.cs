@@ -147,9 +147,9 @@ Order By F.FIS_TARIHI,F.ID,D.ID
                 // The +02:00 offset is literal text in the format string. It is written as it
                 // stands and is not computed from the value.
                 elmClsFaturaGeneric.AppendChild(getCellXml(doc, "IslemTarihi", dr_fis_tarihi.ToString("yyyy-MM-ddTHH:mm:ss+02:00")));
-                // VADE goes through the same parse, so a null due date also throws and stops the
-                // export.
-                DateTime dr_vade = DateTime.Parse(dr["VADE"].ToString());
+                // An invoice with no due date is due on its own date.
+                DateTime dr_vade;
+                if (!DateTime.TryParse(dr["VADE"].ToString(), out dr_vade)) dr_vade = dr_fis_tarihi;
                 elmClsFaturaGeneric.AppendChild(getCellXml(doc, "VadeTarihi", dr_vade.Date.ToString("yyyy-MM-ddTHH:mm:ss+02:00")));
                 // Only the date parts are subtracted, so the time of day is ignored. An invoice at
                 // 15:30 on the 10th that is due on the 25th gives 15. A due date earlier than the

@@ -90,7 +90,7 @@ namespace ErpImport
             //yukarıdaki işlem "where" cümlesini karşılatma için kullanılır
             if (havingMetin != string.Empty)
             {
-                SQL = SQL.Replace("/*having*/", " HAVING ") + havingMetin;
+                SQL = SQL.Replace("/*having*/", " HAVING " + havingMetin);
             }
             //burada "having" cümlesini karşılaştırmak için kullanılır ve aslında diğeriyle eşit işleve sahiptirler 
             DataLayer.HataMesaj = null;

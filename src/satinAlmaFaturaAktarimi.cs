@@ -440,7 +440,7 @@ Order By F.FIS_TARIHI,F.ID,D.ID
             // it in COALESCE.
             elmFis.AppendChild(getCellXml(xDOC, "SALESMAN_CODE", RW["PERSONEL_NO"].ToString()));
             elmFis.AppendChild(getCellXml(xDOC, "CURRSEL_TOTALS", DataLayer.RakamSQL(DOVIZ_KUR)));
-            elmFis.AppendChild(getCellXml(xDOC, "DATA_SITIED", "1"));
+            elmFis.AppendChild(getCellXml(xDOC, "DATA_SITEID", "1"));
             elmFis.AppendChild(getCellXml(xDOC, "DATA_REFERENCE", RW["FIS"].ToString()));
             elmFis.AppendChild(getCellXml(xDOC, "DISPATCHES", "1"));
         }

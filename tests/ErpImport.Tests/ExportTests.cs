@@ -26,11 +26,13 @@ namespace ErpImport.Tests
                 "INSERT INTO STOK (ID, KOD, AD, STOK_GRUP, AKTIF) VALUES (720001, 'EXS-001', 'Export Kalem', 1, 1), (720002, 'EXS-002', 'Export Silgi', 1, 1)",
                 "INSERT INTO STOK_STOK_BIRIM (ID, STOK, STOK_BIRIM, CARPAN, VARSAYILAN) VALUES (721001, 720001, 1012, 1, 1), (721002, 720002, 1012, 1, 1)",
                 "INSERT INTO FIS (ID, FIS_TURU, CARI, BELGENO, DOVIZ_KUR, FIS_TARIHI, VADE, FIS_ISKONTO_ORAN, YAZILDI, ACIKLAMA, LOKASYON) VALUES " +
-                    "(730001, 1, 710002, 'A-1', 1, '" + Bugun + " 10:00:00', '" + Vade + "', '', 0, 'alış', 75919), (730002, 2, 710001, 'S-1', 1, '" + Bugun + " 11:00:00', '" + Vade + "', '10+5', 1, 'satış', 75919)",
+                    "(730001, 1, 710002, 'A-1', 1, '" + Bugun + " 10:00:00', '" + Vade + "', '', 0, 'alış', 75919), (730002, 2, 710001, 'S-1', 1, '" + Bugun + " 11:00:00', '" + Vade + "', '10+5', 1, 'satış', 75919), " +
+                    "(730003, 2, 710002, 'S-2', 1, '" + Bugun + " 12:00:00', NULL, '', 0, 'vadesiz', 75919)",
                 "INSERT INTO FIS_DETAY (ID, FIS, STOK, LOKASYON, STOK_BIRIM, FIS_TURU, FIS_TARIHI, MIKTAR_GIRIS, MIKTAR_CIKIS, MIKTAR_FIS, FATRALANDIRILMIS_IRSALIYEMI, FIYAT, KUR, TUTAR, CARPAN, ISKONTO, ISKONTO_HESAP, OTV_ORAN, OTV_TUTAR, TOPLAM_OTV, KDV_TOPTAN, TOPLAM_TEVKIF) VALUES " +
                     "(740001, 730001, 720001, 75919, 1012, 1, '" + Bugun + " 10:00:00', 10, 0, 10, 0, 5, 1, 50, 1, '', 0, 0, 0, 0, 18, 0), " +
                     "(740002, 730002, 720001, 75919, 1012, 2, '" + Bugun + " 11:00:00', 0, 3, 3, 0, 8, 1, 24, 1, '10', 10, 0, 0, 0, 18, 0), " +
-                    "(740003, 730002, 720002, 75919, 1012, 2, '" + Bugun + " 11:00:00', 0, 2, 2, 0, 4, 1, 8, 1, '', 0, 0, 0, 0, 8, 0)",
+                    "(740003, 730002, 720002, 75919, 1012, 2, '" + Bugun + " 11:00:00', 0, 2, 2, 0, 4, 1, 8, 1, '', 0, 0, 0, 0, 8, 0), " +
+                    "(740004, 730003, 720001, 75919, 1012, 2, '" + Bugun + " 12:00:00', 0, 1, 1, 0, 8, 1, 8, 1, '', 0, 0, 0, 0, 18, 0)",
                 "INSERT INTO FINANS_DETAY (ID, FINANS, FINANS_ISLEM_TURU, DOVIZ_AD, KUR, KART_BORCLU, KART_ALACAKLI, TUTAR) VALUES (750001, 0, 63, 1, 1, 710001, 75995, 100), (750002, 0, 63, 1, 1, 75995, 710002, 40)",
                 "INSERT INTO STOK_MARKA (ID, AD) VALUES (770001, 'Export Hareketsiz Marka')",
             })
@@ -78,6 +80,7 @@ namespace ErpImport.Tests
             XDocument Hepsi = Aktar("Fatura Aktarımı (Univera Generic Format)", E => { }, out _);
             Assert.Contains("S-1", Degerler(Hepsi, "MatbuNo"));
             Assert.Contains("A-1", Degerler(Hepsi, "MatbuNo"));
+            Assert.Equal("0", Degerler(Hepsi, "VadeGunu")[Array.IndexOf(Degerler(Hepsi, "MatbuNo"), "S-2")]);
 
             XDocument Birinci = Aktar("Fatura Aktarımı (Univera Generic Format)", E => Sec(((exUniveraGenericFis)E).CariKart, 710001), out _);
             Assert.Equal(new[] { "S-1", "S-1" }, Degerler(Birinci, "MatbuNo"));
@@ -166,6 +169,12 @@ namespace ErpImport.Tests
             Metin.filtreOlustur();
             Metin.control1.Text = "O'Neil";
             Assert.Equal(" AND C.AD<>'O''Neil'", Metin.GetWhere());
+
+            exportFilterObje Sayi = new exportFilterObje("S", "Miktar", filterObjeType.Sayi, "D", "MIKTAR_FIS", "", Operator.Aralik);
+            Sayi.filtreOlustur();
+            Sayi.control1.Text = "5";
+            Sayi.control2.Text = "12";
+            Assert.Equal(" AND D.MIKTAR_FIS BETWEEN 5 AND 12", Sayi.GetWhere());
 
             exportFilterObje Liste = new exportFilterObje("L", "Tür", filterObjeType.Liste, "F", "FIS_TURU", "SELECT ID,AD FROM FIS_TURU WHERE ID IN (1,2)", Operator.Icerir, true);
             Liste.defaultValue = " AND F.FIS_TURU IN (1,2)";
