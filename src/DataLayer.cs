@@ -330,7 +330,7 @@ namespace ErpImport
         }
         public static string TirnakTemizle(string Metin)
         {
-            char T = Convert.ToChar("'");
+            char T = '\'';
             // Removes all leading and trailing quotes, not just one pair. A single character
             // becomes empty if it is a quote.
             if (Metin.Length > 1)

@@ -78,7 +78,7 @@ namespace ErpImport
             }
         }
 
-        bool authenticationWindow;
+        bool windowsAuthentication;
 
        internal String text = "";
 
@@ -100,26 +100,26 @@ namespace ErpImport
             this.databaseType = tip;
         }
 
-        public DatabaseInfo(databasetype DBType, string HostName, string UserId, string PassWord, string dataCalalog)
+        public DatabaseInfo(databasetype DBType, string HostName, string UserId, string PassWord, string CatalogName)
         {
             databaseType = DBType;
             host = HostName;
             userid = UserId;
             password = PassWord;
-            dataCatalog = dataCalalog;
+            dataCatalog = CatalogName;
             // This overload always uses SQL Server login with the given user id and password.
-            this.authenticationWindow = false;
+            this.windowsAuthentication = false;
             connectionString = ConnectionStringCreate();
         }
 
-        public DatabaseInfo(databasetype DBType, string HostName, string UserId, string PassWord, string dataCalalog,bool Authentication)
+        public DatabaseInfo(databasetype DBType, string HostName, string UserId, string PassWord, string CatalogName,bool WindowsAuthentication)
         {
             databaseType = DBType;
             host = HostName;
             userid = UserId;
             password = PassWord;
-            dataCatalog = dataCalalog;
-            this.authenticationWindow = Authentication;
+            dataCatalog = CatalogName;
+            this.windowsAuthentication = WindowsAuthentication;
             connectionString = ConnectionStringCreate();
         }
 
@@ -130,7 +130,7 @@ namespace ErpImport
                 case (databasetype.MsSQL):
                     System.Data.SqlClient.SqlConnectionStringBuilder builder= new System.Data.SqlClient.SqlConnectionStringBuilder();
                     builder.DataSource = Host;
-                    builder.IntegratedSecurity = this.authenticationWindow;
+                    builder.IntegratedSecurity = this.windowsAuthentication;
                     builder.UserID = userid;
                     builder.Password = password;
                     builder.InitialCatalog = dataCatalog;

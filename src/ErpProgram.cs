@@ -66,7 +66,7 @@ namespace ErpImport
                 }
                 catch (Exception)
                 {
-                    Isk = "FAlSE";
+                    Isk = "FALSE";
                 }
                 if (Isk.ToUpper() == "TRUE")
                     IskontoTanimKullanilir = true;
