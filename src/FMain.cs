@@ -56,8 +56,8 @@ namespace ErpImport
 
             // Each setup step uses -1 as the "not found" default, so a -1 result means the object
             // is absent and must be created.
-            long sonuc = DataLayer.SQLInt64(@"SELECT TOP 1 object_id FROM SYS.tables WHERE name='VERI_IMPORT_AYARLARI'", -1, ErpProgram.dbInfo);
-            if (sonuc == -1)
+            long tabloSonuc = DataLayer.SQLInt64(@"SELECT TOP 1 object_id FROM SYS.tables WHERE name='VERI_IMPORT_AYARLARI'", -1, ErpProgram.dbInfo);
+            if (tabloSonuc == -1)
             {
                 string komut = "CREATE TABLE [dbo].[VERI_IMPORT_AYARLARI](" +
                     "    [ID][bigint] IDENTITY(1, 1) NOT NULL," +
@@ -77,8 +77,8 @@ namespace ErpImport
                 }
             }
 
-            long sonuc2 = DataLayer.SQLInt64("Select * from sys.indexes where name='PK_VERI_AYARLARI'", -1, ErpProgram.dbInfo);
-            if (sonuc2 == -1)
+            long indexSonuc = DataLayer.SQLInt64("Select * from sys.indexes where name='PK_VERI_AYARLARI'", -1, ErpProgram.dbInfo);
+            if (indexSonuc == -1)
             {
                 if (DataLayer.SQLCalistir("ALTER TABLE [dbo].[VERI_IMPORT_AYARLARI] ADD  CONSTRAINT [PK_VERI_AYARLARI] PRIMARY KEY CLUSTERED ([ID] ASC) WITH (PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, SORT_IN_TEMPDB = OFF, IGNORE_DUP_KEY = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON [PRIMARY]", ErpProgram.dbInfo) == false)
                 {
@@ -162,7 +162,7 @@ namespace ErpImport
         /// </summary>
         private void SablonListesiYukle()
         {
-            Sablon s1 = new Sablon();
+            Sablon bosSablon = new Sablon();
             StokKartAktarim stok = new StokKartAktarim();
             StokKartGuncelle stokg = new StokKartGuncelle();
             StokKartGuncelleBarkod stokgb = new StokKartGuncelleBarkod();
@@ -172,22 +172,22 @@ namespace ErpImport
             CariMutabakatAktarim mutabakat = new CariMutabakatAktarim();
             CariTaksitAktarim taksit = new CariTaksitAktarim();
             CariPuanAktarim puan = new CariPuanAktarim();
-            KimlikBilgileri TypeKimlik = new KimlikBilgileri();
-            CariAdresAktarim TypeCariAdres = new CariAdresAktarim();
+            KimlikBilgileri kimlik = new KimlikBilgileri();
+            CariAdresAktarim cariAdres = new CariAdresAktarim();
 
-            s1.SablonAdi = "Şablon Seçiniz";
-            SablonListe.Add(s1);
+            bosSablon.SablonAdi = "Şablon Seçiniz";
+            SablonListe.Add(bosSablon);
             SablonListe.Add(stok);
             SablonListe.Add(stokg);
             SablonListe.Add(stokgb);
             SablonListe.Add(fgstok);
             SablonListe.Add(fgBarkod);
             SablonListe.Add(cari);
-            SablonListe.Add(TypeCariAdres);
+            SablonListe.Add(cariAdres);
             SablonListe.Add(mutabakat);
             SablonListe.Add(taksit);
             SablonListe.Add(puan);
-            SablonListe.Add(TypeKimlik);
+            SablonListe.Add(kimlik);
 
 
             foreach (Sablon s in SablonListe)
@@ -258,7 +258,7 @@ namespace ErpImport
             if (comboSablon.SelectedItem != null && comboSablon.SelectedItem.GetType().BaseType.Name == "Sablon")
             {
 
-                AktifSablon = (Sablonlar.Sablon)comboSablon.SelectedItem;
+                AktifSablon = (Sablon)comboSablon.SelectedItem;
                 sablonYukle(AktifSablon);
             }
         }
@@ -272,8 +272,6 @@ namespace ErpImport
 
             GRDSabit.Rows.Clear();
             List<ToolStripMenuItem> Grup = new List<ToolStripMenuItem>();
-
-            Grup.Clear();
 
             foreach (object o in cmenuSablon.Items)
             {
@@ -378,18 +376,17 @@ namespace ErpImport
 
                 foreach (DataRow d in KL.Rows)
                 {
-                    ToolStripMenuItem k1 = new ToolStripMenuItem();
-                    k1.Name = "Ka1";
-                    k1.Text = d["AD"].ToString();
-                    k1.Tag = d["AYARLAR"].ToString();
-                    k1.Click += kullaniciAyarSec;
-                    TAna.DropDownItems.Add(k1);
+                    ToolStripMenuItem ayarMenu = new ToolStripMenuItem();
+                    ayarMenu.Name = "Ka1";
+                    ayarMenu.Text = d["AD"].ToString();
+                    ayarMenu.Tag = d["AYARLAR"].ToString();
+                    ayarMenu.Click += kullaniciAyarSec;
+                    TAna.DropDownItems.Add(ayarMenu);
                 }
             }
 
-            ToolStripSeparator k2 = new ToolStripSeparator();
-            kaSpr = k2;
-            cmenuSablon.Items.Add(k2);
+            kaSpr = new ToolStripSeparator();
+            cmenuSablon.Items.Add(kaSpr);
             cmenuSablon.Items.Add(TAna);
 
         }
@@ -486,7 +483,7 @@ namespace ErpImport
 
                     foreach (object o in kaAna.DropDownItems)
                     {
-                        if (o.GetType().Name.ToString() == "ToolStripMenuItem")
+                        if (o.GetType().Name == "ToolStripMenuItem")
                         {
                             ToolStripMenuItem TS = (ToolStripMenuItem)o;
 
@@ -522,7 +519,7 @@ namespace ErpImport
             {
                 foreach (object o in kaAna.DropDownItems)
                 {
-                    if (o.GetType().Name.ToString() == "ToolStripMenuItem")
+                    if (o.GetType().Name == "ToolStripMenuItem")
                     {
                         ToolStripMenuItem TS = (ToolStripMenuItem)o;
 
@@ -825,7 +822,7 @@ namespace ErpImport
             GRDExcel.EndEdit();
             if (GRDExcel.Columns.Count > 0 && GRDExcel.CurrentCell != null)
             {
-                String KN = GRDExcel.Columns[GRDExcel.CurrentCell.ColumnIndex].Name.ToString();
+                String KN = GRDExcel.Columns[GRDExcel.CurrentCell.ColumnIndex].Name;
                 if (KN != null && KN != "")
                 {
                     DataTable DT = (DataTable)GRDExcel.DataSource;
@@ -833,7 +830,7 @@ namespace ErpImport
 
                     DataColumn NDC = new DataColumn();
                     NDC.ColumnMapping = DC.ColumnMapping;
-                    NDC.ColumnName = "Kopya-" + DC.ColumnName.ToString();
+                    NDC.ColumnName = "Kopya-" + DC.ColumnName;
                     while (DT.Columns.Contains(NDC.ColumnName)) NDC.ColumnName = "Kopya-" + NDC.ColumnName;
                     NDC.DataType = DC.DataType;
                     DT.Columns.Add(NDC);
@@ -1594,11 +1591,11 @@ namespace ErpImport
                 {
                     if (e.Button == System.Windows.Forms.MouseButtons.Right)
                     {
-                        DataGridView.HitTestInfo info1 = GRDExcel.HitTest(e.X, e.Y);
+                        DataGridView.HitTestInfo info = GRDExcel.HitTest(e.X, e.Y);
                         // Clicks on headers or empty space give a negative index and are ignored.
-                        if (info1.RowIndex < 0 || info1.ColumnIndex < 0) return;
+                        if (info.RowIndex < 0 || info.ColumnIndex < 0) return;
                         GRDExcel.ClearSelection();
-                        GRDExcel.CurrentCell = GRDExcel.Rows[info1.RowIndex].Cells[info1.ColumnIndex];
+                        GRDExcel.CurrentCell = GRDExcel.Rows[info.RowIndex].Cells[info.ColumnIndex];
 
 
                     }
