@@ -199,7 +199,7 @@ namespace ErpImport
                     tablo = new DataTable();
                     tablo.Columns.Add("ID", Type.GetType("System.Int64"));
                     tablo.Columns.Add("AD", Type.GetType("System.String"));
-                    string[] Sectimlik = AramaTablo.Split('|');
+                    string[] Secimlik = AramaTablo.Split('|');
                     if (AramaTablo == "")
                     {
                         DataRow br = tablo.NewRow();
@@ -211,30 +211,30 @@ namespace ErpImport
                         br2["AD"] = "Evet";
                         tablo.Rows.Add(br2);
                     }
-                    else if (Sectimlik.Length == 2)
+                    else if (Secimlik.Length == 2)
                     {
                         DataRow br = tablo.NewRow();
                         br["ID"] = 0;
-                        br["AD"] = Sectimlik[0].ToString();
+                        br["AD"] = Secimlik[0];
                         tablo.Rows.Add(br);
                         DataRow br2 = tablo.NewRow();
                         br2["ID"] = 1;
-                        br2["AD"] = Sectimlik[1];
+                        br2["AD"] = Secimlik[1];
                         tablo.Rows.Add(br2);
                     }
-                    else if (Sectimlik.Length == 3)
+                    else if (Secimlik.Length == 3)
                     {
                         DataRow br = tablo.NewRow();
                         br["ID"] = 0;
-                        br["AD"] = Sectimlik[0].ToString();
+                        br["AD"] = Secimlik[0];
                         tablo.Rows.Add(br);
                         DataRow br2 = tablo.NewRow();
                         br2["ID"] = 1;
-                        br2["AD"] = Sectimlik[1];
+                        br2["AD"] = Secimlik[1];
                         tablo.Rows.Add(br2);
                         DataRow br3 = tablo.NewRow();
                         br3["ID"] = 2;
-                        br3["AD"] = Sectimlik[2];
+                        br3["AD"] = Secimlik[2];
                         tablo.Rows.Add(br3);
                     }
                 }
@@ -268,7 +268,7 @@ namespace ErpImport
 
         public string DegerVer(bool Bl) => ((Bl) ? "1" : "0");
 
-        public void TekrarlTabloGuncelle()
+        public void TekrarListeGuncelle()
         {
             if (tekrarListe == null)
             {

@@ -139,7 +139,7 @@ namespace ErpImport.Class
 
                     {
                         aciklama = e.Message;
-                        MessageBox.Show(e.Message.ToString());
+                        MessageBox.Show(e.Message);
                     }
 
                 }

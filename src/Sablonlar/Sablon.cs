@@ -451,7 +451,7 @@ namespace ErpImport.Sablonlar
         {
             foreach (var Alan in alanListesi)
                 if (Alan.Tekrarlanamaz)
-                    Alan.TekrarlTabloGuncelle();
+                    Alan.TekrarListeGuncelle();
         }
 
         public string YerineDeger(string Metin)
