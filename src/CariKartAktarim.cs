@@ -249,9 +249,9 @@ namespace ErpImport
                 DataTable T = (DataTable)GRD.DataSource;
                 PBAR.Maximum = T.Rows.Count + 1;
                 PBAR.Minimum = 0;
-                foreach (DataRow I in T.Rows)
+                foreach (DataRow SATIR in T.Rows)
                 {
-                    long gID = CariGrupKaydet(I, ref TXT);
+                    long gID = CariGrupKaydet(SATIR, ref TXT);
                     if (gID == -1)
                     {
                         HataYaz("Cari Grubu Bulunanadı ..!", ref TXT);
@@ -260,22 +260,22 @@ namespace ErpImport
                     cariGrup0.Varsayilan = gID.ToString();
                     SatirNo += 1;
                     PBAR.Value = SatirNo;
-                    long RCariID = KaydetTablo("CARI", I, ref TXT, Ondegerler, HaricAlanlar);
+                    long RCariID = KaydetTablo("CARI", SATIR, ref TXT, Ondegerler, HaricAlanlar);
                     if (RCariID > 0)
                     {
-                        CariAdresKaydet(I, RCariID, "V");
+                        CariAdresKaydet(SATIR, RCariID, "V");
                         if (ErpProgram.IskontoTanimKullanilir)
-                            IskontoKaydet(I, RCariID);
+                            IskontoKaydet(SATIR, RCariID);
                         if (adresAdet > 0)
                         {
-                            for (int x = 1, loopTo = adresAdet; x <= loopTo; x++)
-                                CariAdresKaydet(I, RCariID, x.ToString());
+                            for (int x = 1; x <= adresAdet; x++)
+                                CariAdresKaydet(SATIR, RCariID, x.ToString());
                         }
 
-                        CariBakiyeKaydet(RCariID, I);
-                        Istihbarat_Kaydet(I, RCariID);
-                        KartAciklama_Kaydet(I, RCariID);
-                        Perakende_Kaydet(I, RCariID);
+                        CariBakiyeKaydet(RCariID, SATIR);
+                        Istihbarat_Kaydet(SATIR, RCariID);
+                        KartAciklama_Kaydet(SATIR, RCariID);
+                        Perakende_Kaydet(SATIR, RCariID);
                     }
 
                 }
@@ -434,8 +434,8 @@ namespace ErpImport
 
                 if (RAdres.Replace("''", "") != "" & RpAdres.Replace("''", "") != "")
                 {
-                    var C1 = new CariAdres();
-                    Sonuc = C1.CariAdresId(CariId, RpAdres, RAdres, RIlce, Varsayilan, RPKutu, RYetkili, REnlem, RBoylam, RTelefon, RTelefonCep, RFaks, REMail, 0, RGun);
+                    var cariAdres = new CariAdres();
+                    Sonuc = cariAdres.CariAdresId(CariId, RpAdres, RAdres, RIlce, Varsayilan, RPKutu, RYetkili, REnlem, RBoylam, RTelefon, RTelefonCep, RFaks, REMail, 0, RGun);
                 }
 
                 return Sonuc;
@@ -450,23 +450,23 @@ namespace ErpImport
             {
                 return gID;
             }
-            var Cariler = new CariGrup();
+            var Grup = new CariGrup();
             string g0 = DegerGetir(cariGrup0, SATIR, true);
             string g1 = DegerGetir(cariGrup1, SATIR, true);
             string g2 = DegerGetir(cariGrup2, SATIR, true);
             string g3 = DegerGetir(cariGrup3, SATIR, true);
             if (g0 != "")
             {
-                gID = Cariler.CariGrupKaydet(g0, 0, "", 0, 0m, 0m, 0, true, 7, false, false, false, false, false, false, false, true, true, false);
+                gID = Grup.CariGrupKaydet(g0, 0, "", 0, 0m, 0m, 0, true, 7, false, false, false, false, false, false, false, true, true, false);
                 if (gID > 0 & g1 != "")
                 {
-                    gID = Cariler.CariGrupKaydet(g1, gID, "", 0, 0m, 0m, 0, true, 7, false, false, false, false, false, false, false, true, true, false);
+                    gID = Grup.CariGrupKaydet(g1, gID, "", 0, 0m, 0m, 0, true, 7, false, false, false, false, false, false, false, true, true, false);
                     if (gID > 0 & g2 != "")
                     {
-                        gID = Cariler.CariGrupKaydet(g2, gID, "", 0, 0m, 0m, 0, true, 7, false, false, false, false, false, false, false, true, true, false);
+                        gID = Grup.CariGrupKaydet(g2, gID, "", 0, 0m, 0m, 0, true, 7, false, false, false, false, false, false, false, true, true, false);
                         if (gID > 0 & g3 != "")
                         {
-                            gID = Cariler.CariGrupKaydet(g3, gID, "", 0, 0m, 0m, 0, true, 7, false, false, false, false, false, false, false, true, true, false);
+                            gID = Grup.CariGrupKaydet(g3, gID, "", 0, 0m, 0m, 0, true, 7, false, false, false, false, false, false, false, true, true, false);
                         }
                         else
                         {
@@ -634,7 +634,7 @@ namespace ErpImport
         string AdresEkle()
         {
 
-            adresAdet = (short)(adresAdet + 1);
+            adresAdet++;
 
             string ID = adresAdet.ToString();
             Alanlar adresAd = new Alanlar(ID + ".AdresAdı", "AD", true, "CARI_ADRES", "nvarchar", 50, 0, "İŞ", "", ID + ".Adres");
