@@ -18,10 +18,10 @@ namespace ErpImport
             _Id = DataLayer.SQLInt64("SELECT TOP 1 ID FROM BANKA_HESAP WHERE BANKA=" + BankaId.ToString() + " AND UPPER(AD)='" + SqlMetin(Adi.Trim().ToUpper()) + "' AND HESAP_NO='" + SqlMetin(HesapNo.Trim()) + "' AND BANKA_HESAP_TURU=" + BankaHesapTuru.ToString(), -1, ErpProgram.dbInfo);
             if (_Id == -1)
             {
-                char[] TemizTrend = new char[] { '\r', '\n' };
+                char[] SatirSonu = new char[] { '\r', '\n' };
                 _Id = DataLayer.SQLSequences("BANKA_HESAP", ErpProgram.dbInfo);
                 string Sql = "INSERT INTO BANKA_HESAP (ID,BANKA,LOKASYON,HESAP_NO,IBAN,BANKA_HESAP_TURU,VADELI,AKTIF,DOVIZ_AD,AD) VALUES ";
-                Sql += "(" + _Id.ToString() + "," + BankaId.ToString() + "," + Lokasyon.ToString() + ",'" + SqlMetin(HesapNo) + "','" + SqlMetin(IBan.TrimEnd(TemizTrend)) + "'," + BankaHesapTuru.ToString() + ", " + DegerVer(Vadeli) + ",1," + Doviz.ToString() + ",'" + SqlMetin(Adi.Trim()) +  "')";
+                Sql += "(" + _Id.ToString() + "," + BankaId.ToString() + "," + Lokasyon.ToString() + ",'" + SqlMetin(HesapNo) + "','" + SqlMetin(IBan.TrimEnd(SatirSonu)) + "'," + BankaHesapTuru.ToString() + ", " + DegerVer(Vadeli) + ",1," + Doviz.ToString() + ",'" + SqlMetin(Adi.Trim()) +  "')";
                 if(DataLayer.SQLCalistir(Sql, ErpProgram.dbInfo))
                 {
                     return _Id;

@@ -164,8 +164,8 @@ namespace ErpImport
                 PBAR.Maximum = dt.Rows.Count + 1;
                 PBAR.Minimum = 0;
 
-                CheckBox prmTCdenbul = (CheckBox)this.prmCariyiTCdenBul.ParamObje;
-                CheckBox prmGuncelle = (CheckBox)this.prmGuncellemeYap.ParamObje;
+                CheckBox prmTCdenbul = this.prmCariyiTCdenBul.ParamObje;
+                CheckBox prmGuncelle = this.prmGuncellemeYap.ParamObje;
                                 
                 bool pcariyiTCden = prmTCdenbul.Checked;                
                 bool pguncelle = prmGuncelle.Checked;
@@ -178,8 +178,8 @@ namespace ErpImport
                     PBAR.Value += 1;
                     
                     string kimlikNoPRM = this.DegerGetir(this.kimlikNo, aktarilacakRow);
-                    string StokKodSTR = this.DegerGetir(this.cariKod, aktarilacakRow);
-                    long cariID = DataLayer.SQLInt64("SELECT TOP 1 ID FROM CARI WHERE UPPER(KOD)=" + metinSQL(StokKodSTR.Trim().ToUpper()), -1, ErpProgram.dbInfo);
+                    string cariKodSTR = this.DegerGetir(this.cariKod, aktarilacakRow);
+                    long cariID = DataLayer.SQLInt64("SELECT TOP 1 ID FROM CARI WHERE UPPER(KOD)=" + metinSQL(cariKodSTR.Trim().ToUpper()), -1, ErpProgram.dbInfo);
                     if (cariID == -1 & pcariyiTCden)
                     {
                         cariID = DataLayer.SQLInt64("SELECT TOP 1 ID FROM CARI WHERE KIMLIK_NO=" + metinSQL(kimlikNoPRM), -1, ErpProgram.dbInfo);
@@ -236,7 +236,7 @@ namespace ErpImport
                        SQL = SQL + "," + metinSQL(plakaSTR) + "," + DataLayer.RakamSQL(aylikgelirDEC)+ "," + metinSQL(adresEvSTR) + "," + metinSQL(adresIsSTR)+ ")";
                        if (DataLayer.SQLCalistir(SQL, ErpProgram.dbInfo) == false)
                        {
-                           this.HataYaz(DataLayer.HataMesaj.Message.ToString(), ref TXT);
+                           this.HataYaz(DataLayer.HataMesaj.Message, ref TXT);
                        }
 
 
@@ -289,7 +289,7 @@ namespace ErpImport
                     }
                     else
                     {
-                        this.HataYaz("Cari Kart Bulunamadı ..! Kod :" + DataLayer.TirnakTemizle(StokKodSTR) +" , TCKimlik :"+DataLayer.TirnakTemizle(kimlikNoPRM), ref TXT);
+                        this.HataYaz("Cari Kart Bulunamadı ..! Kod :" + DataLayer.TirnakTemizle(cariKodSTR) +" , TCKimlik :"+DataLayer.TirnakTemizle(kimlikNoPRM), ref TXT);
                     }
                 }
 
