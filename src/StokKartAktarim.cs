@@ -424,8 +424,8 @@ namespace ErpImport
 
         public Boolean Aktar_Hizli(ref DataGridView GRD, ref TextBox TXT, ref ToolStripProgressBar PBAR)
         {
-            string TAbloAdi = "";
-            if (!HizliAktar_TabloyaYaz(ref GRD, ref TXT, ref PBAR, ref TAbloAdi))
+            string TabloAdi = "";
+            if (!HizliAktar_TabloyaYaz(ref GRD, ref TXT, ref PBAR, ref TabloAdi))
             {
                 return false;
             }
@@ -617,7 +617,7 @@ namespace ErpImport
             {
                 return true;
             }
-            MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
+            MessageBox.Show(DataLayer.HataMesaj.Message);
             return false;
         }
 
@@ -758,18 +758,18 @@ namespace ErpImport
         public Int64 IskontoSatisKaydet(DataRow SATIR, Int64 StokId)
         {
             Int64 _Id = 0;
-            Int64 frAA = 0;
+            Int64 frSA = 0;
             string miktar = DataLayer.IskMetin(DegerGetir(iskonto, SATIR));
             if (miktar.Trim() == "")
             {
                 return -1;
             }
             miktar = miktar.Replace("'", "''");
-            if (!long.TryParse(DegerGetir(iskontoSatFiyatAd, SATIR), out frAA))
+            if (!long.TryParse(DegerGetir(iskontoSatFiyatAd, SATIR), out frSA))
             {
-                frAA = 0;
+                frSA = 0;
             }
-            _Id = DataLayer.SQLInt64("SELECT TOP 1 ID FROM ISKONTOLAR WHERE STOK=" + StokId + " AND PASIF=0 AND BELGE_YONU=2 AND CARI=0 AND TR_CARI_GRUP=0 AND CARI_ISKONTO_GRUBU=0 AND TR_STOK_GRUP=0 AND STOK_ISKONTO_GRUBU=0 AND STOK_MARKA=0 AND MIN=0 AND MAX=0 AND STOK_FIYAT_AD=" + frAA, -1, ErpProgram.dbInfo);
+            _Id = DataLayer.SQLInt64("SELECT TOP 1 ID FROM ISKONTOLAR WHERE STOK=" + StokId + " AND PASIF=0 AND BELGE_YONU=2 AND CARI=0 AND TR_CARI_GRUP=0 AND CARI_ISKONTO_GRUBU=0 AND TR_STOK_GRUP=0 AND STOK_ISKONTO_GRUBU=0 AND STOK_MARKA=0 AND MIN=0 AND MAX=0 AND STOK_FIYAT_AD=" + frSA, -1, ErpProgram.dbInfo);
             if (_Id > 0)
             {
                 //GÜNCELLE
@@ -787,7 +787,7 @@ namespace ErpImport
                 // YENİ SATIS KAYDI
                 _Id = DataLayer.SQLSequences("ISKONTOLAR", ErpProgram.dbInfo);
                 string ALIS = "INSERT INTO ISKONTOLAR (ID,BELGE_YONU,BASLANGIC_TARIHI,BITIS_TARIHI,TR_CARI_GRUP,CARI_ISKONTO_GRUBU,CARI,TR_STOK_GRUP,STOK_ISKONTO_GRUBU,STOK_MARKA,STOK,MIN,MAX,STOK_FIYAT_AD,ISKONTO,PASIF)";
-                ALIS = ALIS + " VALUES (" + _Id + ",2,NULL,NULL,0,0,0,0,0,0," + StokId + ",0,0," + frAA + ",'" + miktar + "',0)";
+                ALIS = ALIS + " VALUES (" + _Id + ",2,NULL,NULL,0,0,0,0,0,0," + StokId + ",0,0," + frSA + ",'" + miktar + "',0)";
                 if (DataLayer.SQLCalistir(ALIS, ErpProgram.dbInfo))
                 {
                     return _Id;
@@ -851,41 +851,41 @@ namespace ErpImport
             }
 
             Int64 ret = 0;
-            Alanlar ALANBK = AlanBul(BirimOnEk + ".Barkod");
-            string div = DegerGetir(stokRenk, SATIR);
-            string ked = DegerGetir(stokBeden, SATIR);
-            string ODa = DegerGetir(stokDrop, SATIR);
-            Int64 lDiv;
-            if (!Int64.TryParse(div, out lDiv))
+            Alanlar ALANBARKOD = AlanBul(BirimOnEk + ".Barkod");
+            string renk = DegerGetir(stokRenk, SATIR);
+            string beden = DegerGetir(stokBeden, SATIR);
+            string drop = DegerGetir(stokDrop, SATIR);
+            Int64 lRenk;
+            if (!Int64.TryParse(renk, out lRenk))
             {
-                lDiv = 0;
+                lRenk = 0;
             }
-            Int64 lked;
-            if (!Int64.TryParse(ked, out lked))
+            Int64 lBeden;
+            if (!Int64.TryParse(beden, out lBeden))
             {
-                lked = 0;
+                lBeden = 0;
             }
-            Int64 lODa;
-            if (!Int64.TryParse(ODa, out lODa))
+            Int64 lDrop;
+            if (!Int64.TryParse(drop, out lDrop))
             {
-                lODa = 0;
+                lDrop = 0;
             }
-            if (ALANBK.Kolon.Count > 0)
+            if (ALANBARKOD.Kolon.Count > 0)
             {
-                short A = 0;
-                foreach (DataGridViewColumn COL in ALANBK.Kolon)
+                short KolonSira = 0;
+                foreach (DataGridViewColumn COL in ALANBARKOD.Kolon)
                 {
                     string barkod = SATIR[COL.Name].ToString();
-                    if (A == 0 && barkodUret && barkod == "")
+                    if (KolonSira == 0 && barkodUret && barkod == "")
                     {
                         barkod = YeniBarkodVer();
                     }
                     if (barkod != null && barkod != "")
                     {
                         StokBarkod SB = new StokBarkod();
-                        ret = SB.StokBarkodKaydet(barkod, StokStokBirimId, lDiv, lked, lODa, 0, "", barkodKisa);
+                        ret = SB.StokBarkodKaydet(barkod, StokStokBirimId, lRenk, lBeden, lDrop, 0, "", barkodKisa);
                     }
-                    A++;
+                    KolonSira++;
                 }
             }
             else
@@ -903,22 +903,22 @@ namespace ErpImport
         public virtual Int64 StokBirimKaydet(DataRow SATIR, ref TextBox TXT, Int64 bStokId, string BirimOnEk)
         {
             Int64 YeniId = 0;
-            Boolean A = false;
+            Boolean AnaBirim = false;
             if (BirimOnEk == "V")
             {
-                A = true;
+                AnaBirim = true;
             }
             else
             {
-                A = false;
+                AnaBirim = false;
             }
             StokBirim SB = new StokBirim();
-            Alanlar ALANBK = AlanBul(BirimOnEk + ".BirimAdı");
-            Alanlar ALANBKC = AlanBul(BirimOnEk + ".BirimÇarpan");
-            Alanlar ALANBWE = AlanBul(BirimOnEk + ".EtiketBirim");
-            Alanlar ALANBWQ = AlanBul(BirimOnEk + ".EtiketBölen");
+            Alanlar ALANBIRIM = AlanBul(BirimOnEk + ".BirimAdı");
+            Alanlar ALANCARPAN = AlanBul(BirimOnEk + ".BirimÇarpan");
+            Alanlar ALANETIKET = AlanBul(BirimOnEk + ".EtiketBirim");
+            Alanlar ALANBOLEN = AlanBul(BirimOnEk + ".EtiketBölen");
             Int64 LSTOKBIRIMID;
-            if (!Int64.TryParse(DegerGetir(ALANBK, SATIR), out LSTOKBIRIMID))
+            if (!Int64.TryParse(DegerGetir(ALANBIRIM, SATIR), out LSTOKBIRIMID))
             {
                 LSTOKBIRIMID = 0;
             }
@@ -928,33 +928,33 @@ namespace ErpImport
                 if (LVARMI == 0)
                 {
                     decimal LCARPAN;
-                    if (!decimal.TryParse(DegerGetir(ALANBKC, SATIR), out LCARPAN))
+                    if (!decimal.TryParse(DegerGetir(ALANCARPAN, SATIR), out LCARPAN))
                     {
                         LCARPAN = 1;
                     }
                     if (LSTOKBIRIMID > 0 & LCARPAN != 0)
                     {
                         Int64 LETIKETBIRIM = 0;
-                        if (ALANBWE != null)
+                        if (ALANETIKET != null)
                         {
                             
-                            if (!Int64.TryParse(DegerGetir(ALANBWE, SATIR), out LETIKETBIRIM))
+                            if (!Int64.TryParse(DegerGetir(ALANETIKET, SATIR), out LETIKETBIRIM))
                             {
                                 LETIKETBIRIM = 0;
                             }
                         }
 
                         decimal LETIKETBOLEN;
-                        LETIKETBOLEN = DegerGetirDec(ALANBWQ, SATIR, 0);
+                        LETIKETBOLEN = DegerGetirDec(ALANBOLEN, SATIR, 0);
                         StokStokBirim SSB = new StokStokBirim(false);
-                        YeniId = SSB.StokStokBirimKaydet(bStokId, LSTOKBIRIMID, LCARPAN, A, 0, 0, 0, 0, 0, false, LETIKETBIRIM, LETIKETBOLEN);
+                        YeniId = SSB.StokStokBirimKaydet(bStokId, LSTOKBIRIMID, LCARPAN, AnaBirim, 0, 0, 0, 0, 0, false, LETIKETBIRIM, LETIKETBOLEN);
                     }
                     return YeniId;
                 }
                 else
                 {
                     YeniId = LVARMI;
-                    DegerGetir(ALANBK, SATIR);
+                    DegerGetir(ALANBIRIM, SATIR);
                     return YeniId;
                 }
             }
@@ -1049,7 +1049,7 @@ namespace ErpImport
 
         public string BirimEkle()
         {
-            birimAdet = (short)(BirimAdet + 1);
+            birimAdet++;
             string TagKey = BirimAdet.ToString();
 
             Alanlar VBirimAd = new Alanlar(TagKey + ".BirimAdı", "STOK_BIRIM", false, "STOK_BIRIM", "bigint", 0, 0, "Adet", "STOK_BIRIM", TagKey + ".Birim");
