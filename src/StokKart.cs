@@ -227,7 +227,8 @@ namespace ErpImport
                         // optional part below can start with a comma. The UPDATE stays valid even
                         // when the row sets nothing.
                         string sql = "UPDATE STOK SET SIRA=SIRA"; //Sqlde hata vermesin diye ilk deger veriliyor
-                        if (STOKGRUP > -1) sql = sql + ",STOK_GRUP=" + STOKGRUP;                                                                                                if (STOKMARKA > -1) sql = sql + ",STOK_MARKA=" + STOKMARKA;
+                        if (STOKGRUP > -1) sql = sql + ",STOK_GRUP=" + STOKGRUP;
+                        if (STOKMARKA > -1) sql = sql + ",STOK_MARKA=" + STOKMARKA;
                         if (STOKVERGI > -1) sql = sql + ",STOK_VERGI=" + STOKVERGI;
                         if (STOKCINS > -1) sql = sql + ",STOK_CINSI=" + STOKCINS;
                         if (adi.Trim() != "") sql = sql + ",AD='" + adi.Replace("'", "''") + "'";

@@ -210,18 +210,18 @@ namespace ErpImport
                             StokMrk = marka.StokMarkaEkle(StokMrkAdi);
                         }
 
-                        long vergi1 = -1;
-                        long vergiID;
+                        long StokVrg = -1;
+                        long vergiOrani;
                         // The tax column must hold a whole number; it is used as both rates and in
                         // the name, so 18 becomes a tax entry named "Kdv 18". Anything unparsable
                         // leaves STOK_VERGI unchanged.
-                        if (!long.TryParse(DegerGetir(stokVergi, satir, true), out vergiID))
+                        if (!long.TryParse(DegerGetir(stokVergi, satir, true), out vergiOrani))
                         {
-                            vergiID = -1;
+                            vergiOrani = -1;
                         }
-                        if (vergiID > -1)
+                        if (vergiOrani > -1)
                         {
-                            vergi1 = vergi.StokVergiEkle("Kdv " + vergiID, vergiID, vergiID, 0, 0);
+                            StokVrg = vergi.StokVergiEkle("Kdv " + vergiOrani, vergiOrani, vergiOrani, 0, 0);
                         }
 
                         long sCins = -1;
@@ -272,7 +272,7 @@ namespace ErpImport
 
                         if (StokGrp > -1) { query += ",STOK_GRUP=" + StokGrp; }
                         if (StokMrk > -1) { query += ",STOK_MARKA=" + StokMrk; }
-                        if (vergi1 > -1) { query += ",STOK_VERGI=" + vergi1; }
+                        if (StokVrg > -1) { query += ",STOK_VERGI=" + StokVrg; }
                         if (sCins > -1) { query += ",STOK_CINSI=" + sCins; }
 
                         if (sADi.Trim() != "") { query += ",AD=N'" + sADi.Replace("'", "''") + "'"; }
@@ -324,32 +324,32 @@ namespace ErpImport
             }
 
 
-            StokGrup grupID = new StokGrup();
+            StokGrup Grup = new StokGrup();
 
-            string SATIR_1 = DegerGetir(stokGrup0, SATIR, true);
-            string SATIR_2 = DegerGetir(stokGrup1, SATIR, true); 
-            string SATIR_3 = DegerGetir(stokGrup2, SATIR, true);
-            string SATIR_4 = DegerGetir(stokGrup3, SATIR, true);
+            string Grup1 = DegerGetir(stokGrup0, SATIR, true);
+            string Grup2 = DegerGetir(stokGrup1, SATIR, true); 
+            string Grup3 = DegerGetir(stokGrup2, SATIR, true);
+            string Grup4 = DegerGetir(stokGrup3, SATIR, true);
 
             // An empty top-level group yields -1, which the caller treats as "leave STOK_GRUP
             // unchanged".
-            if (SATIR_1 != "")
-                StokGrupID = grupID.StokGrupId(SATIR_1);
+            if (Grup1 != "")
+                StokGrupID = Grup.StokGrupId(Grup1);
             else
                 StokGrupID = -1;
 
             // Each level is looked up under the ID found for the level above, so a deeper group is
             // only resolved when every parent resolved to a positive ID; the first empty or
             // unresolved level stops the walk and returns the deepest ID reached so far.
-            if (StokGrupID > 0 & SATIR_2 != "")
+            if (StokGrupID > 0 & Grup2 != "")
             {
-                StokGrupID = grupID.StokGrupId(SATIR_2, StokGrupID);
-                if (StokGrupID > 0 & SATIR_3 != "")
+                StokGrupID = Grup.StokGrupId(Grup2, StokGrupID);
+                if (StokGrupID > 0 & Grup3 != "")
                 {
-                    StokGrupID = grupID.StokGrupId(SATIR_3, StokGrupID);
-                    if (StokGrupID > 0 & SATIR_4 != "")
+                    StokGrupID = Grup.StokGrupId(Grup3, StokGrupID);
+                    if (StokGrupID > 0 & Grup4 != "")
                     {
-                        StokGrupID = grupID.StokGrupId(SATIR_4, StokGrupID);
+                        StokGrupID = Grup.StokGrupId(Grup4, StokGrupID);
                     }
                     else
                     {
