@@ -95,8 +95,8 @@ namespace ErpImport
                     Application.DoEvents();
                     bool _fiyatYoksaEkle = false;
                     bool _alisFiyatKdvDahil = false;
-                    if (prmFiyatYoksaEkle.ParamObje != null) { _fiyatYoksaEkle = ((CheckBox)prmFiyatYoksaEkle.ParamObje).Checked; }
-                    if (prmAlisFiyatKdvDahil.ParamObje != null) { _alisFiyatKdvDahil = ((CheckBox)prmAlisFiyatKdvDahil.ParamObje).Checked; }
+                    if (prmFiyatYoksaEkle.ParamObje != null) { _fiyatYoksaEkle = prmFiyatYoksaEkle.ParamObje.Checked; }
+                    if (prmAlisFiyatKdvDahil.ParamObje != null) { _alisFiyatKdvDahil = prmAlisFiyatKdvDahil.ParamObje.Checked; }
 
 
                     string txBarkod = DegerGetir(barkod, row);

@@ -100,11 +100,11 @@ namespace ErpImport
                     bool alisFiyatKdvDahil = false;
                     if (prmFiyatYoksaEkle.ParamObje != null)
                     {
-                        fiyatYoksaEkle = ((CheckBox)prmFiyatYoksaEkle.ParamObje).Checked;
+                        fiyatYoksaEkle = prmFiyatYoksaEkle.ParamObje.Checked;
                     }
                     if (prmAlisFiyatKdvDahil.ParamObje != null)
                     {
-                        alisFiyatKdvDahil = ((CheckBox)prmAlisFiyatKdvDahil.ParamObje).Checked;
+                        alisFiyatKdvDahil = prmAlisFiyatKdvDahil.ParamObje.Checked;
                     }
                     string kd = DegerGetir(kod, rw);
                     string bird = DegerGetir(birimAd, rw);
@@ -149,10 +149,10 @@ namespace ErpImport
                             }
                             else
                             {
-                                long sonalisdDovizAd = 0;
+                                long sonalisDovizId = 0;
                                 DateTime sonalisTarih = DateTime.Now;
                                 if (DateTime.TryParse(sonalistarih, out sonalisTarih) == false) sonalisTarih = new DateTime(0);
-                                if (long.TryParse(sonalisdoviz, out sonalisdDovizAd) == false) sonalisdDovizAd = 1;
+                                if (long.TryParse(sonalisdoviz, out sonalisDovizId) == false) sonalisDovizId = 1;
                                 if (stok > 0 && sonalisfiyat > 0)
                                 {
                                     if (sonalisKur == 0)
@@ -178,10 +178,10 @@ namespace ErpImport
                                     {
                                         sqlalis += ",SON_ALIS_TARIHI='" + sonalisTarih.ToString("yyyy-MM-dd HH:mm:ss") + "'";
                                     }
-                                    if (sonalisdDovizAd > 1)
+                                    if (sonalisDovizId > 1)
                                     {
                                         sqlalis += ",SON_DOVIZ_FIYAT=" + sonalisfiyat.ToString("#0.#000000").Replace(",", ".");
-                                        sqlalis += ",SON_DOVIZ = " + sonalisdDovizAd.ToString();
+                                        sqlalis += ",SON_DOVIZ = " + sonalisDovizId.ToString();
                                         sqlalis += ",SON_KUR=" + sonalisKur.ToString("#0.#000000").Replace(",", ".");
                                     }
                                     sqlalis += " WHERE ID=" + stok.ToString();

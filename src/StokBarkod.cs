@@ -7,7 +7,7 @@ namespace ErpImport
     {
         public long StokBarkodGrupId(string GrupAd)
         {
-            long GrupId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM STOK_BARKOD_GRUP WHERE UPPER(AD)='" + SqlMetin(GrupAd.ToUpper().ToString()) + "'", 0, ErpProgram.dbInfo);
+            long GrupId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM STOK_BARKOD_GRUP WHERE UPPER(AD)='" + SqlMetin(GrupAd.ToUpper()) + "'", 0, ErpProgram.dbInfo);
             if (GrupId == 0)
             {
                 GrupId = DataLayer.SQLSequences("STOK_BARKOD_GRUP", ErpProgram.dbInfo);

@@ -53,8 +53,8 @@ namespace ErpImport
             // written and 0 is returned, the same value as a failed insert.
             if (DataLayer.SQLInt64("SELECT TOP 1 ID FROM STOK_STOK_BIRIM WHERE STOK=" + StokId + " AND STOK_BIRIM=" + StokBirimId, 0, ErpProgram.dbInfo) == 0)
             {
-                string ststring = "";
-                string bolstring = "";
+                string etiketBirimSQL = "";
+                string etiketBolenSQL = "";
 
                 // The id is taken from the sequence before the insert, so a failed insert still
                 // consumes a sequence number.
@@ -62,17 +62,17 @@ namespace ErpImport
 
                 // Zero means "not set" for both label fields and is written as SQL NULL rather
                 // than 0.
-                if (etiketBirim == 0) ststring = "NULL"; else ststring = etiketBirim.ToString();
+                if (etiketBirim == 0) etiketBirimSQL = "NULL"; else etiketBirimSQL = etiketBirim.ToString();
                 // The format keeps at least three and up to six decimals, e.g. 2.5 becomes "2.500"
                 // and 0.1234567 becomes "0.123457"; the comma replace keeps the SQL literal valid
                 // under cultures that use a decimal comma.
-                if (etiketBolen == 0) bolstring = "NULL"; else bolstring = etiketBolen.ToString("#0.#00000").Replace(",", ".");
+                if (etiketBolen == 0) etiketBolenSQL = "NULL"; else etiketBolenSQL = etiketBolen.ToString("#0.#00000").Replace(",", ".");
 
                 // Invariant culture gives a dot decimal separator no matter which regional
                 // settings the machine uses.
                 System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
                 string sorgu = "INSERT INTO STOK_STOK_BIRIM (ID,STOK,STOK_BIRIM,CARPAN,VARSAYILAN,AGIRLIK,HACIM,EN,BOY,YUKSEKLIK,VARSAYILAN_AMBALAJ,FK_ETIKET_BIRIM_ADI,FK_ETIKET_BOLENI) VALUES ";
-                sorgu += "(" + sayac + "," + StokId + "," + StokBirimId + "," + Carpan.ToString(inv) + "," + DegerVer(Varsayilan) + "," + Agirlik.ToString(inv) + "," + Hacim.ToString(inv) + "," + En.ToString(inv) + "," + Boy.ToString(inv) + "," + Yukseklik.ToString(inv) + "," + DegerVer(VarsayilanAmbalaj) + "," + ststring + "," + bolstring + ")";
+                sorgu += "(" + sayac + "," + StokId + "," + StokBirimId + "," + Carpan.ToString(inv) + "," + DegerVer(Varsayilan) + "," + Agirlik.ToString(inv) + "," + Hacim.ToString(inv) + "," + En.ToString(inv) + "," + Boy.ToString(inv) + "," + Yukseklik.ToString(inv) + "," + DegerVer(VarsayilanAmbalaj) + "," + etiketBirimSQL + "," + etiketBolenSQL + ")";
 
                 if (DataLayer.SQLCalistir(sorgu, ErpProgram.dbInfo)) return sayac;
 
