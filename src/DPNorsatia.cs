@@ -6,7 +6,6 @@ using ExcelDataReader.Exceptions;
 using ExcelDataReader.Core;
 using ExcelDataReader;
 using System.Windows.Forms;
-using System.Data;
 using System.Data.SqlClient;
 using System.Data.OleDb;
 using System.Runtime.CompilerServices;
@@ -306,7 +305,7 @@ namespace ErpImport
                         if (CekSahibi.Trim() == "") CekSahibi = DataLayer.SQLString("SELECT AD FROM CARI WHERE ID=" + __cariId.ToString(), "Cari Ad Yok", ErpProgram.dbInfo);
                         Senet = DataLayer.SQLSequences("FINANS_SENET", ErpProgram.dbInfo);
                         string __s = "INSERT INTO FINANS_SENET (ID,MUSTERI_EVRAGI,SAHIBI,ADRES,CIRO,TC,TARIH,DOVIZ_AD,TUTAR,FINANS_SENET_TURU,KASA_AD,CARI_ID,SENET_TANITIM_NO,MOBIL_MI,ACIKLAMA,GUN) VALUES ";
-                        __s = __s + "(" + Senet.ToString() + ",0,LEFT('" + CekSahibi + "',50),null,null,null,'" + Vade.ToString("yyyy-MM-dd") + "'," + RDoviz.ToString() + "," + DataLayer.RakamSQL(Alacak) + ",31," + RKasa.ToString() + "," + __cariId.ToString() + "," + CekID.Replace(".", "000").ToString() + ",0,'" + SeriNo + "'," + (GunAraligi.Days + 1).ToString() + ")";
+                        __s = __s + "(" + Senet.ToString() + ",0,LEFT('" + CekSahibi + "',50),null,null,null,'" + Vade.ToString("yyyy-MM-dd") + "'," + RDoviz.ToString() + "," + DataLayer.RakamSQL(Alacak) + ",31," + RKasa.ToString() + "," + __cariId.ToString() + "," + CekID.Replace(".", "000") + ",0,'" + SeriNo + "'," + (GunAraligi.Days + 1).ToString() + ")";
 
                         if (DataLayer.SQLCalistir(__s, ErpProgram.dbInfo)) {
                             FinansDetayId = DataLayer.SQLSequences("FINANS_DETAY", ErpProgram.dbInfo);
@@ -668,7 +667,7 @@ namespace ErpImport
                         else {
                             KayitHatali++;
                             TX.Text += "Çek Kaydedilemedi. \r\n";
-                            MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
+                            MessageBox.Show(DataLayer.HataMesaj.Message);
                         }
                         if (FDId > 0 && AktiflikArr.Contains(SenetNerde)) {
                             long __kasaId = 0;
@@ -972,8 +971,8 @@ namespace ErpImport
             //LOKASYONLAR
             DataLayer.TabloDoldur(ref TBInfo, "SELECT * FROM E_Depolar", Veritabani);
             if (TBInfo != null && TBInfo.Rows.Count > 0) {
-                foreach (var item in TBInfo.Rows) {
-                    string __lokasyonAd = ((System.Data.DataRow)item)["Adi"].ToString();
+                foreach (System.Data.DataRow item in TBInfo.Rows) {
+                    string __lokasyonAd = item["Adi"].ToString();
                     Lokasyon rLok = new Lokasyon();
                     if (rLok.LokasyonEkle(__lokasyonAd, 0, 1007, true, true, 0, "", true, true, true, 1016, "", "", true, "", 0, "", "", "", 0, true, 0, 0, false, 0, "") == -1)
                         TX.Text += "Lokasyon Eklenemedi ..! " + DataLayer.HataMesaj.ToString() + "\r\n";
@@ -1002,7 +1001,7 @@ namespace ErpImport
         private void Aktar_DepoStokArtilar(long LokasyonId, string Lokasyon) {
             if (ErpProgram.IslemDursun && DataLayer.Dursunmu(ref BTX)) return;
 
-            Fis rProc = new Fis();
+            Fis StokFis = new Fis();
             long RProje = 0;
             TX.Text += Lokasyon + " Depo Aktarılıyor \r\n";
             long RFis = 0;
@@ -1036,7 +1035,7 @@ namespace ErpImport
                                                                     "WHERE S.KOD='" + __stokKodu + "' AND D.LOKASYON=" + LokasyonId.ToString() + " AND D.FIS_TURU=19 AND ACIKLAMA='Norsatia > Erp12'", -1, ErpProgram.dbInfo);
                         if (__bakiyeDetayId == -1) {
                             __bakiyeDetayId = DataLayer.SQLSequences("FIS_DETAY", ErpProgram.dbInfo);
-                            if (RFis == 0) RFis = rProc.YeniStokGiris(System.DateTime.Now, LokasyonId, ref RProje, "Norsatia Aktarım");
+                            if (RFis == 0) RFis = StokFis.YeniStokGiris(System.DateTime.Now, LokasyonId, ref RProje, "Norsatia Aktarım");
                             string __sql = "INSERT INTO FIS_DETAY ([ID],[FIS],[LOKASYON],[STOK],[STOK_CINSI],[STOK_BIRIM],[BARKOD],[KOLI_BARKODU],[DOVIZ_AD],[CARPAN],[KAB],[MIKTAR_FIS],[MIKTAR_BEDELSIZ],[MIKTAR_GIRIS],[MIKTAR_CIKIS],[ANLASMA_FIYAT],[FIYAT],[DAHIL_FIYAT],[TUTAR],[DAHIL_TUTAR],[ISKONTO],[ISKONTO_HESAP],[OTV_ORAN],[OTV_TUTAR],[KDV_TOPTAN],[TEVKIF],[KUR],[PUAN],[FIYAT_FARKI],[SERINO_ZORUNLU],[FK_PERSONEL],[SATIR],[YEREL_KARSI_FIYAT],[BELGE_TARIHINDEKI_SON_ALIS_FIYATI],[HK_MIKTAR_FIS],[FATRALANDIRILMIS_IRSALIYEMI],[URETILENMI],[FK_VERGI_MUAFIYET_KODU],[TOPLAM_SATIR_ISKONTOSU],[TOPLAM_FIS_ISKONTOSU],[TOPLAM_OTV],[TOPLAM_KDV_MATRAHI],[TOPLAM_KDV],[TOPLAM_TEVKIF],[HESAPLANAN_FIYAT],[PRIM],[FIS_DETAY_SATIR_TURU],[LISTE_FIYATI],[RECETE_MALIYET_ORANI],[JOKER],[RECETE],[PARTINO],[PARTINO_ZORUNLU],[YEREL_FIYAT],[FIS_TARIHI],[ISLENDI],[ACIKLAMA],[KOD],[BAGLI_SATIR],[FIS_TURU],[MASA],[AMBALAJ_BIRIM],[AMBALAJ_MIKTAR],[AMBALAJ_CARPAN],[GTIPNO],[POS_PROMASYON],[POS_PROMASYON_TOPLAM],[FK_STOK_TEVKIF_LESTE]) ";
                             __sql = __sql + "SELECT TOP 1 " + __bakiyeDetayId.ToString() + "," + RFis.ToString() + "," + LokasyonId.ToString() + ",S.ID,S.STOK_CINSI,SSB.STOK_BIRIM,'','',1,SSB.CARPAN,1," + DataLayer.RakamSQL(Miktar) + ",0," + DataLayer.RakamSQL(Miktar) + ",0,0," + DataLayer.RakamSQL(AlisFiyat) + "," + DataLayer.RakamSQL(AlisFiyat) + "*((V.KDV_TOPTAN+100)/100)," + DataLayer.RakamSQL(Miktar * AlisFiyat) + "," + DataLayer.RakamSQL(Miktar * AlisFiyat) + "*((V.KDV_TOPTAN+100)/100),'',0,0,0,V.KDV_TOPTAN,0,1,0,0,/*SERİ*/ 0,0,0,0," + DataLayer.RakamSQL(AlisFiyat) + "," + DataLayer.RakamSQL(Miktar) + ",0,0,0,0,0,0," + DataLayer.RakamSQL(AlisFiyat * Miktar) + "," + DataLayer.RakamSQL(AlisFiyat * Miktar) + "*V.KDV_TOPTAN/100,0," + DataLayer.RakamSQL(AlisFiyat) + ",0,0,0,0,'',0,'',0,0,GETDATE(),0,'Norsatia > Erp12',S.KOD,0,19,0,SSB.VARSAYILAN_AMBALAJ,1,1,'',0,0,S.STOK_TEVKIF_LESTE " +
                                         "FROM STOK S INNER JOIN STOK_STOK_BIRIM SSB ON SSB.STOK=S.ID " +
@@ -1065,16 +1064,16 @@ namespace ErpImport
         private void Aktar_SeriNo(long RFisId, long RFisDetay, string Depo, string Kodu, decimal Miktar) {
             System.Data.DataTable TBC = new System.Data.DataTable();
             DataLayer.TabloDoldur(ref TBC, "SELECT * FROM E_Serino Where StokKodu='" + Kodu + "' And Depo='" + Depo + "' And Nerde='Bizde'", Veritabani);
-            long _k = 0;
+            long _yazilan = 0;
             if (TBC != null && TBC.Rows.Count > 0) {
-                foreach (var item in TBC.Rows) {
-                    string _serino = ((System.Data.DataRow)item)["Serino"].ToString();
-                    if (_serino != "" & _k < Miktar) {
+                foreach (System.Data.DataRow item in TBC.Rows) {
+                    string _serino = item["Serino"].ToString();
+                    if (_serino != "" & _yazilan < Miktar) {
                         long __serinoId = DataLayer.SQLSequences("SERI_NO", ErpProgram.dbInfo);
                         long __stokId = DataLayer.SQLInt64("SELECT TOP 1 ID FROM STOK WHERE KOD='" + Kodu + "'", -1, ErpProgram.dbInfo);
-                        string ___sql = "INSERT INTO SERI_NO (ID,STOK,FIS,FIS_DETAY,SERI_NO,GARANTI_SURESI,SATIR,SAYIM_MI,PASIF_YAPAN_FIS) VALUES (";
-                        ___sql = ___sql + __serinoId.ToString() + "," + __stokId.ToString() + "," + RFisId.ToString() + "," + RFisDetay.ToString() + ",'" + _serino + "',0,0,0,null)";
-                        if (DataLayer.SQLCalistir(___sql, ErpProgram.dbInfo)) _k++;
+                        string __seriNoSql = "INSERT INTO SERI_NO (ID,STOK,FIS,FIS_DETAY,SERI_NO,GARANTI_SURESI,SATIR,SAYIM_MI,PASIF_YAPAN_FIS) VALUES (";
+                        __seriNoSql = __seriNoSql + __serinoId.ToString() + "," + __stokId.ToString() + "," + RFisId.ToString() + "," + RFisDetay.ToString() + ",'" + _serino + "',0,0,0,null)";
+                        if (DataLayer.SQLCalistir(__seriNoSql, ErpProgram.dbInfo)) _yazilan++;
                     }
                 }
             }
@@ -1083,7 +1082,7 @@ namespace ErpImport
         private void Aktar_DepoStokEksiler(long LokasyonId, string Lokasyon) {
             if (ErpProgram.IslemDursun && DataLayer.Dursunmu(ref BTX)) return;
 
-            Fis rProc = new Fis();
+            Fis StokFis = new Fis();
             long RProje = 0;
             TX.Text += Lokasyon + " Depo Aktarılıyor \r\n";
             long RFis = 0;
@@ -1119,7 +1118,7 @@ namespace ErpImport
                                                                     " AND D.FIS_TURU=20 AND ACIKLAMA='Norsatia > Erp12'", -1, ErpProgram.dbInfo);
                         if (__bakiyeDetayId == -1) {
                             __bakiyeDetayId = DataLayer.SQLSequences("FIS_DETAY", ErpProgram.dbInfo);
-                            if (RFis == 0) RFis = rProc.YeniStokCikis(System.DateTime.Now, LokasyonId, ref RProje, "Norsatia Aktarım");
+                            if (RFis == 0) RFis = StokFis.YeniStokCikis(System.DateTime.Now, LokasyonId, ref RProje, "Norsatia Aktarım");
                             string __sql = "INSERT INTO FIS_DETAY ([ID],[FIS],[LOKASYON],[STOK],[STOK_CINSI],[STOK_BIRIM],[BARKOD],[KOLI_BARKODU],[DOVIZ_AD],[CARPAN],[KAB],[MIKTAR_FIS],[MIKTAR_BEDELSIZ],[MIKTAR_GIRIS],[MIKTAR_CIKIS],[ANLASMA_FIYAT],[FIYAT],[DAHIL_FIYAT],[TUTAR],[DAHIL_TUTAR],[ISKONTO],[ISKONTO_HESAP],[OTV_ORAN],[OTV_TUTAR],[KDV_TOPTAN],[TEVKIF],[KUR],[PUAN],[FIYAT_FARKI],[SERINO_ZORUNLU],[FK_PERSONEL],[SATIR],[YEREL_KARSI_FIYAT],[BELGE_TARIHINDEKI_SON_ALIS_FIYATI],[HK_MIKTAR_FIS],[FATRALANDIRILMIS_IRSALIYEMI],[URETILENMI],[FK_VERGI_MUAFIYET_KODU],[TOPLAM_SATIR_ISKONTOSU],[TOPLAM_FIS_ISKONTOSU],[TOPLAM_OTV],[TOPLAM_KDV_MATRAHI],[TOPLAM_KDV],[TOPLAM_TEVKIF],[HESAPLANAN_FIYAT],[PRIM],[FIS_DETAY_SATIR_TURU],[LISTE_FIYATI],[RECETE_MALIYET_ORANI],[JOKER],[RECETE],[PARTINO],[PARTINO_ZORUNLU],[YEREL_FIYAT],[FIS_TARIHI],[ISLENDI],[ACIKLAMA],[KOD],[BAGLI_SATIR],[FIS_TURU],[MASA],[AMBALAJ_BIRIM],[AMBALAJ_MIKTAR],[AMBALAJ_CARPAN],[GTIPNO],[POS_PROMASYON],[POS_PROMASYON_TOPLAM],[FK_STOK_TEVKIF_LESTE]) ";
                             __sql = __sql + "SELECT TOP 1 " + __bakiyeDetayId.ToString() + "," + RFis.ToString() + "," + LokasyonId.ToString() + ",S.ID,S.STOK_CINSI,SSB.STOK_BIRIM,'','',1,SSB.CARPAN,1," + DataLayer.RakamSQL(Miktar) + ",0,0," + DataLayer.RakamSQL(Miktar) + ",0," + DataLayer.RakamSQL(AlisFiyat) + "," + DataLayer.RakamSQL(AlisFiyat) + "*((V.KDV_TOPTAN+100)/100)," + DataLayer.RakamSQL(Miktar * AlisFiyat) + "," + DataLayer.RakamSQL(Miktar * AlisFiyat) + "*((V.KDV_TOPTAN+100)/100),'',0,0,0,V.KDV_TOPTAN,0,1,0,0,/*SERİ*/ 0,0,0,0," + DataLayer.RakamSQL(AlisFiyat) + "," + DataLayer.RakamSQL(Miktar) + ",0,0,0,0,0,0," + DataLayer.RakamSQL(AlisFiyat * Miktar) + "," + DataLayer.RakamSQL(AlisFiyat * Miktar) + "*V.KDV_TOPTAN/100,0," + DataLayer.RakamSQL(AlisFiyat) + ",0,0,0,0,'',0,'',0,0,GETDATE(),0,'Norsatia > Erp12',S.KOD,0,20,0,SSB.VARSAYILAN_AMBALAJ,1,1,'',0,0,S.STOK_TEVKIF_LESTE " +
                                         "FROM STOK S INNER JOIN STOK_STOK_BIRIM SSB ON SSB.STOK=S.ID " +
@@ -1583,10 +1582,10 @@ namespace ErpImport
             DataLayer.TabloDoldur(ref TBCariGrp, "SELECT * FROM E_CariGurup", Veritabani);
             if (TBCariGrp != null && TBCariGrp.Rows.Count > 0) {
                 CariGrup CG = new CariGrup();
-                foreach (var item in TBCariGrp.Rows) {
+                foreach (System.Data.DataRow item in TBCariGrp.Rows) {
                     if (ErpProgram.IslemDursun && DataLayer.Dursunmu(ref BTX)) return;
 
-                    string CariAdi = ((System.Data.DataRow)item)["Adi"].ToString();
+                    string CariAdi = item["Adi"].ToString();
                     if (CG.CariGrupKaydet(CariAdi, 0, "", 0, 0, 0, 0, true, 7, false, false, false, false, false, false, false, true, true, false, 0, 0, 0, 0, 0) > -1) {
                         TX.Text += "Cari Grup Eklendi [" + CariAdi + "]\r\n";
                         BTX.Text = "Cari Grup Aktarılıyor \r\n Eklenen : " + CariAdi;
@@ -1604,13 +1603,13 @@ namespace ErpImport
             System.Data.DataTable TBFiyat = new System.Data.DataTable();
             DataLayer.TabloDoldur(ref TBFiyat, "SELECT * FROM E_FiyatKodlari", Veritabani);
             if (TBFiyat != null && TBFiyat.Rows.Count > 0) {
-                foreach (var item in TBFiyat.Rows) {
+                foreach (System.Data.DataRow item in TBFiyat.Rows) {
                     if (ErpProgram.IslemDursun && DataLayer.Dursunmu(ref BTX)) return;
                     StokFiyatAd SFAD = new StokFiyatAd();
-                    string FiyatAdi = ((System.Data.DataRow)item)["Adi"].ToString().Replace("SON KULLANICI", "Parekende");
+                    string FiyatAdi = item["Adi"].ToString().Replace("SON KULLANICI", "Parekende");
                     if (SFAD.FiyatAdKaydet(FiyatAdi, true) > -1) {
-                        TX.Text += "Fiyat Eklendi [" + ((System.Data.DataRow)item)["Adi"].ToString() + "]\r\n";
-                        BTX.Text = "Fiyat Adları Aktarılıyor \r\n Eklenen : " + ((System.Data.DataRow)item)["Adi"].ToString();
+                        TX.Text += "Fiyat Eklendi [" + item["Adi"].ToString() + "]\r\n";
+                        BTX.Text = "Fiyat Adları Aktarılıyor \r\n Eklenen : " + item["Adi"].ToString();
                     }
                     Application.DoEvents();
                 }
