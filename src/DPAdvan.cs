@@ -975,7 +975,7 @@ namespace ErpImport
         /// Parametre kontrolleri ile paneli dolduruyor
         /// </summary>
         /// <param name="PNL">Parametreyi doldurmak için kullanılan panel</param>
-        public new void Goster(ref Panel PNL)
+        public void Goster(ref Panel PNL)
         {
 
             // Controls are stacked top to bottom in the order they were added, with a 2-pixel gap

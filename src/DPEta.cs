@@ -683,7 +683,7 @@ namespace ErpImport
                     }
                  
                     #region Fiyat Kontrol
-                    if (FiyatAdi.Trim().ToString() == "PERAKENDE")
+                    if (FiyatAdi.Trim() == "PERAKENDE")
                     {
                         RStokFiyatAd = 1016;
                     }

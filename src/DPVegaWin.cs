@@ -255,14 +255,14 @@ namespace ErpImport
         /// </summary>
         void TaksitCheckBoxSec(object sender, EventArgs e)
         {
-            if(((CheckBox)sender).Name.ToString()== TaksitChekBoxName)
+            if(((CheckBox)sender).Name== TaksitChekBoxName)
             {
-                if (((CheckBox)sender).Name.ToString() == "CK_TaksitleriAktarShopStar")
+                if (((CheckBox)sender).Name == "CK_TaksitleriAktarShopStar")
                 {
                     cTaksitAktarWinShop.Checked = false;
                 }
 
-                if (((CheckBox)sender).Name.ToString() == "CK_TaksitleriAktarWinShop")
+                if (((CheckBox)sender).Name == "CK_TaksitleriAktarWinShop")
                 {
                     cTaksitAktarShopStar.Checked = false;
                 }
@@ -500,10 +500,10 @@ WHERE SSB.ID = "+ StokStokBirimId.ToString() + "";
                         if (DataLayer.SQLCalistir(Sorgu1, ErpProgram.dbInfo))
                         {
                             KayitEklenen++;
-                            DataRow[] Soncular = TBReceteler.Select("EVRAKNO=" + ReceteInd.ToString());
-                            if (Soncular.Length>0)
+                            DataRow[] Sonuclar = TBReceteler.Select("EVRAKNO=" + ReceteInd.ToString());
+                            if (Sonuclar.Length>0)
                             {
-                                foreach (DataRow SonRec in Soncular)
+                                foreach (DataRow SonRec in Sonuclar)
                                 {
                                     string ReceteStokKodu = SonRec["STOKKODU"].ToString();
                                     string ReceteStokBirim = SonRec["BIRIM"].ToString();
@@ -2138,10 +2138,10 @@ LEFT JOIN STOK_VERGI V ON V.ID=S.STOK_VERGI";
                                     }
                                     BirimSayisi++;
                                     string StkBrkdk = VegaStokBirim["BARCODE"].ToString();
-                                    int BarodStndrt = 0;
-                                    if (!int.TryParse(VegaStokBirim["BARCODESTD"].ToString(), out BarodStndrt))
+                                    int BarkodStndrt = 0;
+                                    if (!int.TryParse(VegaStokBirim["BARCODESTD"].ToString(), out BarkodStndrt))
                                     {
-                                        BarodStndrt = 0;
+                                        BarkodStndrt = 0;
                                     }
                                     string StokRenk = VegaStokBirim["KOD9"].ToString();
                                     string StokBeden = VegaStokBirim["KOD10"].ToString();
@@ -2152,11 +2152,11 @@ LEFT JOIN STOK_VERGI V ON V.ID=S.STOK_VERGI";
                                     {
                                         // Barcode standard 8 is a weighed product and 9 a counted
                                         // one. Each gets the user's 2-digit scale prefix in front.
-                                        if (BarodStndrt == 8)
+                                        if (BarkodStndrt == 8)
                                         {
                                             StkBrkdk = CMTeraziGram.Text + StkBrkdk;
                                         }
-                                        if (BarodStndrt == 9)
+                                        if (BarkodStndrt == 9)
                                         {
                                             StkBrkdk = CMTeraziAdet.Text + StkBrkdk;
                                         }
@@ -2220,10 +2220,10 @@ LEFT JOIN STOK_VERGI V ON V.ID=S.STOK_VERGI";
                                     decimal CarpaniNumara;
                                     if (!decimal.TryParse(VegaStokBirim["CARPAN"].ToString(), out CarpaniNumara)) { CarpaniNumara = 1; }
                                     string StkBrkdk = VegaStokBirim["BARCODE"].ToString();
-                                    int BarodStndrt;
-                                    if (!int.TryParse(VegaStokBirim["BARCODESTD"].ToString(), out BarodStndrt))
+                                    int BarkodStndrt;
+                                    if (!int.TryParse(VegaStokBirim["BARCODESTD"].ToString(), out BarkodStndrt))
                                     {
-                                        BarodStndrt = 0;
+                                        BarkodStndrt = 0;
                                     }
                                     bool kdv;
                                     if (!bool.TryParse(VegaStokBirim["KDVDAHIL"].ToString(), out kdv))
@@ -2278,13 +2278,13 @@ LEFT JOIN STOK_VERGI V ON V.ID=S.STOK_VERGI";
 
                                             // && binds tighter than |, so standard 9 is prefixed
                                             // even when the barcode is blank.
-                                            if ((StkBrkdk).Trim() != "" && BarodStndrt == 8 | BarodStndrt == 9)
+                                            if ((StkBrkdk).Trim() != "" && BarkodStndrt == 8 | BarkodStndrt == 9)
                                             {
-                                                if (BarodStndrt == 8)
+                                                if (BarkodStndrt == 8)
                                                 {
                                                     StkBrkdk = CMTeraziGram.Text + StkBrkdk;
                                                 }
-                                                if (BarodStndrt == 9)
+                                                if (BarkodStndrt == 9)
                                                 {
                                                     StkBrkdk = CMTeraziAdet.Text + StkBrkdk;
                                                 }
