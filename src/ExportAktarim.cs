@@ -285,8 +285,8 @@ namespace ErpImport
                         // list query needs at least two columns with the key first. A
                         // single-column result would throw here, even though the check only tests
                         // for more than zero columns.
-                        cmbListe.DisplayMember = tb.Columns[1].ColumnName.ToString();
-                        cmbListe.ValueMember = tb.Columns[0].ColumnName.ToString();
+                        cmbListe.DisplayMember = tb.Columns[1].ColumnName;
+                        cmbListe.ValueMember = tb.Columns[0].ColumnName;
 
                     }
 
@@ -314,8 +314,8 @@ namespace ErpImport
                     if (tb != null && tb.Columns.Count > 0)
                     {
                         cmbListe.DataSource = tb;
-                        cmbListe.DisplayMember = tb.Columns[1].ColumnName.ToString();
-                        cmbListe.ValueMember = tb.Columns[0].ColumnName.ToString();
+                        cmbListe.DisplayMember = tb.Columns[1].ColumnName;
+                        cmbListe.ValueMember = tb.Columns[0].ColumnName;
 
                     }
 
@@ -539,7 +539,7 @@ GROUP BY S.KOD,L.AD,SB.AD
             }
             else
             {
-                MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
+                MessageBox.Show(DataLayer.HataMesaj.Message);
             }
 
 
@@ -580,9 +580,9 @@ GROUP BY S.KOD,L.AD,SB.AD
                 }
                 ClsTCPStokSonDurumIntegration.AppendChild(getCellXml(doc, "Miktar", DataLayer.RakamSQL(MEVCUT)));
             }
-            // The file is overwritten at exporFileName; SabitDosyaAdi is set in the constructor.
-            doc.Save(this.exporFileName);
-            MessageBox.Show("Dosya Oluştu" + "\r\n" + this.exporFileName, "Bilgi", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            // The file is overwritten at exportFileName; SabitDosyaAdi is set in the constructor.
+            doc.Save(this.exportFileName);
+            MessageBox.Show("Dosya Oluştu" + "\r\n" + this.exportFileName, "Bilgi", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 
     }

@@ -1526,15 +1526,15 @@ namespace ErpImport
                 if (!EXP.SabitDosyaAdi) DosyaAdi = kaydedilecekDosya(EXP);
                 else
                 {
-                    if (EXP.exporFileNameSafe == "") EXP.exporFileNameSafe = "FATURASONDURUM_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".XML";
+                    if (EXP.exportFileNameSafe == "") EXP.exportFileNameSafe = "FATURASONDURUM_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".XML";
                     String DosyaYolu = kaydedilecekKlasor();
                     if (DosyaYolu == "") DosyaYolu = System.Windows.Forms.Application.StartupPath;
-                    DosyaAdi = DosyaYolu + "\\" + EXP.exporFileNameSafe;
+                    DosyaAdi = DosyaYolu + "\\" + EXP.exportFileNameSafe;
                 }
 
                 // A cancelled save dialog starts no export.
                 if (DosyaAdi == "") return;
-                EXP.exporFileName = DosyaAdi;
+                EXP.exportFileName = DosyaAdi;
                 EXP.AktarimBaslat();
             }
         }

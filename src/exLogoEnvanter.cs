@@ -91,12 +91,12 @@ GROUP BY D.STOK,S.KOD,S.AD,L.AD,SB.AD
                 arrayElementi.AppendChild(parentNode);
             }
 
-            // Overwrites any existing file at exporFileName.
-            xDoc.Save(exporFileName);
+            // Overwrites any existing file at exportFileName.
+            xDoc.Save(exportFileName);
          
 
 
-            MessageBox.Show("Dosya Oluştu\r\n" + exporFileName, "Bilgi", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            MessageBox.Show("Dosya Oluştu\r\n" + exportFileName, "Bilgi", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 
         public override void AktarimBaslat()
@@ -109,7 +109,7 @@ GROUP BY D.STOK,S.KOD,S.AD,L.AD,SB.AD
             }
             else
             {
-                MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
+                MessageBox.Show(DataLayer.HataMesaj.Message);
             }
             
         }

@@ -149,8 +149,8 @@ Order By F.FIS_TARIHI,F.ID,D.ID
             LogoBelgeSonu(xDOC, oRW, elmFis);
 
 
-            xDOC.Save(exporFileName);
-            MessageBox.Show("Dosya Oluştu\r\n" + exporFileName, "Bilgi", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            xDOC.Save(exportFileName);
+            MessageBox.Show("Dosya Oluştu\r\n" + exportFileName, "Bilgi", MessageBoxButtons.OK, MessageBoxIcon.Information);
 
         }
 
@@ -370,7 +370,7 @@ Order By F.FIS_TARIHI,F.ID,D.ID
             }
             else
             {
-                MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
+                MessageBox.Show(DataLayer.HataMesaj.Message);
             }
 
         }

@@ -35,7 +35,7 @@ namespace ErpImport
             // The output file name is built once, here in the constructor, from the local time, so
             // later runs in the same instance reuse it.
             SabitDosyaAdi = true;
-            this.exporFileNameSafe = "MUSTERIBAKIYE_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".XML";
+            this.exportFileNameSafe = "MUSTERIBAKIYE_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".XML";
             this.name = "Cari Bakiye Aktarımı (Univera Generic Format)";
             // Each finance line joins to both its debtor and its creditor card. The amount times
             // rate counts plus on the debtor and minus on the creditor, e.g. debit 100 at rate 1
@@ -57,7 +57,7 @@ GROUP BY C.ID,C.KOD,C.AD) AS C WHERE C.ID>0 ";
             }
             else
             {
-                MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
+                MessageBox.Show(DataLayer.HataMesaj.Message);
             }
         }
 
@@ -91,9 +91,9 @@ GROUP BY C.ID,C.KOD,C.AD) AS C WHERE C.ID>0 ";
 
             }
 
-            xDoc.Save(exporFileName);
+            xDoc.Save(exportFileName);
 
-            MessageBox.Show("Dosya Oluştu\r\n" + exporFileName, "Bilgi", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            MessageBox.Show("Dosya Oluştu\r\n" + exportFileName, "Bilgi", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
     }
 }

@@ -33,7 +33,7 @@ namespace ErpImport
             this.filtreler.Add(this.CariOzelKod5);
 
             SabitDosyaAdi = true;
-            this.exporFileNameSafe = "MUSTERI_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".XML";
+            this.exportFileNameSafe = "MUSTERI_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".XML";
             this.name = "Cari Kart Aktarımı (Univera Generic Format)";
             // The YETKILI step keeps only the contact with the lowest ID per card, so the join
             // adds at most one row per card. Only the default address is joined. The district name
@@ -80,7 +80,7 @@ WHERE C.ID>0 /*SART*/
             }
             else
             {
-                MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
+                MessageBox.Show(DataLayer.HataMesaj.Message);
             }
         }
 
@@ -178,9 +178,9 @@ WHERE C.ID>0 /*SART*/
                 parentNode.AppendChild(getCellXml(xDoc, "CalismaTip", "2"));
             }
 
-            xDoc.Save(exporFileName);
+            xDoc.Save(exportFileName);
 
-            MessageBox.Show("Dosya Oluştu\r\n" + exporFileName, "Bilgi", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            MessageBox.Show("Dosya Oluştu\r\n" + exportFileName, "Bilgi", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
     }
 }

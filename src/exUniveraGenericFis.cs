@@ -36,7 +36,7 @@ namespace ErpImport
             SabitDosyaAdi = true;
             // The timestamp is taken when this object is constructed, not when the export runs.
             // Two exports from the same instance therefore get the same file name.
-            exporFileNameSafe = "FATURA_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".XML";
+            exportFileNameSafe = "FATURA_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".XML";
             name = "Fatura Aktarımı (Univera Generic Format)";
             // When the user picks no document type, this condition still keeps the query to types
             // 1, 2, 3, 4 and 35.
@@ -203,12 +203,12 @@ Order By F.FIS_TARIHI,F.ID,D.ID
                 // The reference is the detail row ID, not the invoice ID, so it is unique for each
                 // line element.
                 elmClsFaturaGeneric.AppendChild(getCellXml(doc, "Referans", dr["ID"].ToString()));
-                decimal isknftutr = 0;
-                if (!decimal.TryParse(dr["FIS_ISKONTO_ORAN"].ToString(), out isknftutr))
+                decimal fisIskOrn = 0;
+                if (!decimal.TryParse(dr["FIS_ISKONTO_ORAN"].ToString(), out fisIskOrn))
                 {
-                    isknftutr = 0;
+                    fisIskOrn = 0;
                 }
-                elmClsFaturaGeneric.AppendChild(getCellXml(doc, "IskontoYuzde1", DataLayer.RakamSQL(isknftutr)));
+                elmClsFaturaGeneric.AppendChild(getCellXml(doc, "IskontoYuzde1", DataLayer.RakamSQL(fisIskOrn)));
                 elmClsFaturaGeneric.AppendChild(getCellXml(doc, "IskontoYuzde2", "0"));
                 elmClsFaturaGeneric.AppendChild(getCellXml(doc, "IskontoYuzde3", "0"));
                 // SIRA restarts at 1 for each invoice. Together with MatbuNo, it identifies a line
@@ -252,12 +252,12 @@ Order By F.FIS_TARIHI,F.ID,D.ID
                 // The "#0" format rounds to a whole number, so 18 gives "18" and 0 gives "0".
                 elmClsFaturaGeneric.AppendChild(getCellXml(doc, "DetayKdvOran", kdvTp.ToString("#0")));
                 // A TUTAR that cannot be parsed falls back to 1.
-                decimal satrKm = 1;
-                if (!decimal.TryParse(dr["TUTAR"].ToString(), out satrKm))
+                decimal satrTutar = 1;
+                if (!decimal.TryParse(dr["TUTAR"].ToString(), out satrTutar))
                 {
-                    satrKm = 1;
+                    satrTutar = 1;
                 }
-                elmClsFaturaGeneric.AppendChild(getCellXml(doc, "DetayNetFiyat", DataLayer.RakamSQL(satrKm)));
+                elmClsFaturaGeneric.AppendChild(getCellXml(doc, "DetayNetFiyat", DataLayer.RakamSQL(satrTutar)));
                 decimal otvTp = 0;
                 if (!decimal.TryParse(dr["OTV_TUTAR"].ToString(), out otvTp))
                 {
@@ -301,9 +301,9 @@ Order By F.FIS_TARIHI,F.ID,D.ID
 
             }
 
-            // The file goes to exporFileName, and the same path is shown to the user afterwards.
-            doc.Save(exporFileName);
-            MessageBox.Show("Dosya Oluştu\r\n" + exporFileName, "Bilgi", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            // The file goes to exportFileName, and the same path is shown to the user afterwards.
+            doc.Save(exportFileName);
+            MessageBox.Show("Dosya Oluştu\r\n" + exportFileName, "Bilgi", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 
 
@@ -473,7 +473,7 @@ Order By F.FIS_TARIHI,F.ID,D.ID
             {
                 // With no rows, no file is written and the text of DataLayer.HataMesaj is shown
                 // instead.
-                MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
+                MessageBox.Show(DataLayer.HataMesaj.Message);
             }
 
          

@@ -105,8 +105,8 @@ namespace ErpImport
             set;
         }
 
-        public string exporFileName = string.Empty;
-        public string exporFileNameSafe = string.Empty;
+        public string exportFileName = string.Empty;
+        public string exportFileNameSafe = string.Empty;
         public bool SabitDosyaAdi;
         /// <summary>
         /// XML veri hücresi oluşturma

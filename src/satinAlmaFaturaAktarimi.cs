@@ -149,8 +149,8 @@ Order By F.FIS_TARIHI,F.ID,D.ID
             LogoBelgeSonu(xDOC, oRW, elmFis);
             #endregion
 
-            xDOC.Save(exporFileName);
-            MessageBox.Show("Dosya Oluştu" + Environment.NewLine + exporFileName, "Bilgi",
+            xDOC.Save(exportFileName);
+            MessageBox.Show("Dosya Oluştu" + Environment.NewLine + exportFileName, "Bilgi",
                       MessageBoxButtons.OK, MessageBoxIcon.Information);
 
 
@@ -458,7 +458,7 @@ Order By F.FIS_TARIHI,F.ID,D.ID
                 DosyaOlustur(tbListe);
             }
             else
-                MessageBox.Show(DataLayer.HataMesaj.Message.ToString());
+                MessageBox.Show(DataLayer.HataMesaj.Message);
         }
     }
 

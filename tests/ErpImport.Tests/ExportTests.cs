@@ -52,7 +52,7 @@ namespace ErpImport.Tests
                 Application.DoEvents();
                 export Ihracat = (export)Combo.Tag;
                 Filtre(Ihracat);
-                Ihracat.exporFileName = Dosya;
+                Ihracat.exportFileName = Dosya;
                 using (Diyaloglar D = new Diyaloglar(DialogResult.OK, F.Pencere))
                 {
                     Ihracat.AktarimBaslat();
