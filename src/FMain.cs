@@ -427,6 +427,8 @@ namespace ErpImport
                         String Kolonlar = Satir[1];
                         String OnDeger = Satir[2];
                         Alanlar Alan = AktifSablon.GetAlan(AlanAdi);
+                        // A field added by a set (1.Birim..., 1.Adres...) that this template does not hold yet is passed over.
+                        if (Alan == null) { continue; }
                         // Clearing SabitSatir lets SabitListeyeAlanEkle add a fresh row for this
                         // field, since the fixed grid was emptied above.
                         Alan.SabitSatir = null;

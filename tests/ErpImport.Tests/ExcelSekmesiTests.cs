@@ -132,6 +132,7 @@ namespace ErpImport.Tests
 
                 Assert.Contains("StokKodu|[KOD]|", DataLayer.SQLString("SELECT AYARLAR FROM VERI_IMPORT_AYARLARI WHERE AD='Yeni'", "", ErpProgram.dbInfo));
                 ToolStripMenuItem Ayar = F.Alan<ToolStripMenuItem>("kaAna").DropDownItems.OfType<ToolStripMenuItem>().First(M => M.Name == "Ka1" && M.Text == "Yeni");
+                Ayar.Tag = "1.BirimAdı|[GRUP]|--\r\n" + Ayar.Tag;
                 F.Cagir("kullaniciAyarSec", Ayar, EventArgs.Empty);
                 Assert.Equal("KOD", F.Aktif.GetAlan("StokKodu").Kolon.Single().Name);
                 Assert.Equal("AD", F.Aktif.GetAlan("StokAdı").Kolon.Single().Name);
